@@ -1,0 +1,16 @@
+using System;
+using Android.Runtime;
+using CalraRa.Service;
+
+namespace CalraRa
+{
+    public class FirebaseCrashlyticsService : IFirebaseCrashlyticsService
+    {
+        /// <summary>
+        /// Logging does nothing here, so CrashError still shows its popup but records nothing.
+        /// </summary>
+        public void Log(Exception ex)
+        {
+        }
+    }
+}

@@ -1,0 +1,26 @@
+namespace CalraRa.Models.Reservation
+{
+    /// <summary>
+    /// The user's choice of an extra service, with terms acceptance and a reference.
+    /// </summary>
+    public class AncillaryServiceSelection
+    {
+        public int serviceID { get; set; }
+        public bool acceptedTermsAndConditions { get; set; }
+        public string reference { get; set; }
+
+        public AncillaryServiceSelection()
+        {
+            serviceID = 0;
+            acceptedTermsAndConditions = false;
+            reference = "";
+        }
+
+        public AncillaryServiceSelection(int _serviceID, bool _acceptTerms, string _reference)
+        {
+            serviceID = _serviceID;
+            acceptedTermsAndConditions = _acceptTerms;
+            reference = _reference;
+        }
+    }
+}

@@ -1,0 +1,121 @@
+using Android.Net;
+using AndroidX.Car.App;
+using AndroidX.Car.App.Model;
+
+using CommunityToolkit.Mvvm.Messaging;
+
+using Microsoft.Maui.Devices.Sensors;
+
+using CalraRa.Events;
+using CalraRa.GlobalVariables;
+using CalraRa.Helpers;
+using CalraRa.Models.SpacefinderModels;
+using CalraRa.Platforms.Android.AndroidAuto.Toasts;
+using CalraRa.ViewModels;
+
+namespace CalraRa.Platforms.Android.AndroidAuto.Listeners
+{
+    /// <summary>
+    /// Builds the car map list of free, online sensor spaces; a refresh request rebuilds the
+    /// template.
+    /// </summary>
+    public class MyContentRefreshListener : Java.Lang.Object, IOnContentRefreshListener
+    {
+        public void OnContentChanged()
+        {
+        }
+
+        public void OnContentRefreshRequested()
+        {
+            OnGetTemplate();
+        }
+
+        /// <summary>
+        /// Straight-line distance in kilometres rounded to one decimal, e.g. 0.347 km becomes 0.3.
+        /// </summary>
+        public static double CalculateDistanceToRegionHelper(double lat1, double lng1, double lat2, double lng2)
+        {
+            Location location = new Location(lat1, lng1);
+            var res = System.Math.Round(Location.CalculateDistance(location, new Location(lat2, lng2), DistanceUnits.Kilometers), 1);
+            return res;
+        }
+
+        public ITemplate OnGetTemplate()
+        {
+            try
+            {
+                List<Sensor> signStatus = new List<Sensor>();
+
+                //Initializing Builder builder to create our list
+                ItemList.Builder builder = new ItemList.Builder();
+                double latitude = 53.292435034375565;
+                double longitude = -6.246000630733812;
+
+                Place p1 = new Place.Builder(CarLocation.Create(latitude, longitude)).SetMarker(new PlaceMarker.Builder().SetColor(CarColor.Red).Build()).Build();
+
+                string q = latitude.ToString() + "," + longitude.ToString();
+                var gmmIntentUri = global::Android.Net.Uri.Parse("geo:0,0?q=" + q);
+                // Placeholder row that stays in the list when no sensors are loaded.
+                Row r4 = new Row.Builder()
+                                    .SetTitle("Loading2....")
+                                    .AddText("Please wait2")
+                                    .SetBrowsable(true)
+                                                        .Build();
+                builder.AddItem(r4);
+
+                Location myCurrentLocation = GpsHelper.DeserializeAndReturnUserLocation();
+                signStatus = Settings.DeserializeAndReturnSensorResponse().sensorList;
+                // Orders sensors nearest first; any exception here leaves them in their loaded
+                // order.
+                try
+                {
+                    signStatus = signStatus.OrderBy(x => CalculateDistanceToRegionHelper(x.sensorGPSPosition.latititude, x.sensorGPSPosition.longitude, myCurrentLocation.Latitude, myCurrentLocation.Longitude)).ToList();
+                }
+                catch
+                {
+
+                }
+                // A fresh builder drops the placeholder, so if every sensor is occupied or offline
+                // the list ends up empty.
+                if (signStatus.Count > 0)
+                    builder = new ItemList.Builder();
+                int count = 0;
+                foreach (var sensor in signStatus)
+                {
+                    if (count == 0)
+                    {
+                        Place p = new Place.Builder(CarLocation.Create(sensor.sensorGPSPosition.latititude, sensor.sensorGPSPosition.longitude)).SetMarker(new PlaceMarker.Builder().SetColor(CarColor.Red).Build()).Build();
+                    }
+                    count++;
+                    // Only free, online sensors get a row; its text is the rounded distance, e.g.
+                    // "0.3km".
+                    if (!sensor.sensorStatus.isOccupied && sensor.sensorStatus.isOnline)
+                    {
+                        q = sensor.sensorGPSPosition.latititude.ToString() + "," + sensor.sensorGPSPosition.longitude.ToString();
+                        gmmIntentUri = global::Android.Net.Uri.Parse("geo:0,0?q=" + q);
+                        // Each row carries a place with a red marker so the map pins that space.
+                        Row r = new Row.Builder()
+                                    .SetTitle(sensor.sensorExtraInformation.title)
+                                .AddText(CalculateDistanceToRegionHelper(sensor.sensorGPSPosition.latititude, sensor.sensorGPSPosition.longitude, myCurrentLocation.Latitude, myCurrentLocation.Longitude) + "km")
+                                    .SetBrowsable(true)
+                                    .SetMetadata(new Metadata.Builder().SetPlace(new Place.Builder(CarLocation.Create(sensor.sensorGPSPosition.latititude, sensor.sensorGPSPosition.longitude)).SetMarker(new PlaceMarker.Builder().SetColor(CarColor.Red).Build()).Build()).Build())
+                                                        .Build();
+                        builder.AddItem(r);
+                    }
+                }
+
+                // The map template shows the device's current location alongside the listed
+                // spaces.
+                return new PlaceListMapTemplate.Builder()
+                        .SetTitle("Available Spaces2")
+                        .SetItemList(builder.Build())
+                        .SetCurrentLocationEnabled(true)
+                        .Build();
+            }
+            catch (Exception ex)
+            {
+                throw;
+            }
+        }
+    }
+}
