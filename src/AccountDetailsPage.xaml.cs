@@ -1,5 +1,4 @@
 using CalraRa.Controls;
-using CalraRa.CustomEventArgs;
 using CalraRa.ViewModels;
 
 namespace CalraRa;

@@ -15,8 +15,8 @@ public partial class AppSettingsPage : ContentPage
 
         Title = K.title_AppSettings;
 
-        Getcar1Response getcar1Response = Settings.DeserializeAndReturnAppControlSettingsResponse(); 
-        AppSettingsResponse appSettings = getcar1Response.appSettings;
+        Models.AppControlSettingsResponse getcar1Response = Settings.DeserializeAndReturnAppControlSettingsResponse(); 
+        Models.AppControlSettings appSettings = getcar1Response.appSettings;
 
         // Overlay switch is hidden when server app settings disable map overlays.
         if (!appSettings.on_MapOverlay)

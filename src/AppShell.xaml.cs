@@ -1,5 +1,4 @@
 using CalraRa.Models;
-using CalraRa.Views;
 
 namespace CalraRa;
 

@@ -1,6 +1,5 @@
 using CalraRa.Models.SpacefinderModels;
 using CalraRa.Service;
-using CalraRa.Services.SpaceFinder;
 using CalraRa.ViewModels;
 using System;
 

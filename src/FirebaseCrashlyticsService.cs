@@ -1,5 +1,7 @@
 using System;
+#if ANDROID
 using Android.Runtime;
+#endif
 using CalraRa.Service;
 
 namespace CalraRa

@@ -1,5 +1,3 @@
-using Maui.GoogleMaps.Logics.Concretes;
-using CalraRa.Models.CitySensorModels;
 using CalraRa.Models.SpacefinderModels;
 using CalraRa.ViewModels;
 

@@ -1,6 +1,5 @@
 using CalraRa.ViewModels;
 using CalraRa.Models.SpacefinderModels;
-using K = CalraRa.ConstantKeys;
 namespace CalraRa;
 public partial class ListEVChargingSensorsPage : ContentPage
 {

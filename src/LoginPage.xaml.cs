@@ -1,3 +1,4 @@
+using CalraRa.ViewModels;
 using Acr.UserDialogs;
 
 namespace CalraRa;

@@ -5,7 +5,6 @@ using Maui.GoogleMaps;
 
 using CalraRa.Controls;
 using CalraRa.Helpers;
-using CalraRa.Models.CalraRaModels;
 using CalraRa.Models.SpacefinderModels;
 using CalraRa.Service;
 using CalraRa.ViewModels;

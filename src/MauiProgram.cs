@@ -1,4 +1,3 @@
-using CalraRa.Pages.EnforcementAppEventsPage;
 using CalraRa.Service;
 using CalraRa.Service.Interfaces;
 using Maui.GoogleMaps;
@@ -28,11 +27,13 @@ public static class MauiProgram
             })
             .ConfigureLifecycleEvents(events =>
             {
+#if ANDROID
                 events.AddAndroid(android
                     => android.OnCreate((activity, bundle) =>
                     {
                         OnActivityCreated(activity);
                     }));
+#endif
             })
 
                 .UseGoogleMaps();
@@ -114,7 +115,9 @@ public static class MauiProgram
         return builder;
     }
 
+#if ANDROID
     internal static void OnActivityCreated(Android.App.Activity activity)
     {
     }
+#endif
 }

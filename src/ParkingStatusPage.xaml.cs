@@ -2,7 +2,6 @@ namespace CalraRa;
 
 using System;
 
-using CalraRa.HelperClasses;
 using CalraRa.ViewModels;
 public partial class ParkingStatusPage : ContentPage {
     ParkingStatusViewModel vm;

@@ -14,7 +14,6 @@ using CalraRa.RequestModels;
 using HtmlAgilityPack;
 using System.Text.Json;
 using Microsoft.Maui.Dispatching;
-using CalraRa.Services.GooglePayApple;
 using CalraRa.Models.Reservation;
 using CalraRa.Shared.Models.Payment;
 using CalraRa.Models.User;

@@ -2,7 +2,6 @@ using CalraRa.ViewModels;
 
 namespace CalraRa;
 using Microsoft.Maui.Controls;
-using CalraRa.Globals;
 using System;
 using ViewModels;
 

@@ -95,7 +95,7 @@ public partial class ZoneListPagePreHub : ContentPage
     protected override bool OnBackButtonPressed()
     {
         //get list of settings to determine if back button should do something else
-        APPControlSettingsResponse SettingsResponse = Settings.DeserializeAndReturnAppControlSettingsResponse();
+        AppControlSettingsResponse SettingsResponse = Settings.DeserializeAndReturnAppControlSettingsResponse();
 
         bool AppOwnsBackButton = !SettingsResponse.appSettings.on_zoneCityList;
 

@@ -1,6 +1,7 @@
 #if ANDROID
 using CalraRa.Platforms.Android;
 #endif
+using CalraRa.ViewModels;
 using CalraRa.Helpers;
 using CalraRa.Service;
 using Microsoft.Maui.Devices.Sensors;
@@ -12,8 +13,6 @@ using CalraRa.Shared.Models.Map;
 using CalraRa.Shared.HubModels;
 using CalraRa.Shared.HubModels.Response;
 using CommunityToolkit.Mvvm.Messaging;
-using CalraRa.Shared.Models.General;
-using CalraRa.Shared.Models.DNAModels;
 
 namespace CalraRa;
 

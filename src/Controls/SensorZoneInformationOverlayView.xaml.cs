@@ -3,6 +3,7 @@ using CalraRa.ViewModels;
 
 namespace CalraRa.Controls;
 
+[XamlCompilation(XamlCompilationOptions.Compile)]
 public partial class SensorZoneInformationOverlayView : ContentView
 {
     /// <summary>
@@ -19,6 +20,7 @@ public partial class SensorZoneInformationOverlayView : ContentView
 
     public SensorZoneInformationOverlayView()
     {
+        // No BindingContext is set here, so the bindings use the inherited one.
         InitializeComponent();
     }
 

@@ -1,17 +1,5 @@
 namespace CalraRa.Models
 {
-	/// <summary>
-	/// The order of these members sets their integer values; reordering changes what is stored or
-	/// sent.
-	/// </summary>
-	public enum CustomPaymentOptionType
-	{
-		OurBalance,
-		CardOnFile,
-		AddCard,
-		GooglePay,
-		AndroidAutomotive
-	}
     public class CustomPaymentOption
     {
 		public string title { get; set; }

@@ -5,14 +5,14 @@ namespace CalraRa.ResponseModels
     public class TopupAmountsResponse
     {
         public RCResponse status { get; set; }
-        public TopupAmounts topUpAmounts { get; set; }
+        public TopUpAmounts topUpAmounts { get; set; }
         /// <summary>
         /// A fresh instance has a non-null status and empty top-up amounts.
         /// </summary>
         public TopupAmountsResponse()
         {
             status = new RCResponse();
-            topUpAmounts = new TopupAmounts();
+            topUpAmounts = new TopUpAmounts();
         }
     }
 }

@@ -4,7 +4,6 @@ using CalraRa.HubModels;
 using CalraRa.HubModels.Response;
 using CalraRa.Models;
 using CalraRa.Models.AccessTokens;
-using CalraRa.Resources.Localisation;
 using CalraRa.Service.Interfaces;
 using CalraRa.Shared.HubModels.Response;
 using CalraRa.HubModels.Request;

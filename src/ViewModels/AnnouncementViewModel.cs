@@ -6,7 +6,6 @@ using System.Windows.Input;
 using Microsoft.Maui.Controls;
 using MvvmHelpers;
 using CalraRa.Models;
-using CalraRa.Models.PMAPI;
 using CalraRa.Service;
 using CalraRa.Models.User;
 using Acr.UserDialogs;

@@ -5,7 +5,6 @@ using Microsoft.Maui.Controls;
 using CalraRa.Service;
 using MvvmHelpers;
 using Acr.UserDialogs;
-using CalraRa.Models.InformationModels;
 using CalraRa.Models.SpacefinderModels;
 using CalraRa.ResponseModels;
 using CalraRa.Models;

@@ -6,12 +6,9 @@ using System.Windows.Input;
 using Microsoft.Maui.Controls;
 using MvvmHelpers;
 using CalraRa.Models;
-using CalraRa.Models.PMAPI;
 using CalraRa.Service;
-using CalraRa.Shared.CarPark;
 using CalraRa.Shared.Models.VehicleManagement;
 using CalraRa.Shared.Models.VehicleManagement.Response;
-using CalraRa.Shared.Models.VehicleManagement.Requests;
 
 
 
@@ -175,7 +172,7 @@ namespace CalraRa.ViewModels
                 CrashError(ex);
                 // On an exception the response is marked unsuccessful, so a missing QR code can be
                 // told apart from a real reply.
-                r = new VelsaVelAPIQrCodeResponse(new RCResponse(success: false));
+                r = new VelsaVelAPIQrCodeResponse(new RCResponse(_success: false));
             }
             return r;
         }

@@ -5,7 +5,6 @@ using Microsoft.Maui.Networking;
 using CalraRa.Service;
 using MvvmHelpers;
 using Acr.UserDialogs;
-using CalraRa.Models.InformationModels;
 using CalraRa.Models.SpacefinderModels;
 using CalraRa.ResponseModels;
 using CalraRa.Models;
@@ -49,13 +48,13 @@ namespace CalraRa.ViewModels
                 else
                 {
                     // rc -1 means there is no internet connection, so no request was sent.
-                    dr.status = new RCResponse(rc: -1, response: "No Internet Access");
+                    dr.status = new RCResponse(_rc: -1, _response: "No Internet Access");
                 }
             }
             catch (Exception)
             {
                 // rc -2 means the request itself threw an exception.
-                dr.status = new RCResponse(rc: -2, response: "A request error has occurred, please try again later.");
+                dr.status = new RCResponse(_rc: -2, _response: "A request error has occurred, please try again later.");
             }
 
 

@@ -7,7 +7,6 @@ using Microsoft.Maui.Controls;
 using Microsoft.Maui.Dispatching;
 using MvvmHelpers;
 using CalraRa.Models;
-using CalraRa.Models.PMAPI;
 using CalraRa.Service;
 using CalraRa.ResponseModels;
 using CalraRa.Shared.HubModels;
@@ -76,7 +75,7 @@ namespace CalraRa.ViewModels
                         {
                             // The hub merchantID is used as the cityID, so IDs may overlap with
                             // the app's own city IDs.
-                            CustomCity newCity = new CustomCity(new City(cityID: item.merchantID, item.merchantName), loopflag);
+                            CustomCity newCity = new CustomCity(new City(_cityID: item.merchantID, item.merchantName), loopflag);
 
                             bool found = false;
                             foreach (CustomCity masterItem in masterList)

@@ -6,9 +6,7 @@ using MvvmHelpers;
 using Acr.UserDialogs;
 using CalraRa.Models;
 using CalraRa.ResponseModels;
-using CalraRa.Models.InformationModels;
 using System;
-using CalraRa.Models.PMAPI;
 using System.Net.Http;
 using Newtonsoft.Json;
 

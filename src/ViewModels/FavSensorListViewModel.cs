@@ -5,7 +5,6 @@ using CalraRa.ResponseModels;
 using CalraRa.Models.SpacefinderModels;
 using CalraRa.Service;
 using Acr.UserDialogs;
-using CalraRa.Models.InformationModels;
 
 
 namespace CalraRa.ViewModels

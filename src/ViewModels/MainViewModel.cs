@@ -122,7 +122,7 @@ namespace CalraRa.ViewModels
         {
             try
             {
-                await _api.CheckAuthenticationTokensAreValid(forceUpdate:true);
+                await _api.CheckAuthenticationTokensAreValid(checkUserTokenExpiry: true);
             }
             catch (Exception ex)
             {

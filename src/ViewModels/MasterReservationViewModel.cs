@@ -5,7 +5,6 @@ using Microsoft.Maui.Controls;
 using Microsoft.Maui.Devices.Sensors;
 using CalraRa.Models.Reservation;
 using CalraRa.Service;
-using CalraRa.Views;
 using CalraRa.Helpers;
 using System;
 using System.Collections.Generic;

@@ -7,9 +7,7 @@ using Microsoft.Maui.Controls.Xaml;
 using CalraRa;
 using CalraRa.Models;
 using CalraRa.Service;
-using CalraRa.Resources.Colours;
 using CalraRa.ResponseModels;
-using CalraRa.Views;
 using CalraRa.Helpers;
 
 using MvvmHelpers;

@@ -4,10 +4,8 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using CalraRa.Models;
-using CalraRa.Resources.Images;
 using CalraRa.Service;
 using Microsoft.Maui.Controls;
-using CalraRa.Views;
 using CalraRa.ResponseModels;
 
 namespace CalraRa.ViewModels

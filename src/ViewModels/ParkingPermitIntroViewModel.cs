@@ -1,3 +1,4 @@
+using System.Windows.Input;
 using CalraRa.Models;
 using System.ComponentModel.DataAnnotations;
 

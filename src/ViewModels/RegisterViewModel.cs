@@ -3,7 +3,6 @@ using System.Windows.Input;
 using CalraRa.Service;
 using CalraRa.RequestModels;
 using CalraRa.ResponseModels;
-using CalraRa.Views;
 using Microsoft.Maui.Controls;
 using CalraRa.Models;
 

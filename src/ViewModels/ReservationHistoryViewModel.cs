@@ -5,7 +5,6 @@ using System.Linq;
 using System.Windows.Input;
 
 namespace CalraRa.ViewModels;
-using CalraRa.Shared.Resources;
 using CalraRa.Service;
 using CalraRa.Models;
 using CalraRa.Models.Reservation;

@@ -495,11 +495,11 @@ namespace CalraRa.ViewModels
                     }
                     if (_key == K.key_SensorType_ListBusBay)
                     {
-                        await Shell.Current.GoToAsync("listbusbaysensors");
+                        await Shell.Current.GoToAsync("listbussensors");
                     }
                     if (_key == K.key_SensorType_ListLoadingBay)
                     {
-                        await Shell.Current.GoToAsync("listloadingbaysensors");
+                        await Shell.Current.GoToAsync("listloadingsensors");
                     }
                 }
             }

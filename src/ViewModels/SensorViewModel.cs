@@ -11,6 +11,7 @@ using Microsoft.Maui.ApplicationModel;
 using Microsoft.Maui.Devices.Sensors;
 using CalraRa.Service;
 using CalraRa.Models;
+using Location = Microsoft.Maui.Devices.Sensors.Location;
 
 namespace CalraRa.ViewModels
 {

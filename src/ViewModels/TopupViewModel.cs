@@ -1,3 +1,5 @@
+using CommunityToolkit.Mvvm.Messaging;
+using CommunityToolkit.Mvvm.Messaging.Messages;
 using System.Windows.Input;
 using CalraRa.Helpers;
 using CalraRa.Interfaces;
@@ -17,7 +19,7 @@ namespace CalraRa.ViewModels
     /// </summary>
     public class TopupViewModel : ViewModelBase
     {
-        public TopupAmounts Amounts
+        public TopUpAmounts Amounts
         {
             get => amounts;
             set => SetProperty(ref amounts, value);
@@ -81,7 +83,7 @@ namespace CalraRa.ViewModels
         /// disables both, though only the command being run raises ChangeCanExecute.
         /// </summary>
         bool canExecute = true;
-        TopupAmounts amounts = new TopupAmounts();
+        TopUpAmounts amounts = new TopUpAmounts();
         string minText = string.Empty;
         string maxText = string.Empty;
         string selectedAmount = string.Empty;
@@ -130,7 +132,7 @@ namespace CalraRa.ViewModels
                 if (response.status.success)
                 {
                     // With an empty amount list, Amounts keeps its previous value (a fresh
-                    // TopupAmounts at first), so ValidateAmount checks against that value's
+                    // TopUpAmounts at first), so ValidateAmount checks against that value's
                     // minimum and maximum.
                     if (response.topUpAmounts.topUpAmounts.Count > 0)
                     {
@@ -264,19 +266,19 @@ namespace CalraRa.ViewModels
         /// </summary>
         public void ProcessGooglePayApplePay()
         {
-            MessagingCenter.Subscribe<object, string>(this, "Pay_Success", async (sender, arg) =>
+            WeakReferenceMessenger.Default.Register<ValueChangedMessage<string>, string>(this, "Pay_Success", async (recipient, message) =>
             {
                 PaySuccessUnsubscribe();
                 PayErrorUnsubscribe();
-                await PaySuccess(arg);
+                await PaySuccess(message.Value);
             });
 
-            MessagingCenter.Subscribe<object, string>(this, "Pay_Error", (sender, arg) =>
+            WeakReferenceMessenger.Default.Register<ValueChangedMessage<string>, string>(this, "Pay_Error", (recipient, message) =>
             {
                 PaySuccessUnsubscribe();
                 PayErrorUnsubscribe();
 
-                ShowTimedPopupError(arg);
+                ShowTimedPopupError(message.Value);
             });
 
             var setting = new ApplePayGooglePaySetting
@@ -310,12 +312,12 @@ namespace CalraRa.ViewModels
 
         private void PaySuccessUnsubscribe()
         {
-            MessagingCenter.Unsubscribe<object, string>(this, "Pay_Success");
+            WeakReferenceMessenger.Default.Unregister<ValueChangedMessage<string>, string>(this, "Pay_Success");
         }
 
         private void PayErrorUnsubscribe()
         {
-            MessagingCenter.Unsubscribe<object, string>(this, "Pay_Error");
+            WeakReferenceMessenger.Default.Unregister<ValueChangedMessage<string>, string>(this, "Pay_Error");
         }
 
         private async Task TopupGoogleApplePay(string paymentToken)

@@ -1,4 +1,3 @@
-using CalraRa.Methods.Base;
 using System;
 
 namespace CalraRa.Models.AccessTokens

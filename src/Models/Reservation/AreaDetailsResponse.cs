@@ -1,4 +1,3 @@
-using CalraRa.Methods.Base;
 using System.Text.Json;
 
 namespace CalraRa.Models.Reservation

@@ -1,4 +1,3 @@
-using CalraRa.Methods.Base;
 
 namespace CalraRa.Models.Reservation
 {

@@ -1,4 +1,3 @@
-using CalraRa.Methods.Base;
 using System.Collections.Generic;
 
 namespace CalraRa.Models.Reservation

@@ -1,5 +1,4 @@
 using CommunityToolkit.Mvvm.ComponentModel;
-using CalraRa.Methods.Base;
 using static System.Net.Mime.MediaTypeNames;
 
 namespace CalraRa.Models.Reservation

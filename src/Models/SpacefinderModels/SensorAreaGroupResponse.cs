@@ -1,4 +1,3 @@
-using CalraRa.Methods.Base;
 using System.Collections.Generic;
 using System.Net.Http.Json;
 

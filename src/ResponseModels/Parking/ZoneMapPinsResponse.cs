@@ -1,4 +1,5 @@
 using CalraRa.Models;
+using Location = CalraRa.Models.Location;
 
 namespace CalraRa.ResponseModels.Parking
 {

@@ -1,4 +1,4 @@
-using CalraRa.Shared.Models.UI;
+using CalraRa.ViewModels;
 
 namespace CalraRa.Shared.ViewModels
 {

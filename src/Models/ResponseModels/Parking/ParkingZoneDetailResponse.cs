@@ -1,4 +1,3 @@
-using CalraRa.Methods.Base;
 using CalraRa.Models;
 using System.Net.Http.Json;
 using CommunityToolkit.Mvvm.ComponentModel;

@@ -1,0 +1,92 @@
+namespace CalraRa;
+/// <summary>
+/// The app's keys and constants as the pages and services read them; the values are AppConfig's.
+/// The API credentials are kept encrypted with DataSecs under the access ID.
+/// </summary>
+internal static class K
+{
+    internal static readonly string android_aID = AppConfig.android_aID;
+    internal static readonly string android_username = DataSecs.EncryptString(AppConfig.android_username, DataSecs.ToSecureString(android_aID));
+    internal static readonly string android_password = DataSecs.EncryptString(AppConfig.android_password, DataSecs.ToSecureString(android_aID));
+
+    internal static Location CenterOfIreland => AppConfig.CenterOfIreland;
+    internal static double MapZoomOutFromInitialLocationInMiles => AppConfig.MapZoomOutFromInitialLocationInMiles;
+    internal static int ShowTimedPopupErrorTimeoutInSeconds => AppConfig.ShowTimedPopupErrorTimeoutInSeconds;
+    internal static int ShowTimedPopupSuccessTimeoutInSeconds => AppConfig.ShowTimedPopupSuccessTimeoutInSeconds;
+    internal static Color bluecolor => AppConfig.bluecolor;
+    internal static string carParkAccessNoticeBtnTxtHideInfo => AppConfig.carParkAccessNoticeBtnTxtHideInfo;
+    internal static string carParkAccessNoticeBtnTxtReadInfo => AppConfig.carParkAccessNoticeBtnTxtReadInfo;
+    internal static string carParkAccessStatusPrefix => AppConfig.carParkAccessStatusPrefix;
+    internal static string confirm_TollingVRNMatch_Message => AppConfig.confirm_TollingVRNMatch_Message;
+    internal static string confirm_TollingVRNMatch_No => AppConfig.confirm_TollingVRNMatch_No;
+    internal static string confirm_TollingVRNMatch_Title => AppConfig.confirm_TollingVRNMatch_Title;
+    internal static string confirm_TollingVRNMatch_Yes => AppConfig.confirm_TollingVRNMatch_Yes;
+    internal static Color cornflowerbluecolor => AppConfig.cornflowerbluecolor;
+    internal static Color darkredcolor => AppConfig.darkredcolor;
+    internal static Color goldcolor => AppConfig.goldcolor;
+    internal static Color greencolor => AppConfig.greencolor;
+    internal static string info_BalanceNA => AppConfig.info_BalanceNA;
+    internal static string info_CurrencySymbolDKK => AppConfig.info_CurrencySymbolDKK;
+    internal static string info_CurrencySymbolDollar => AppConfig.info_CurrencySymbolDollar;
+    internal static string info_CurrencySymbolEuro => AppConfig.info_CurrencySymbolEuro;
+    internal static string info_CurrencySymbolNOK => AppConfig.info_CurrencySymbolNOK;
+    internal static string info_CurrencySymbolSTG => AppConfig.info_CurrencySymbolSTG;
+    internal static string info_MarketingMsg => AppConfig.info_MarketingMsg;
+    internal static string info_ParkInFutureCheckbox => AppConfig.info_ParkInFutureCheckbox;
+    internal static string key_SensorType_ListAccessible => AppConfig.key_SensorType_ListAccessible;
+    internal static string key_SensorType_ListBusBay => AppConfig.key_SensorType_ListBusBay;
+    internal static string key_SensorType_ListEV => AppConfig.key_SensorType_ListEV;
+    internal static string key_SensorType_ListLoadingBay => AppConfig.key_SensorType_ListLoadingBay;
+    internal static Color lightgreencolor => AppConfig.lightgreencolor;
+    internal static Color lightgreycolor => AppConfig.lightgreycolor;
+    internal static Color lightpinkcolor => AppConfig.lightpinkcolor;
+    internal static Color pinkcolor => AppConfig.pinkcolor;
+    internal static Color redcolor => AppConfig.redcolor;
+    internal static string sMarkAsFav => AppConfig.sMarkAsFav;
+    internal static string sNothingInFavList => AppConfig.sNothingInFavList;
+    internal static string sPrimaryVehicleLabel => AppConfig.sPrimaryVehicleLabel;
+    internal static string sRemoveFromFav => AppConfig.sRemoveFromFav;
+    internal static string seeLocalSignage => AppConfig.seeLocalSignage;
+    internal static string status_CardStored => AppConfig.status_CardStored;
+    internal static string status_PaymentCancelled => AppConfig.status_PaymentCancelled;
+    internal static string status_PaymentCancelledMessage => AppConfig.status_PaymentCancelledMessage;
+    internal static string status_RedirectingToPayment => AppConfig.status_RedirectingToPayment;
+    internal static string status_ReservationSuccess => AppConfig.status_ReservationSuccess;
+    internal static string status_SuccessfullyParked => AppConfig.status_SuccessfullyParked;
+    internal static string status_TopupSuccessful => AppConfig.status_TopupSuccessful;
+    internal static string title_AccessibleBayAreas => AppConfig.title_AccessibleBayAreas;
+    internal static string title_AccessibleBays => AppConfig.title_AccessibleBays;
+    internal static string title_AccoutnDetailsPage => AppConfig.title_AccoutnDetailsPage;
+    internal static string title_AddVehicle => AppConfig.title_AddVehicle;
+    internal static string title_AppSettings => AppConfig.title_AppSettings;
+    internal static string title_BusBayAreas => AppConfig.title_BusBayAreas;
+    internal static string title_BusBays => AppConfig.title_BusBays;
+    internal static string title_CitiesPage => AppConfig.title_CitiesPage;
+    internal static string title_EVChargingBayAreas => AppConfig.title_EVChargingBayAreas;
+    internal static string title_EVChargingBays => AppConfig.title_EVChargingBays;
+    internal static string title_LoadingBayAreas => AppConfig.title_LoadingBayAreas;
+    internal static string title_LoadingBays => AppConfig.title_LoadingBays;
+    internal static string title_ParkingPermit => AppConfig.title_ParkingPermit;
+    internal static string title_ParkingPermits => AppConfig.title_ParkingPermits;
+    internal static string title_ParkingSummary => AppConfig.title_ParkingSummary;
+    internal static string title_PaymentDetails => AppConfig.title_PaymentDetails;
+    internal static string title_PaymentPage => AppConfig.title_PaymentPage;
+    internal static string title_Reservations => AppConfig.title_Reservations;
+    internal static string warning_AreYouSure_Payment => AppConfig.warning_AreYouSure_Payment;
+    internal static string warning_AreYouSure_UnsubscribeRequired => AppConfig.warning_AreYouSure_UnsubscribeRequired;
+    internal static string warning_ContactSupport_ErrorHappened => AppConfig.warning_ContactSupport_ErrorHappened;
+    internal static string warning_DateIsInThePast => AppConfig.warning_DateIsInThePast;
+    internal static string warning_EmailAddressConfirmationFailed => AppConfig.warning_EmailAddressConfirmationFailed;
+    internal static string warning_EmailAddressConfirmationRequired => AppConfig.warning_EmailAddressConfirmationRequired;
+    internal static string warning_EmailAddressRequired => AppConfig.warning_EmailAddressRequired;
+    internal static string warning_FirstnameRequired => AppConfig.warning_FirstnameRequired;
+    internal static string warning_GenericIssueNotice => AppConfig.warning_GenericIssueNotice;
+    internal static string warning_LastnameRequired => AppConfig.warning_LastnameRequired;
+    internal static string warning_MobileNumberRequired => AppConfig.warning_MobileNumberRequired;
+    internal static string warning_PasswordRequired => AppConfig.warning_PasswordRequired;
+    internal static string warning_PaymentFailed => AppConfig.warning_PaymentFailed;
+    internal static string warning_TermsAgreementRequired => AppConfig.warning_TermsAgreementRequired;
+    internal static string warning_UnsubscribeOptionSelectionedRequired => AppConfig.warning_UnsubscribeOptionSelectionedRequired;
+    internal static string warning_VRNRequired => AppConfig.warning_VRNRequired;
+    internal static Color whitecolor => AppConfig.whitecolor;
+}

@@ -1,0 +1,8 @@
+namespace CalraRa.Services
+{
+    public enum ConnectionStatus
+    {
+        Offline,
+        Online
+    }
+}
