@@ -56,7 +56,7 @@ public static class MauiProgram
     {
         try
         {
-            Settings.APIAddress = "https://bookings.parking-service.example/PRTAPI/";
+            Settings.APIAddress = Environment.GetEnvironmentVariable("CALRARA_API_ADDRESS") ?? "https://bookings.parking-service.example/PRTAPI/";
 
             Settings.HasJustRegistered = false;
 

@@ -14,8 +14,11 @@ builder.Services.ConfigureHttpJsonOptions(o => o.SerializerOptions.PropertyNamin
 // the "Now listening on:" line then tells which.
 var urls = builder.Configuration["urls"] ?? "http://127.0.0.1:5080";
 foreach (var url in urls.Split(';', StringSplitOptions.RemoveEmptyEntries))
-    if (new Uri(url.Replace("*", "any").Replace("+", "any")).Host != "127.0.0.1")
-        throw new ArgumentException($"The stand-in binds only to 127.0.0.1, not {url}");
+    if (!Uri.TryCreate(url.Replace("*", "any").Replace("+", "any"), UriKind.Absolute, out var u) || u.Host != "127.0.0.1")
+    {
+        Console.Error.WriteLine($"The stand-in binds only to 127.0.0.1, not {url}");
+        return 2;
+    }
 builder.WebHost.UseUrls(urls);
 
 // Seed file: seed.json beside the program, or --seed PATH. Token lifetimes from the seed's "tokens",
@@ -39,6 +42,7 @@ NoticeEndpoints.Map(app);
 SensorEndpoints.Map(app);
 
 app.Run();
+return 0;
 
 namespace ParkingApi
 {
