@@ -1,6 +1,7 @@
 // Stand-in for the phone: the device services MAUI Essentials has no implementation of on plain
 // net10.0 (preferences, connectivity, device and app info, location, launcher, browser). Each is
-// installed through Essentials' own internal static hook, one reflection call each.
+// installed through Essentials' own internal static hook, one reflection call each. Also the
+// platform's named font sizes (FontSize="Medium" in XAML), which each MAUI platform registers.
 using System.Globalization;
 using System.Reflection;
 using System.Text.Json;
@@ -12,7 +13,7 @@ using Microsoft.Maui.Storage;
 
 namespace PhoneHost;
 
-static class Device
+public static class Device
 {
     public static void Install(string preferencesFile, Location location, string appName)
     {
@@ -23,6 +24,25 @@ static class Device
         Hook(typeof(Geolocation), "SetDefault", new Gps(location));
         Hook(typeof(Launcher), "SetDefault", new PrintingLauncher());
         Hook(typeof(Browser), "SetDefault", new PrintingBrowser());
+        DependencyService.RegisterSingleton<Microsoft.Maui.Controls.Internals.IFontNamedSizeService>(new NamedSizes());
+    }
+
+    /// <summary>Android's named font sizes, in device-independent units.</summary>
+    sealed class NamedSizes : Microsoft.Maui.Controls.Internals.IFontNamedSizeService
+    {
+        public double GetNamedSize(NamedSize size, Type targetElementType, bool useOldSizes) => size switch
+        {
+            NamedSize.Micro => 10,
+            NamedSize.Small => 14,
+            NamedSize.Medium => 17,
+            NamedSize.Large => 22,
+            NamedSize.Body => 16,
+            NamedSize.Caption => 12,
+            NamedSize.Header => 96,
+            NamedSize.Title => 24,
+            NamedSize.Subtitle => 16,
+            _ => 14,
+        };
     }
 
     static void Hook(Type type, string method, object implementation) =>

@@ -43,7 +43,7 @@ sealed class Dialogs
         Add(Lines("alert", a.Title, a.Message, buttons), line =>
         {
             if (a.Accept != null && Same(line, a.Accept)) { done.TrySetResult(true); return true; }
-            if (Same(line, a.Cancel) || (line == "" && a.Accept == null) || (line == "" && a.Cancel != null)) { done.TrySetResult(false); return true; }
+            if (Same(line, a.Cancel) || line == "" || line == "back") { done.TrySetResult(false); return true; }
             return false;
         });
         return done.Task;
@@ -59,7 +59,7 @@ sealed class Dialogs
         {
             var hit = buttons.FirstOrDefault(b => Same(line, b))
                 ?? (int.TryParse(line, out var n) && n >= 1 && n <= buttons.Count ? buttons[n - 1] : null);
-            if (hit == null && line == "" && a.Cancel != null) hit = a.Cancel;
+            if (hit == null && (line == "" || line == "back") && a.Cancel != null) hit = a.Cancel;
             if (hit == null) return false;
             done.TrySetResult(hit);
             return true;
@@ -71,10 +71,10 @@ sealed class Dialogs
     {
         var done = new TaskCompletionSource<string>();
         var lines = Lines("prompt", a.Title, a.Message, [a.Accept, a.Cancel]).ToList();
-        lines.Insert(lines.Count - 1, $"  [{a.Placeholder}: {a.InitialValue}] (type the answer; an empty line presses {a.Cancel})");
+        lines.Insert(lines.Count - 1, $"  [{a.Placeholder}: {a.InitialValue}] (type the answer; an empty line or back presses {a.Cancel})");
         Add(lines.ToArray(), line =>
         {
-            if (line == "") done.TrySetResult(null);
+            if (line == "" || line == "back") done.TrySetResult(null);
             else done.TrySetResult(a.MaxLength > 0 && line.Length > a.MaxLength ? line[..a.MaxLength] : line);
             return true;
         });
@@ -113,12 +113,13 @@ sealed class Dialogs
         foreach (var l in top.Lines) Console.WriteLine(l);
     }
 
-    /// <summary>Offers an input line to the dialog on top.</summary>
+    /// <summary>Offers an input line to the dialog on top. An empty line or "back" is the phone's
+    /// back button: it cancels the dialog.</summary>
     public void Answer(string line)
     {
         Open top;
         lock (_lock) top = _open.Peek();
-        if (!top.Answer(line))
+        if (!top.Answer(line.Trim()))
         {
             Console.WriteLine("error: no button '" + line + "'; " + top.Lines[^2].Trim());
             Console.WriteLine("answer?");

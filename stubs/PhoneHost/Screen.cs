@@ -36,9 +36,11 @@ sealed class Screen
     {
         var s = new Screen { _webAddress = webAddress };
         s._fieldNames = FieldNames(page);
-        foreach (var t in page.ToolbarItems.Concat(Shell.Current?.CurrentPage == page ? Shell.Current.ToolbarItems : []))
-            if (t.IsEnabled || true)
-                s.Add(new Node { Kind = "toolbar", Text = t.Text + (t.IsEnabled ? "" : " (disabled)"), Names = { t.Text }, Target = t }, 0);
+        foreach (var t in page.ToolbarItems)
+        {
+            var name = !string.IsNullOrWhiteSpace(t.Text) ? t.Text : s.Id(t) ?? "(icon " + SourceName(t.IconImageSource) + ")";
+            s.Add(new Node { Kind = "toolbar", Text = name + (t.IsEnabled ? "" : " (disabled)"), Names = { t.Text, s.Id(t), name }, Target = t }, 0);
+        }
         s.Walk(page, 0, false);
         return s;
     }
@@ -63,7 +65,7 @@ sealed class Screen
             case Label l:
                 var text = LabelText(l);
                 if (Tappable(l))
-                    Add(new Node { Kind = "tap", Text = text, Names = { text, Name(l) }, Target = l }, item);
+                    Add(new Node { Kind = "tap", Text = text, Names = { text, Id(l) }, Target = l }, item);
                 else if (!labelsShown && !string.IsNullOrWhiteSpace(text))
                     Add(new Node { Kind = "label", Text = text, Target = l }, item);
                 foreach (var span in l.FormattedText?.Spans ?? [])
@@ -71,37 +73,37 @@ sealed class Screen
                         Add(new Node { Kind = "tap", Text = span.Text, Names = { span.Text }, Target = (span, l) }, item);
                 return;
             case Button b:
-                Add(new Node { Kind = "button", Text = b.Text + Disabled(b), Names = { b.Text, Name(b) }, Target = b }, item);
+                Add(new Node { Kind = "button", Text = b.Text?.Trim() + Disabled(b), Names = { b.Text, Id(b) }, Target = b }, item);
                 return;
             case ImageButton ib:
-                var ibName = Name(ib) ?? SourceName(ib.Source);
-                Add(new Node { Kind = "button", Text = "(image " + ibName + ")" + Disabled(ib), Names = { ibName, Name(ib), SourceName(ib.Source) }, Target = ib }, item);
+                var ibName = Id(ib) ?? SourceName(ib.Source);
+                Add(new Node { Kind = "button", Text = "(image " + ibName + ")" + Disabled(ib), Names = { ibName, Id(ib), SourceName(ib.Source) }, Target = ib }, item);
                 return;
             case SearchBar or Entry or Editor:
                 var input = (InputView)e;
                 var field = input.Placeholder ?? Name(input);
                 var shown = input is Entry { IsPassword: true } && !string.IsNullOrEmpty(input.Text) ? new string('*', input.Text.Length) : input.Text;
-                Add(new Node { Kind = "entry", Text = $"[{field}: {shown}]" + Disabled(input), Names = { input.Placeholder, Name(input) }, Target = input }, item);
+                Add(new Node { Kind = "entry", Text = $"[{field}: {shown}]" + Disabled(input), Names = { input.Placeholder, Id(input), Beside(input) }, Target = input }, item);
                 return;
             case Picker p:
                 var pname = p.Title ?? Name(p);
-                Add(new Node { Kind = "picker", Text = $"{pname} [{p.SelectedItem?.ToString() ?? (p.SelectedIndex >= 0 && p.SelectedIndex < p.Items.Count ? p.Items[p.SelectedIndex] : "")}] : " + string.Join(" | ", p.Items), Names = { p.Title, Name(p) }, Target = p }, item);
+                Add(new Node { Kind = "picker", Text = $"{pname} [{(p.SelectedIndex >= 0 && p.SelectedIndex < p.Items.Count ? p.Items[p.SelectedIndex] : "")}] : " + string.Join(" | ", p.Items), Names = { p.Title, Id(p), Beside(p) }, Target = p }, item);
                 return;
             case DatePicker dp:
-                Add(new Node { Kind = "date", Text = $"{Name(dp)} [{dp.Date:yyyy-MM-dd}]", Names = { Name(dp) }, Target = dp }, item);
+                Add(new Node { Kind = "date", Text = $"{Name(dp)} [{dp.Date:yyyy-MM-dd}]", Names = { Id(dp), Beside(dp) }, Target = dp }, item);
                 return;
             case TimePicker tp:
-                Add(new Node { Kind = "time", Text = $"{Name(tp)} [{tp.Time:hh\\:mm}]", Names = { Name(tp) }, Target = tp }, item);
+                Add(new Node { Kind = "time", Text = $"{Name(tp)} [{tp.Time:hh\\:mm}]", Names = { Id(tp), Beside(tp) }, Target = tp }, item);
                 return;
             case Switch sw:
-                Add(new Node { Kind = "switch", Text = $"{Name(sw)} [{(sw.IsToggled ? "on" : "off")}]" + Disabled(sw), Names = { Name(sw) }, Target = sw }, item);
+                Add(new Node { Kind = "switch", Text = $"{Name(sw)} [{(sw.IsToggled ? "on" : "off")}]" + Disabled(sw), Names = { Id(sw), Beside(sw) }, Target = sw }, item);
                 return;
             case CheckBox cb:
-                Add(new Node { Kind = "check", Text = $"{Name(cb)} [{(cb.IsChecked ? "x" : " ")}]" + Disabled(cb), Names = { Name(cb) }, Target = cb }, item);
+                Add(new Node { Kind = "check", Text = $"{Name(cb)} [{(cb.IsChecked ? "x" : " ")}]" + Disabled(cb), Names = { Id(cb), Beside(cb) }, Target = cb }, item);
                 return;
             case RadioButton rb:
                 var rtext = rb.Content as string ?? Name(rb);
-                Add(new Node { Kind = "radio", Text = $"{rtext} ({(rb.IsChecked ? "o" : " ")})", Names = { rtext, Name(rb) }, Target = rb }, item);
+                Add(new Node { Kind = "radio", Text = $"{rtext} ({(rb.IsChecked ? "o" : " ")})", Names = { rtext, Id(rb), Beside(rb) }, Target = rb }, item);
                 return;
             case ActivityIndicator { IsRunning: true }:
                 Add(new Node { Kind = "busy", Text = "(working)" }, item);
@@ -134,8 +136,8 @@ sealed class Screen
         {
             var texts = Texts(v);
             var name = texts.Count > 0 ? string.Join(" / ", texts)
-                : "(" + (Name(v) ?? (v is Image img ? "image " + SourceName(img.Source) : v.GetType().Name)) + ")";
-            var n = new Node { Kind = Children(v).Any() ? "frame" : "tap", Text = name, Names = { name, Name(v) }, Target = v };
+                : "(" + (Id(v) ?? (v is Image img ? "image " + SourceName(img.Source) : v.GetType().Name)) + ")";
+            var n = new Node { Kind = Children(v).Any() ? "frame" : "tap", Text = name, Names = { name, Id(v) }, Target = v };
             n.Names.AddRange(texts);
             if (v is Image im) n.Names.Add(SourceName(im.Source));
             Add(n, item);
@@ -171,7 +173,9 @@ sealed class Screen
             {
                 var group = til.GetGroup(g);
                 var header = group.HeaderContent;
+                var start = _nodes.Count;
                 var headerTexts = header == null ? [] : CellTexts(header, -1, null);
+                _nodes.RemoveRange(start, _nodes.Count - start);
                 if (headerTexts.Count > 0) _lines.Add("  -- " + string.Join(" | ", headerTexts));
                 for (int i = 0; i < group.Count; i++)
                     ListItem(group[i], lv, [g, i]);
@@ -284,18 +288,23 @@ sealed class Screen
 
     // ---- names ----
 
-    /// <summary>A field's name (x:Name), the AutomationId, or the text of the label beside it.</summary>
-    string Name(Element e)
+    /// <summary>A field's name (x:Name) or the AutomationId.</summary>
+    string Id(Element e) =>
+        _fieldNames.TryGetValue(e, out var f) ? f : string.IsNullOrEmpty(e.AutomationId) ? null : e.AutomationId;
+
+    /// <summary>For controls without text of their own: the text of the label (or button) beside them, else their Id.</summary>
+    string Name(Element e) => Beside(e) ?? Id(e);
+
+    static string Beside(Element e)
     {
-        if (_fieldNames.TryGetValue(e, out var f)) return f;
-        if (!string.IsNullOrEmpty(e.AutomationId)) return e.AutomationId;
         if (e.Parent is Layout layout)
         {
             var i = layout.Children.IndexOf((IView)e);
             for (int d = 1; d < layout.Children.Count; d++)
                 foreach (var j in new[] { i - d, i + d })
-                    if (j >= 0 && j < layout.Children.Count && layout.Children[j] is Label { IsVisible: true } l && !string.IsNullOrWhiteSpace(LabelText(l)))
-                        return LabelText(l);
+                    if (j >= 0 && j < layout.Children.Count && layout.Children[j] is View { IsVisible: true } v
+                        && (v is Label l ? LabelText(l) : (v as Button)?.Text?.Trim()) is { Length: > 0 } text)
+                        return text;
         }
         return null;
     }
@@ -354,7 +363,7 @@ sealed class Screen
 
     /// <summary>Splits "NAME REST" where NAME may hold spaces: the longest leading words that name a
     /// node of the kinds wins. "\"NAME\" REST" quotes it.</summary>
-    public (Node Node, string Rest) FindLeading(string text, params string[] kinds)
+    public (Node Node, string Text) FindLeading(string text, params string[] kinds)
     {
         text = text.Trim();
         if (text.StartsWith('"') && text.IndexOf('"', 1) is var q and > 0)

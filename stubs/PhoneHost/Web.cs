@@ -18,8 +18,15 @@ sealed class Web
     public string Address(WebView wv)
     {
         var s = _states.GetOrCreateValue(wv);
-        var address = s.Address ?? SourceUrl(wv) ?? (wv.Source is HtmlWebViewSource h ? $"(page of {h.Html?.Length ?? 0} characters)" : "(blank)");
+        var address = s.Address ?? SourceUrl(wv) ?? (wv.Source is HtmlWebViewSource h ? "(html) " + PlainText(h.Html) : "(blank)");
         return address + (string.IsNullOrEmpty(s.Note) ? "" : " - " + s.Note);
+    }
+
+    static string PlainText(string html)
+    {
+        var text = System.Net.WebUtility.HtmlDecode(Regex.Replace(Regex.Replace(html ?? "", "<(script|style)[^>]*>.*?</\\1>", " ", RegexOptions.Singleline | RegexOptions.IgnoreCase), "<[^>]+>", " "));
+        text = Regex.Replace(text, "\\s+", " ").Trim();
+        return text.Length > 300 ? text[..300] + "..." : text;
     }
 
     /// <summary>Starts loading each web view whose source changed; returns whether any did.</summary>
@@ -50,6 +57,7 @@ sealed class Web
     async Task Load(WebView wv, string url)
     {
         var s = _states.GetOrCreateValue(wv);
+        var shown = s.Address;
         s.Note = null;
         for (int hop = 0; hop < 20; hop++)
         {
@@ -71,7 +79,13 @@ sealed class Web
             if (code is >= 300 and < 400 && r.Headers.Location != null)
             {
                 var next = new Uri(new Uri(url), r.Headers.Location).ToString();
-                if (!Navigating(wv, next)) { s.Note = "the app stopped the navigation to " + next; return; }
+                if (!Navigating(wv, next))
+                {
+                    // The page on screen stays what it was.
+                    s.Address = shown;
+                    s.Note = "the app stopped the navigation to " + next;
+                    return;
+                }
                 url = next;
                 continue;
             }

@@ -1,0 +1,108 @@
+using System.Diagnostics;
+using System.Text.RegularExpressions;
+using Xunit;
+
+namespace CalraRa.Tests;
+
+/// <summary>
+/// The parking API stand-in, started once for the tests on a free loopback port. Its seed's
+/// important notices are left out, so that every run starts at the login page (the notice tests
+/// start a server of their own with them).
+/// </summary>
+public sealed class ApiServer : IDisposable
+{
+    readonly Process _process;
+
+    public string Address { get; }
+
+    public ApiServer() : this(withNotices: false) { }
+
+    internal ApiServer(bool withNotices)
+    {
+        var seed = Path.Combine(Path.GetDirectoryName(Phone.Built("ParkingApi")), "seed.json");
+        if (!withNotices)
+        {
+            var json = System.Text.Json.Nodes.JsonNode.Parse(File.ReadAllText(seed));
+            json["importantNotices"] = new System.Text.Json.Nodes.JsonArray();
+            seed = Path.Combine(Path.GetTempPath(), "calrara-seed-" + Guid.NewGuid().ToString("N") + ".json");
+            File.WriteAllText(seed, json.ToJsonString());
+        }
+        _process = Process.Start(new ProcessStartInfo("dotnet", [Phone.Built("ParkingApi"), "--urls", "http://127.0.0.1:0", "--seed", seed])
+        {
+            RedirectStandardOutput = true,
+            UseShellExecute = false,
+        });
+        string line;
+        while ((line = _process.StandardOutput.ReadLine()) != null)
+        {
+            var m = Regex.Match(line, @"Now listening on: (http://127\.0\.0\.1:\d+)");
+            if (m.Success) { Address = m.Groups[1].Value + "/"; break; }
+        }
+        if (Address == null)
+            throw new InvalidOperationException("the parking API stand-in did not start");
+        _process.StandardOutput.BaseStream.CopyToAsync(Stream.Null);
+    }
+
+    public void Dispose()
+    {
+        _process.Kill(true);
+        _process.Dispose();
+    }
+}
+
+[CollectionDefinition("phone")]
+public class PhoneCollection : ICollectionFixture<ApiServer> { }
+
+/// <summary>
+/// The phone stand-in (stubs/PhoneHost) run as the program: it starts the app against the API
+/// stand-in, takes the commands a person would type and returns what the phone showed.
+/// </summary>
+public static class Phone
+{
+    static readonly string Root = FindRoot();
+
+    static string FindRoot()
+    {
+        var dir = new DirectoryInfo(AppContext.BaseDirectory);
+        while (!File.Exists(Path.Combine(dir.FullName, "CalraRa.sln")))
+            dir = dir.Parent;
+        return dir.FullName;
+    }
+
+    internal static string Built(string project) =>
+        Path.Combine(Root, "stubs", project, "bin", "Debug", "net10.0", project + ".dll");
+
+    /// <summary>A new phone: its own preferences file, as on a freshly installed app.</summary>
+    public static string NewPhone() => Path.Combine(Path.GetTempPath(), "calrara-test-" + Guid.NewGuid().ToString("N") + ".json");
+
+    public static string Run(ApiServer api, params string[] commands) => RunOn(api, NewPhone(), commands);
+
+    /// <summary>Runs the app on the phone whose preferences are in the given file.</summary>
+    public static string RunOn(ApiServer api, string phone, params string[] commands)
+    {
+        var start = new ProcessStartInfo("dotnet", [Built("PhoneHost"), "--preferences", phone, "--settle", "300"])
+        {
+            RedirectStandardInput = true,
+            RedirectStandardOutput = true,
+            RedirectStandardError = true,
+            UseShellExecute = false,
+        };
+        start.Environment["CALRARA_API_ADDRESS"] = api.Address;
+        using var process = Process.Start(start);
+        var error = process.StandardError.ReadToEndAsync();
+        var output = process.StandardOutput.ReadToEndAsync();
+        foreach (var command in commands)
+            process.StandardInput.WriteLine(command);
+        process.StandardInput.WriteLine("quit");
+        process.StandardInput.Close();
+        if (!process.WaitForExit(TimeSpan.FromMinutes(3)))
+        {
+            process.Kill(true);
+            throw new TimeoutException("the phone did not finish: " + output.Result);
+        }
+        return output.Result;
+    }
+
+    /// <summary>Commands that log the seeded account in from the login page.</summary>
+    public static readonly string[] LogIn = ["type Email driver@example.com", "type Password Parking1!", "tap Log In"];
+}
