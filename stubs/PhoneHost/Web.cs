@@ -67,6 +67,13 @@ sealed class Web
                 Navigated(wv, url, WebNavigationResult.Success);
                 return;
             }
+            if (!new Uri(url).IsLoopback)
+            {
+                // This phone reaches only this machine: other addresses are shown, not fetched.
+                s.Note = "not fetched (outside this machine)";
+                Navigated(wv, url, WebNavigationResult.Failure);
+                return;
+            }
             HttpResponseMessage r;
             try { r = await _http.GetAsync(url); }
             catch (Exception e)

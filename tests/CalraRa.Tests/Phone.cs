@@ -27,7 +27,7 @@ public sealed class ApiServer : IDisposable
             seed = Path.Combine(Path.GetTempPath(), "calrara-seed-" + Guid.NewGuid().ToString("N") + ".json");
             File.WriteAllText(seed, json.ToJsonString());
         }
-        _process = Process.Start(new ProcessStartInfo("dotnet", [Phone.Built("ParkingApi"), "--urls", "http://127.0.0.1:0", "--seed", seed])
+        _process = Process.Start(new ProcessStartInfo("dotnet", [Phone.Built("ParkingApi"), "--urls", "http://127.0.0.1:0", "--seed", seed, "--testBilling", "true"])
         {
             RedirectStandardOutput = true,
             UseShellExecute = false,
@@ -41,6 +41,13 @@ public sealed class ApiServer : IDisposable
         if (Address == null)
             throw new InvalidOperationException("the parking API stand-in did not start");
         _process.StandardOutput.BaseStream.CopyToAsync(Stream.Null);
+    }
+
+    /// <summary>The tests' own call to the billing stand-in: card payments are paid (true) or not.</summary>
+    public void SetBillingPaid(bool paid)
+    {
+        using var http = new HttpClient();
+        http.PostAsync(Address + "Billing/Test/Paid/" + paid, null).Result.EnsureSuccessStatusCode();
     }
 
     public void Dispose()
