@@ -265,7 +265,7 @@ public class HubParkVehicleTwoViewModel : ViewModelBase
             msgTSCs = msg;
         }
 
-        var isConfirmed = await ConfirmDialog(msgTSCs, title, "Confirm", "Cancel");
+        var isConfirmed = await ConfirmDialog(title, msgTSCs, "Confirm", "Cancel");
 
         return isConfirmed;
     }
