@@ -6,11 +6,8 @@ using CommunityToolkit.Mvvm.Messaging;
 
 using Microsoft.Maui.Devices.Sensors;
 
-using CalraRa.Events;
-using CalraRa.GlobalVariables;
 using CalraRa.Helpers;
 using CalraRa.Models.SpacefinderModels;
-using CalraRa.Platforms.Android.AndroidAuto.Toasts;
 using CalraRa.ViewModels;
 
 namespace CalraRa.Platforms.Android.AndroidAuto.Listeners
