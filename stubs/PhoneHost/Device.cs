@@ -152,8 +152,9 @@ public static class Device
 
     sealed class Gps(Location location) : IGeolocation
     {
-        Location Now() => location == null ? null : new Location(location) { Timestamp = DateTimeOffset.UtcNow };
-        public Task<Location> GetLastKnownLocationAsync() => Task.FromResult(Now());
+        Location Now(double minutesOld = 0) => location == null ? null : new Location(location) { Timestamp = DateTimeOffset.UtcNow.AddMinutes(-minutesOld) };
+        // The phone's last fix is a minute old, as on a phone: the app then asks for a current one.
+        public Task<Location> GetLastKnownLocationAsync() => Task.FromResult(Now(1));
         public Task<Location> GetLocationAsync(GeolocationRequest request, CancellationToken cancelToken) => Task.FromResult(Now());
         public bool IsListeningForeground { get; private set; }
         public bool IsEnabled => location != null;

@@ -17,7 +17,7 @@ using Microsoft.Maui.Handlers;
 
 namespace PhoneHost;
 
-static class Program
+static partial class Program
 {
     const string Help = """
         commands:
@@ -31,7 +31,8 @@ static class Program
           back                 the phone's back button
           menu                 open the flyout menu (listed with the page until an item is chosen or back)
           go ITEM              choose a flyout item or tab
-          car | car tap ROW    Android Auto (not joined yet)
+          car                  connect the car (Android Auto) or print its screen
+          car tap ROW|ACTION   tap a row (its title or number) or an action on the car screen
           quit
         an empty line prints the page again; a dialog takes the next line as its answer
         (a button's text, an action sheet's number, or an empty line or back to cancel)
@@ -378,9 +379,8 @@ static class Program
                     await Go(rest);
                     break;
                 case "car":
-                    // Hook point for the Android Auto stand-in (stubs/Android): `car` prints the car screen,
-                    // `car tap ROW` taps one of its rows. Not joined yet.
-                    throw new Miss("no car connected (the Android Auto stand-in is not joined to the phone yet)");
+                    Car(rest);
+                    break;
                 case "help":
                     Console.WriteLine(Help);
                     break;
