@@ -1,7 +1,7 @@
 // Stand-in for the car: the Android Auto host (the car's head unit). `car` binds the app's car app
 // service as a car host would (host validation, a session, its first screen) and prints the top
 // screen's template; `car tap ROW|ACTION` taps a row or an action of it. What the app asks of the
-// car (start navigation, show a toast, finish the car app, a new top screen) is printed.
+// car (start navigation, show a toast, finish the car app, a new screen pushed) is printed.
 using System.Diagnostics;
 using System.Reflection;
 using AndroidX.Car.App.Model;
@@ -32,8 +32,6 @@ static partial class Program
             context.ToastShown += (_, toast) => Console.WriteLine($"car toast: {toast.Text}");
             context.Finished += (_, _) => { Console.WriteLine("car: the car app finished"); _car = null; };
             context.ScreenManager.Pushed += (_, s) => PrintCar(s);
-            context.ScreenManager.Popped += (_, _) => PrintCar(context.ScreenManager.Top);
-            context.ScreenManager.Invalidated += (_, s) => PrintCar(s);
             _car = session;
             session.Start();
             return;
