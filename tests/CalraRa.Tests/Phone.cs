@@ -2,6 +2,9 @@ using System.Diagnostics;
 using System.Text.RegularExpressions;
 using Xunit;
 
+// The in-process tests share the app's static state (Preferences, Settings): one test at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace CalraRa.Tests;
 
 /// <summary>
