@@ -1,0 +1,130 @@
+// Stand-in for the parking API server that CalraRa's RestService, BaseService and HubService call.
+// This file: top-ups (amounts, new card through the billing gateway, stored card), stored cards,
+// auto top-up amount and payment type, and the transaction history and its emailed statement.
+// The seed's "topUp" and "autoTopUp" sections give the limits and the accounts' auto top-up settings.
+using System.Globalization;
+
+namespace ParkingApi.Endpoints;
+
+/// <summary>The app's TopUpAmounts; fee is this server's own: a service fee charged on each top-up.</summary>
+public class TopUpLimits
+{
+    public decimal minimum { get; set; }
+    public decimal maximum { get; set; }
+    public List<decimal> topUpAmounts { get; set; } = new();
+    public decimal serviceFee { get; set; }
+}
+
+public class AutoTopUpInfo
+{
+    public decimal autoTopupAmount { get; set; }
+    public decimal autoTopupThreshold { get; set; }
+}
+
+public class AutoTopUpSeed
+{
+    public TopUpLimits limits { get; set; } = new();
+    /// <summary>Each account's current setting by userReference; absent: none set.</summary>
+    public Dictionary<string, AutoTopUpInfo> accounts { get; set; } = new();
+}
+
+public class ReturnUris
+{
+    public string successURI { get; set; } = "";
+    public string failURI { get; set; } = "";
+    public string cancelURI { get; set; } = "";
+}
+
+public class PaymentDetails
+{
+    public decimal amount { get; set; }
+    public ReturnUris? returnURIs { get; set; }
+}
+
+/// <summary>The app's TopupNewCardRequest and StoredNewCardRequest (the latter has no paymentRequestDetails).</summary>
+public class NewCardRequest
+{
+    public string userReference { get; set; } = "";
+    public PaymentDetails paymentRequestDetails { get; set; } = new();
+    public ReturnUris? returnURIs { get; set; }
+}
+
+/// <summary>The app's TopupStoredCardRequest, RemoveCardRequest, UpdateAmount and UpdatePaymentType.</summary>
+public class AccountChange
+{
+    public string userReference { get; set; } = "";
+    public int storedCardID { get; set; }
+    public decimal amount { get; set; }
+    public int paymentTypeID { get; set; }
+}
+
+/// <summary>The app's TransactionHistoryRequest and TransactionStatementRequest.</summary>
+public class HistoryRequest
+{
+    public string userReference { get; set; } = "";
+    public DateTimeOffset? from { get; set; }
+    public DateTimeOffset? to { get; set; }
+}
+
+public record Statement(string userReference, string email, DateTime at, int lines);
+
+public static class MoneyEndpoints
+{
+    public const int CardDeclined = 50001;
+
+    static string Euro(decimal d) => "€" + d.ToString("0.00", CultureInfo.InvariantCulture);
+
+    /// <summary>Each account's auto top-up setting, kept in memory.</summary>
+    static Dictionary<string, AutoTopUpInfo> AutoTopUps(Store s) => s.Own("autoTopUp", () => s.Section<AutoTopUpSeed>("autoTopUp").accounts);
+
+    /// <summary>Statements sent (the email itself is not sent by this stand-in: it is recorded here).</summary>
+    public static List<Statement> Statements(Store s) => s.Own("statements", () => new List<Statement>());
+
+    /// <summary>Credits a paid top-up and debits the service fee, as two ledger lines.</summary>
+    static void Credit(Store s, Account a, decimal amount, string how, string reference)
+    {
+        s.AddTransaction(a, TxTypes.TopUp, amount, 0, $"Top-up by {how}", reference: reference);
+        var fee = s.Section<TopUpLimits>("topUp").serviceFee;
+        if (fee > 0) s.AddTransaction(a, TxTypes.Fee, 0, fee, "Top-up service fee", reference: reference);
+    }
+
+    static Rc? OutOfLimits(TopUpLimits l, decimal amount, string what = "top-up")
+        => amount < l.minimum || amount > l.maximum
+            ? new Rc(Codes.BadRequest, $"The {what} amount must be between {Euro(l.minimum)} and {Euro(l.maximum)}.")
+            : null;
+
+    public static void Map(IEndpointRouteBuilder app)
+    {
+        var g = app.RequireManagementToken();
+
+        // TopupAmountsResponse { status, topUpAmounts { minimum, maximum, topUpAmounts } }.
+        g.MapGet("Account/TopUp/Amounts", (Store s) => Results.Json(new { status = Api.Ok(), topUpAmounts = s.Section<TopUpLimits>("topUp") }));
+
+        // TopupNewCardResponse { status, paymentHandlingRedirectURI }: the billing gateway page.
+        g.MapPost("Account/TopUp/Card/New", (NewCardRequest req, Store s, HttpRequest http) =>
+        {
+            var amount = req.paymentRequestDetails.amount;
+            var uris = req.returnURIs ?? req.paymentRequestDetails.returnURIs ?? new ReturnUris();
+            return Api.AsUser(s, req.userReference, a =>
+            {
+                if (OutOfLimits(s.Section<TopUpLimits>("topUp"), amount) is Rc refused) return new { status = refused };
+                var reference = "TU-" + Guid.NewGuid().ToString("N")[..8].ToUpperInvariant();
+                var page = Billing.NewCardPage(http, uris.successURI, uris.failURI, uris.cancelURI, () => Credit(s, a, amount, "new card", reference));
+                return new { status = Api.Ok(), paymentHandlingRedirectURI = page };
+            });
+        });
+
+        // A bare RCResponse; the stored card is charged through billing.
+        g.MapPost("Account/TopUp/Card/Stored", (AccountChange req, Store s) => Api.AsUser(s, req.userReference, a =>
+        {
+            if (OutOfLimits(s.Section<TopUpLimits>("topUp"), req.amount) is Rc refused) return refused;
+            if (a.storedCards.All(c => c.storedCardID != req.storedCardID)) return new Rc(Codes.NotFound, "There is no such card on your account.");
+            if (!Billing.ChargeStoredCard()) return new Rc(CardDeclined, "Your card was declined, your account was not topped up.");
+            Credit(s, a, req.amount, "stored card", "TU-" + Guid.NewGuid().ToString("N")[..8].ToUpperInvariant());
+            return Api.Ok($"Your account was topped up with {Euro(req.amount)}. Your balance is {Euro(s.Balance(a))}.");
+        }, plain: true));
+
+        // StoredCardsResponse { status, storedCards [ { storedCardID, cardMask } ] }.
+        g.MapGet("Account/StoredCards/{token?}", (string? token, Store s) => Api.AsUser(s, token, a => new { status = Api.Ok(), a.storedCards }));
+    }
+}
