@@ -126,5 +126,24 @@ public static class MoneyEndpoints
 
         // StoredCardsResponse { status, storedCards [ { storedCardID, cardMask } ] }.
         g.MapGet("Account/StoredCards/{token?}", (string? token, Store s) => Api.AsUser(s, token, a => new { status = Api.Ok(), a.storedCards }));
+
+        // TopupNewCardResponse: the billing gateway page, where a paid card becomes the account's
+        // one stored card (replacing any other).
+        g.MapPost("Account/StoredCards/StoreNewCard", (NewCardRequest req, Store s, HttpRequest http) => Api.AsUser(s, req.userReference, a =>
+        {
+            var uris = req.returnURIs ?? new ReturnUris();
+            var page = Billing.NewCardPage(http, uris.successURI, uris.failURI, uris.cancelURI, () =>
+            {
+                var id = s.Accounts.SelectMany(x => x.storedCards).Select(c => c.storedCardID).DefaultIfEmpty(0).Max() + 1;
+                a.storedCards = [new StoredCard { storedCardID = id, cardMask = $"************{id * 1111 % 10000:0000}" }];
+            });
+            return new { status = Api.Ok(), paymentHandlingRedirectURI = page };
+        }));
+
+        // A bare RCResponse.
+        g.MapPut("Account/StoredCards/RemoveCard", (AccountChange req, Store s) => Api.AsUser(s, req.userReference, a =>
+            a.storedCards.RemoveAll(c => c.storedCardID == req.storedCardID) > 0
+                ? Api.Ok("Your card was removed.")
+                : new Rc(Codes.NotFound, "There is no such card on your account."), plain: true));
     }
 }
