@@ -23,7 +23,7 @@ namespace CalraRa.ViewModels
         /// amount.
         /// </summary>
         private decimal SelectedAmount = -1;
-        private int amountsSelectedIndex = -1, ptSelectedIndex;
+        private int amountsSelectedIndex = -1, ptSelectedIndex = -1;
         private PaymentType SelectedPaymentType = new ();
         private IRestService _api;
 

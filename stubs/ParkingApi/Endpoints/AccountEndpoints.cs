@@ -37,6 +37,9 @@ public static class AccountEndpoints
             balance = new { balance = s.Balance(a), debit = a.transactions.Sum(t => t.debit), credit = a.transactions.Sum(t => t.credit) },
         }));
 
+        // LoginResponse { status, details (UserDetails) }.
+        g.MapGet("Account/Details/{token?}", (string? token, Store s) => Api.AsUser(s, token, a => new { status = Api.Ok(), details = Details(s, a) }));
+
         // PaymentTypes { status, types [ { paymentTypeID, paymentType } ] }.
         g.MapGet("User/PaymentTypes", (Store s) => Results.Json(new { status = Api.Ok(), types = s.PaymentTypes }));
     }

@@ -145,5 +145,30 @@ public static class MoneyEndpoints
             a.storedCards.RemoveAll(c => c.storedCardID == req.storedCardID) > 0
                 ? Api.Ok("Your card was removed.")
                 : new Rc(Codes.NotFound, "There is no such card on your account."), plain: true));
+
+        // TopUpAmountSettings { status, topUpAmounts }: the amounts an auto top-up may be set to.
+        g.MapGet("Account/AutoTopUp/Amounts", (Store s) => Results.Json(new { status = Api.Ok(), topUpAmounts = s.Section<AutoTopUpSeed>("autoTopUp").limits }));
+
+        // AutoTopupAmountThresholdResponse { status, info } ("Threhold": sic, the app's path).
+        g.MapGet("Account/AutoTopUp/CurrentAmountAndThrehold/{token?}", (string? token, Store s) => Api.AsUser(s, token, a =>
+            new { status = Api.Ok(), info = AutoTopUps(s).GetValueOrDefault(a.userReference) ?? new AutoTopUpInfo() }));
+
+        // Body UpdateAmount; a bare RCResponse. The threshold stays as it was.
+        g.MapPut("Account/Update/AutoTopUp/Amount", (AccountChange req, Store s) => Api.AsUser(s, req.userReference, a =>
+        {
+            if (OutOfLimits(s.Section<AutoTopUpSeed>("autoTopUp").limits, req.amount, "auto top-up") is Rc refused) return refused;
+            var info = AutoTopUps(s).TryGetValue(a.userReference, out var i) ? i : AutoTopUps(s)[a.userReference] = new AutoTopUpInfo();
+            info.autoTopupAmount = req.amount;
+            return Api.Ok($"Your auto top-up amount is now {Euro(req.amount)}.");
+        }, plain: true));
+
+        // Body UpdatePaymentType; a bare RCResponse.
+        g.MapPut("Account/Update/PaymentType", (AccountChange req, Store s) => Api.AsUser(s, req.userReference, a =>
+        {
+            var type = s.PaymentTypes.FirstOrDefault(p => p.paymentTypeID == req.paymentTypeID);
+            if (type == null) return new Rc(Codes.BadRequest, "Please choose a payment type.");
+            a.paymentTypeID = type.paymentTypeID;
+            return Api.Ok($"Your payment type is now {type.paymentType}.");
+        }, plain: true));
     }
 }
