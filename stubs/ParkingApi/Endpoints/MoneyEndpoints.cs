@@ -170,5 +170,29 @@ public static class MoneyEndpoints
             a.paymentTypeID = type.paymentTypeID;
             return Api.Ok($"Your payment type is now {type.paymentType}.");
         }, plain: true));
+
+        // TransactionsResponse { status, transactions }: the ledger lines from..to, newest first,
+        // transactionDateTime in this machine's local time as dd/MM/yyyy HH:mm:ss (the app reads it as en-IE).
+        g.MapPost("History/Transactions/BetweenDates", (HistoryRequest req, Store s) => Api.AsUser(s, req.userReference, a =>
+        {
+            var from = req.from?.UtcDateTime ?? DateTime.MinValue;
+            var to = req.to?.UtcDateTime ?? DateTime.MaxValue;
+            return new
+            {
+                status = Api.Ok(),
+                transactions = a.transactions.Where(t => t.at >= from && t.at <= to).OrderByDescending(t => t.at).Select(t => new
+                {
+                    transactionDateTime = t.at.ToLocalTime().ToString("dd/MM/yyyy HH:mm:ss", CultureInfo.InvariantCulture),
+                    t.transactionID, t.zoneID, t.credit, t.debit, t.balance, t.transactionType, t.ukey, t.transactionText, t.area, t.reference,
+                }),
+            };
+        }));
+
+        // A bare RCResponse; the statement (the whole ledger) is recorded as sent to the account's email.
+        g.MapPost("History/Transactions/Parking/EmailStatement", (HistoryRequest req, Store s) => Api.AsUser(s, req.userReference, a =>
+        {
+            Statements(s).Add(new Statement(a.userReference, a.contactDetails.email, DateTime.UtcNow, a.transactions.Count));
+            return Api.Ok($"Your statement has been sent to {a.contactDetails.email}.");
+        }, plain: true));
     }
 }
