@@ -305,10 +305,9 @@ public static class ParkingEndpoints
 }
 
 /// <summary>
-/// What parking needs of other issues' endpoints until they are merged: the primary registration
-/// (Account/VRNList) and additional vehicles (Park/Friend/List, Park/Friend/Add) of issue 7, and the
-/// stored cards (Account/StoredCards) of issue 5. Drop this class and its Map call when those land,
-/// and let FriendVrn read issue 7's vehicles.
+/// What parking needs of issue 7's endpoints until it is merged: the primary registration
+/// (Account/VRNList) and additional vehicles (Park/Friend/List, Park/Friend/Add). Drop this class and
+/// its Map call when issue 7 lands, and let FriendVrn read issue 7's vehicles.
 /// </summary>
 public static class ParkingStopGap
 {
@@ -332,8 +331,6 @@ public static class ParkingStopGap
             status = Api.Ok(),
             vrns = string.IsNullOrEmpty(a.vrn) ? new List<string>() : new List<string> { a.vrn },
         }));
-
-        g.MapGet("Account/StoredCards/{token?}", (string? token, Store s) => Api.AsUser(s, token, a => new { status = Api.Ok(), a.storedCards }));
 
         g.MapGet("Park/Friend/List/{token?}", (string? token, Store s) => Api.AsUser(s, token, a => new
         {
