@@ -80,13 +80,6 @@ public class ParkingSession
     public string reference = "";
 }
 
-public class ReturnUris
-{
-    public string successURI { get; set; } = "";
-    public string failURI { get; set; } = "";
-    public string cancelURI { get; set; } = "";
-}
-
 /// <summary>Every parking request body the app sends (fields a body lacks stay at their defaults).</summary>
 public class ParkRequest
 {
