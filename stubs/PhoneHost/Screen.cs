@@ -90,10 +90,10 @@ sealed class Screen
                 Add(new Node { Kind = "picker", Text = $"{pname} [{(p.SelectedIndex >= 0 && p.SelectedIndex < p.Items.Count ? p.Items[p.SelectedIndex] : "")}] : " + string.Join(" | ", p.Items), Names = { p.Title, Id(p), Beside(p) }, Target = p }, item);
                 return;
             case DatePicker dp:
-                Add(new Node { Kind = "date", Text = $"{Name(dp)} [{dp.Date:yyyy-MM-dd}]", Names = { Id(dp), Beside(dp) }, Target = dp }, item);
+                Add(new Node { Kind = "date", Text = $"{Above(dp) ?? Name(dp)} [{dp.Date:yyyy-MM-dd}]", Names = { Id(dp), Above(dp) ?? Beside(dp) }, Target = dp }, item);
                 return;
             case TimePicker tp:
-                Add(new Node { Kind = "time", Text = $"{Name(tp)} [{tp.Time:hh\\:mm}]", Names = { Id(tp), Beside(tp) }, Target = tp }, item);
+                Add(new Node { Kind = "time", Text = $"{Above(tp) ?? Name(tp)} [{tp.Time:hh\\:mm}]", Names = { Id(tp), Above(tp) ?? Beside(tp) }, Target = tp }, item);
                 return;
             case Switch sw:
                 Add(new Node { Kind = "switch", Text = $"{Name(sw)} [{(sw.IsToggled ? "on" : "off")}]" + Disabled(sw), Names = { Id(sw), Beside(sw) }, Target = sw }, item);
@@ -294,6 +294,11 @@ sealed class Screen
 
     /// <summary>For controls without text of their own: the text of the label (or button) beside them, else their Id.</summary>
     string Name(Element e) => Beside(e) ?? Id(e);
+
+    /// <summary>A date or time picker in a grid is named by the label above it in its column.</summary>
+    static string Above(View v) => v.Parent is Grid g
+        ? g.Children.OfType<Label>().FirstOrDefault(l => l.IsVisible && Grid.GetColumn(l) == Grid.GetColumn(v) && Grid.GetRow(l) == Grid.GetRow(v) - 1) is { } l ? LabelText(l) : null
+        : null;
 
     static string Beside(Element e)
     {
