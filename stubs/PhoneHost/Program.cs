@@ -21,7 +21,8 @@ static class Program
 {
     const string Help = """
         commands:
-          tap TEXT             press a button, tappable label or frame, or toolbar item; or focus a field
+          tap TEXT [#N]        press a button, tappable label or frame, or toolbar item; or focus a field
+                               (#N: the Nth of several so named)
           type FIELD TEXT      type into an entry (FIELD: its placeholder, name or label; "quote" names with spaces)
           pick PICKER ITEM     choose an item of a picker
           check NAME           flip a switch or checkbox, choose a radio button

@@ -355,6 +355,9 @@ sealed class Screen
     public Node Find(string name, int item, params string[] kinds)
     {
         var pool = _nodes.Where(n => kinds.Contains(n.Kind) && (item == 0 || n.Item == item)).ToList();
+        // "NAME #N": the Nth of the nodes with that name, in the order shown (two buttons both named Update).
+        if (System.Text.RegularExpressions.Regex.Match(name, @"^(.*\S)\s+#(\d+)$") is { Success: true } nth)
+            return pool.Where(n => n.Names.Any(x => string.Equals(x.Trim(), nth.Groups[1].Value, StringComparison.OrdinalIgnoreCase))).ElementAtOrDefault(int.Parse(nth.Groups[2].Value) - 1);
         var exact = pool.FirstOrDefault(n => n.Names.Any(x => string.Equals(x.Trim(), name.Trim(), StringComparison.OrdinalIgnoreCase)));
         if (exact != null) return exact;
         var some = pool.Where(n => n.Names.Any(x => x.Contains(name.Trim(), StringComparison.OrdinalIgnoreCase))).ToList();
