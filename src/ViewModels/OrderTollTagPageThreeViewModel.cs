@@ -148,8 +148,7 @@ namespace CalraRa.ViewModels
 
         /// <summary>
         /// Options are listed in this order: wallet, stored card, then new card. The new card
-        /// option is always added. The wallet option is created without a type, so its type is the
-        /// enum's default.
+        /// option is always added.
         /// </summary>
         public void PopulatePaymentOptions()
         {
@@ -163,6 +162,7 @@ namespace CalraRa.ViewModels
                 tempoption = new CustomPaymentOption();
                 tempoption.title = "Wallet";
                 tempoption.subtitle = "Pay using funds from wallet";
+                tempoption.type = CustomPaymentOptionType.StoredCredit;
                 tempoption.image = "wallet";
 
                 tempOptions.Add(tempoption);
@@ -417,7 +417,7 @@ namespace CalraRa.ViewModels
             // With no arguments, string.Format still treats braces in msg as format items, so a
             // brace would throw.
             var message = string.Format(msg);
-            return await ConfirmDialog(message, title, "Yes", "No");
+            return await ConfirmDialog(title, message, "Yes", "No");
         }
 
         bool CheckIsAllowedStoredCredit()
