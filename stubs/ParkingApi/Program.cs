@@ -41,6 +41,7 @@ AccountEndpoints.Map(app);
 NoticeEndpoints.Map(app);
 SensorEndpoints.Map(app);
 MoneyEndpoints.Map(app);
+TollingEndpoints.Map(app);
 Billing.Map(app, store, builder.Configuration.GetValue("testBilling", false));
 
 app.Run();
