@@ -144,6 +144,7 @@ public static class Settings
     public static string AccessTagMonthlyFeeNotice => JsonOr(AppConfig.accessTagMonthlyFeeNoticeURI_JSONOverwriteParamName, "");
     public static string CarParkAccessANPRInfo => JsonOr(AppConfig.carParkAccessANPRInfo_JSONOverwriteParamName, AppConfig.carParkAccessANPRInfo);
     public static string CarParkAccessTAGInfo => JsonOr(AppConfig.carParkAccessTAGInfo_JSONOverwriteParamName, AppConfig.carParkAccessTAGInfo);
+    public static string QRCodeBaseURL => JsonOr(AppConfig.qrCodeBaseURL_JSONOverwriteParamName, AppConfig.qrCodeBaseURL);
 
     /// <summary>
     /// AppConfig hides sensors; the server's on_sensors switch shows them.

@@ -226,9 +226,10 @@ namespace CalraRa.ViewModels
                             r.hasANPRAccess = assignedLocations?.Count() > 0 ? true : false;
                             if (r.hasANPRAccess)
                             {
-                                // Every vehicle with access shows the same account QR code. A null
-                                // code becomes an empty string.
-                                r.qrCode = velsaVelQrCodeResponse.qrcode ?? string.Empty;
+                                // Every vehicle with access shows the same account QR code, as the
+                                // address of its image: the code URL-encoded after the QR base address.
+                                // No code gives an empty string.
+                                r.qrCode = string.IsNullOrEmpty(velsaVelQrCodeResponse.qrcode) ? string.Empty : Settings.QRCodeBaseURL + Uri.EscapeDataString(velsaVelQrCodeResponse.qrcode);
                                 r.assignedLocations = assignedLocations.ToList();
                             }
 

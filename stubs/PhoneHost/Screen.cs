@@ -10,7 +10,7 @@ namespace PhoneHost;
 /// <summary>One thing on screen: what it shows, the names a command may call it by, and itself.</summary>
 sealed class Node
 {
-    public string Kind;      // label tap frame button toolbar entry switch check radio picker date time item pin web busy
+    public string Kind;      // label tap frame button toolbar entry switch check radio picker date time item pin web busy image
     public string Text;      // as printed
     public List<string> Names = new();
     public object Target;    // the element (or pin)
@@ -104,6 +104,9 @@ sealed class Screen
             case RadioButton rb:
                 var rtext = rb.Content as string ?? Name(rb);
                 Add(new Node { Kind = "radio", Text = $"{rtext} ({(rb.IsChecked ? "o" : " ")})", Names = { rtext, Id(rb), Beside(rb) }, Target = rb }, item);
+                return;
+            case Image { Source: UriImageSource u } im when !Tappable(im): // an image fetched from an address: the address
+                Add(new Node { Kind = "image", Text = u.Uri?.ToString(), Target = im }, item);
                 return;
             case ActivityIndicator { IsRunning: true }:
                 Add(new Node { Kind = "busy", Text = "(working)" }, item);
