@@ -178,7 +178,8 @@ public static class VehicleEndpoints
         g.MapPut("Account/Update/VRN", (VehicleChange req, Store s) => Api.AsUser(s, req.userReference, a =>
         {
             if (Key(req.vrn) == Key(a.vrn)) return Api.Ok("Your vehicle registration is unchanged.");
-            var refused = CheckVrn(s, a, req.vrn, null) ?? InUse(s, a, null, "change its registration");
+            if (Key(req.vrn) == "") return new Rc(Codes.BadRequest, "A vehicle registration is required.");
+            var refused = InUse(s, a, null, "change its registration");
             if (refused != null) return refused;
             a.vrn = req.vrn.Trim().ToUpperInvariant();
             return Api.Ok($"Your vehicle registration is now {a.vrn}.");
@@ -248,11 +249,14 @@ public static class VehicleEndpoints
     static IEnumerable<FriendParking> Running(Store s, Account a, FriendVehicle f)
         => State(s).Parked.Where(p => p.userReference == a.userReference && p.friendID == f.friendID && p.expiry > DateTime.UtcNow);
 
-    /// <summary>A registration given for a vehicle (not the one being changed): present and not on the account yet.</summary>
+    /// <summary>
+    /// A registration given for an additional vehicle: present and not another additional vehicle's.
+    /// The primary registration is allowed: the app adds it as one to queue its parking in future.
+    /// </summary>
     static Rc? CheckVrn(Store s, Account a, string? vrn, FriendVehicle? changing)
     {
         if (Key(vrn) == "") return new Rc(Codes.BadRequest, "A vehicle registration is required.");
-        if (Key(vrn) == Key(a.vrn) || Friends(s, a).Any(f => f != changing && Key(f.vrn) == Key(vrn)))
+        if (Friends(s, a).Any(f => f != changing && Key(f.vrn) == Key(vrn)))
             return new Rc(Codes.BadRequest, $"{vrn!.Trim().ToUpperInvariant()} is already one of your vehicles.");
         return null;
     }
