@@ -40,6 +40,7 @@ SubscriberEndpoints.Map(app);
 AccountEndpoints.Map(app);
 NoticeEndpoints.Map(app);
 SensorEndpoints.Map(app);
+PermitEndpoints.Map(app);
 Billing.Map(app, store, builder.Configuration.GetValue("testBilling", false));
 
 app.Run();
