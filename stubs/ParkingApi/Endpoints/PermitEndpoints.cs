@@ -2,7 +2,7 @@
 // This file: parking permits (RestService.Parking_Permit_*) from the seed's "permits": permit types,
 // registrations approved for zones, purchase options priced from each type's rate per duration
 // unit, payment (stored credit from the ledger; cards are billing) and the permits bought, kept in
-// memory. Also the account's stored cards (RestService.Payment_GetStoredCards).
+// memory.
 using System.Globalization;
 
 namespace ParkingApi.Endpoints;
@@ -182,10 +182,6 @@ public static class PermitEndpoints
             var u = req.returnURIs;
             return new { status = Api.Ok(), paymentHandlingRedirectURI = Billing.NewCardPage(http, u.successURI, u.failURI, u.cancelURI, () => Bought(s).Add(permit)) };
         }));
-
-        // StoredCardsResponse { status, storedCards [StoredCard] }.
-        g.MapGet("Account/StoredCards/{token}", (string token, Store s) =>
-            Api.AsUser(s, token, a => new { status = Api.Ok(), storedCards = a.storedCards }));
     }
 
     /// <summary>The permit a request asks for, or the reason it cannot be bought.</summary>
