@@ -85,7 +85,7 @@ public record BoughtPermit(string userReference, string vrn, int permitTypeID, s
 
 public static class PermitEndpoints
 {
-    const int LowBalance = 50001;
+    public const int LowBalance = 50002;
 
     public static PermitSeed Seed(Store s) => s.Own("permitSeed", () => s.Section<PermitSeed>("permits"));
     public static List<BoughtPermit> Bought(Store s) => s.Own("permitsBought", () => new List<BoughtPermit>());
@@ -169,7 +169,7 @@ public static class PermitEndpoints
             var (permit, refusal) = Check(s, a, req.permit);
             if (refusal != null) return refusal;
             if (a.storedCards.All(c => c.storedCardID != req.storedCardID)) return new Rc(Codes.NotFound, "That card is not stored on your account.");
-            if (!Billing.ChargeStoredCard()) return new Rc(Codes.BadRequest, "Your card payment was declined; the permit was not bought.");
+            if (!Billing.ChargeStoredCard()) return new Rc(MoneyEndpoints.CardDeclined, "Your card payment was declined; the permit was not bought.");
             Bought(s).Add(permit);
             return Api.Ok($"Your {permit.permitType} for {permit.vrn} in {permit.zoneName} is active until {permit.expiry.ToLocalTime():dd/MM/yyyy HH:mm}.");
         }, plain: true));
