@@ -12,6 +12,12 @@ public partial class ResSelectPage : ContentPage
     {
         InitializeComponent();
         BindingContext = vm = new MasterReservationsSteps(Navigation, area);
+        // The terms pane shows the area's own terms.
+        vm.PropertyChanged += (s, e) =>
+        {
+            if (e.PropertyName == nameof(vm.ShowTerms) && vm.ShowTerms)
+                TermsBrowser.Source = new HtmlWebViewSource { Html = vm.AreaDetailsContent.termsAndConditions };
+        };
     }
 
     protected override void OnAppearing()
@@ -32,6 +38,13 @@ public partial class ResSelectPage : ContentPage
     void btnNewCard_Clicked(object sender, EventArgs e) => Pay(sender, vm.NewCardCommand);
     void btnStoredCard_Clicked(object sender, EventArgs e) => Pay(sender, vm.StoredCardCommand);
     void btnStoredCredit_Clicked(object sender, EventArgs e) => Pay(sender, vm.StoredCreditCommand);
+
+    /// <summary>Back steps through the panes; from step one it leaves the page.</summary>
+    protected override bool OnBackButtonPressed()
+    {
+        vm.HandleBackButtonClick();
+        return true;
+    }
 
     static void Pay(object sender, ICommand command)
     {

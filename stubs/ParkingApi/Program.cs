@@ -42,6 +42,7 @@ NoticeEndpoints.Map(app);
 SensorEndpoints.Map(app);
 MoneyEndpoints.Map(app);
 PermitEndpoints.Map(app);
+ReservationEndpoints.Map(app);
 Billing.Map(app, store, builder.Configuration.GetValue("testBilling", false));
 
 app.Run();

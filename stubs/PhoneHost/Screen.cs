@@ -355,7 +355,8 @@ sealed class Screen
     public Node Find(string name, int item, params string[] kinds)
     {
         var pool = _nodes.Where(n => kinds.Contains(n.Kind) && (item == 0 || n.Item == item)).ToList();
-        var exact = pool.FirstOrDefault(n => n.Names.Any(x => string.Equals(x.Trim(), name.Trim(), StringComparison.OrdinalIgnoreCase)));
+        // Kinds in the order given: "tap Apply" means the button, not the field beside it named after it.
+        var exact = kinds.Select(k => pool.FirstOrDefault(n => n.Kind == k && n.Names.Any(x => string.Equals(x.Trim(), name.Trim(), StringComparison.OrdinalIgnoreCase)))).FirstOrDefault(n => n != null);
         if (exact != null) return exact;
         var some = pool.Where(n => n.Names.Any(x => x.Contains(name.Trim(), StringComparison.OrdinalIgnoreCase))).ToList();
         return some.Count == 1 ? some[0] : null;
