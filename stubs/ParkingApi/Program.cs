@@ -43,6 +43,8 @@ SensorEndpoints.Map(app);
 MoneyEndpoints.Map(app);
 TollingEndpoints.Map(app);
 VehicleEndpoints.Map(app);
+PermitEndpoints.Map(app);
+ReservationEndpoints.Map(app);
 Billing.Map(app, store, builder.Configuration.GetValue("testBilling", false));
 
 app.Run();

@@ -361,7 +361,8 @@ sealed class Screen
         // "NAME #N": the Nth of the nodes with that name, in the order shown (two buttons both named Update).
         if (System.Text.RegularExpressions.Regex.Match(name, @"^(.*\S)\s+#(\d+)$") is { Success: true } nth)
             return pool.Where(n => n.Names.Any(x => string.Equals(x.Trim(), nth.Groups[1].Value, StringComparison.OrdinalIgnoreCase))).ElementAtOrDefault(int.Parse(nth.Groups[2].Value) - 1);
-        var exact = pool.FirstOrDefault(n => n.Names.Any(x => string.Equals(x.Trim(), name.Trim(), StringComparison.OrdinalIgnoreCase)));
+        // Kinds in the order given: "tap Apply" means the button, not the field beside it named after it.
+        var exact = kinds.Select(k => pool.FirstOrDefault(n => n.Kind == k && n.Names.Any(x => string.Equals(x.Trim(), name.Trim(), StringComparison.OrdinalIgnoreCase)))).FirstOrDefault(n => n != null);
         if (exact != null) return exact;
         var some = pool.Where(n => n.Names.Any(x => x.Contains(name.Trim(), StringComparison.OrdinalIgnoreCase))).ToList();
         return some.Count == 1 ? some[0] : null;
