@@ -153,7 +153,9 @@ public static class Device
     sealed class Gps(Location location) : IGeolocation
     {
         Location Now() => location == null ? null : new Location(location) { Timestamp = DateTimeOffset.UtcNow };
-        public Task<Location> GetLastKnownLocationAsync() => Task.FromResult(Now());
+        // The last fix was taken before the app started (as on a phone), so the app asks for a current one.
+        readonly DateTimeOffset _lastFix = DateTimeOffset.UtcNow.AddMinutes(-5);
+        public Task<Location> GetLastKnownLocationAsync() => Task.FromResult(location == null ? null : new Location(location) { Timestamp = _lastFix });
         public Task<Location> GetLocationAsync(GeolocationRequest request, CancellationToken cancelToken) => Task.FromResult(Now());
         public bool IsListeningForeground { get; private set; }
         public bool IsEnabled => location != null;

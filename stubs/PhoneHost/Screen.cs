@@ -10,7 +10,7 @@ namespace PhoneHost;
 /// <summary>One thing on screen: what it shows, the names a command may call it by, and itself.</summary>
 sealed class Node
 {
-    public string Kind;      // label tap frame button toolbar entry switch check radio picker date time item pin web busy
+    public string Kind;      // label tap frame button toolbar entry switch check radio picker date time item map pin web busy
     public string Text;      // as printed
     public List<string> Names = new();
     public object Target;    // the element (or pin)
@@ -124,11 +124,15 @@ sealed class Screen
         }
         if (e.GetType().FullName == "Maui.GoogleMaps.Map")
         {
+            // The region the map was last moved to, and each pin with its marker colour.
+            if (Prop(e, "VisibleRegion") is { } region)
+                Add(new Node { Kind = "map", Text = $"centre ({Prop(Prop(region, "Center"), "Latitude")}, {Prop(Prop(region, "Center"), "Longitude")}), radius {Prop(Prop(region, "Radius"), "Kilometers"):0.##} km" }, item);
             foreach (var pin in (IEnumerable)e.GetType().GetProperty("Pins")!.GetValue(e)!)
             {
                 string label = Prop(pin, "Label") as string, address = Prop(pin, "Address") as string;
                 var pos = Prop(pin, "Position");
-                Add(new Node { Kind = "pin", Text = $"{label}{(string.IsNullOrEmpty(address) ? "" : " - " + address)} ({Prop(pos, "Latitude")}, {Prop(pos, "Longitude")})", Names = { label }, Target = (e, pin) }, item);
+                var colour = Prop(Prop(pin, "Icon"), "Color") is Microsoft.Maui.Graphics.Color c ? " " + c.ToHex() : "";
+                Add(new Node { Kind = "pin", Text = $"{label}{(string.IsNullOrEmpty(address) ? "" : " - " + address)} ({Prop(pos, "Latitude")}, {Prop(pos, "Longitude")}){colour}", Names = { label }, Target = (e, pin) }, item);
             }
             return;
         }
