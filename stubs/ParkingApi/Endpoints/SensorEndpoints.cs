@@ -1,6 +1,7 @@
 // Stand-in for the parking API server that CalraRa's RestService, BaseService and HubService call.
 // This file: bay sensors (accessible, EV, loading and bus bays) and their areas from the seed's
-// "sensors" and "sensorAreas", the loading/bus bay view permissions and the record of those views.
+// "sensors" and "sensorAreas", the loading/bus bay view permissions and the record of those views,
+// and the zone a bay lies in ("bayZones") for parking there.
 namespace ParkingApi.Endpoints;
 
 public class GpsPosition
@@ -92,6 +93,13 @@ public static class SensorEndpoints
                 return Results.Json(new { status = Api.Ok(), areaList = areas });
             }
         });
+
+        // ParkingZoneResponse { status, details }: the zone a bay lies in, for the map's "Park Here"
+        // (the seed's "bayZones", in the app's ZoneExtendedDetails shape).
+        g.MapGet("Parking/Zone/ExtendedProperties/{zoneID:int}", (int zoneID, Store s) =>
+            s.SeedCopy("bayZones")?.AsArray().FirstOrDefault(z => (int?)z?["zone"]?["zoneID"] == zoneID) is { } details
+                ? Results.Json(new { status = Api.Ok(), details })
+                : Api.Fail(Codes.NotFound, "There is no such parking zone."));
 
         foreach (var kind in new[] { "LoadingBay", "BusBay" })
         {
