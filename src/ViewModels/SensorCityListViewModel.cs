@@ -491,7 +491,7 @@ namespace CalraRa.ViewModels
                     }
                     if (_key == K.key_SensorType_ListEV)
                     {
-                        await Shell.Current.GoToAsync("listevchargingbays");
+                        await Shell.Current.GoToAsync("listevchargingsensors");
                     }
                     if (_key == K.key_SensorType_ListBusBay)
                     {
