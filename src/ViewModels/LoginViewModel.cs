@@ -115,6 +115,11 @@ namespace CalraRa.ViewModels
                         var registerMarketingPrefResp = await _api.Customer_UpdateMarketingPreferences(marketingPrefsModel);
                     }
 
+                    // The bay view permissions need the user token, so the start-up checks (made
+                    // before anyone was logged in) are made again before the shell reads them.
+                    await _api.CheckSensorLoadingBayPermission();
+                    await _api.CheckSensorBusBayPermission();
+
                     // Replacing MainPage drops the login page and its navigation stack, so this
                     // must stay the last step after settings are saved.
                     Application.Current.MainPage = new AppShell();

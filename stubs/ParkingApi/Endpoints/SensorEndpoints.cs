@@ -116,6 +116,11 @@ public static class SensorEndpoints
                 Views(s).Add(new BayView(a.userReference, kind, req.sensorReference, req.latitude, req.longitude, DateTime.UtcNow));
                 return Api.Ok("The view was recorded.");
             }, plain: true));
+
+            // Not called by the app: the views recorded for the account, e.g. for a test to read
+            // back (user token only, like the account's own records).
+            app.MapGet($"Sensor/{kind}/Views/{{token?}}", (string? token, Store s) => Api.AsUser(s, token, a =>
+                new { status = Api.Ok(), views = Views(s).Where(v => v.userReference == a.userReference && v.kind == kind).ToList() }));
         }
     }
 
