@@ -1,6 +1,7 @@
 // Stand-in for the parking API server that CalraRa's RestService, BaseService and HubService call.
 // This file: bay sensors (accessible, EV, loading and bus bays) and their areas from the seed's
-// "sensors" and "sensorAreas", the loading/bus bay view permissions and the record of those views.
+// "sensors" and "sensorAreas", the loading/bus bay view permissions and the record of those views,
+// and the zone a bay lies in ("bayZones") for parking there.
 namespace ParkingApi.Endpoints;
 
 public class GpsPosition
@@ -93,6 +94,13 @@ public static class SensorEndpoints
             }
         });
 
+        // ParkingZoneResponse { status, details }: the zone a bay lies in, for the map's "Park Here"
+        // (the seed's "bayZones", in the app's ZoneExtendedDetails shape).
+        g.MapGet("Parking/Zone/ExtendedProperties/{zoneID:int}", (int zoneID, Store s) =>
+            s.SeedCopy("bayZones")?.AsArray().FirstOrDefault(z => (int?)z?["zone"]?["zoneID"] == zoneID) is { } details
+                ? Results.Json(new { status = Api.Ok(), details })
+                : Api.Fail(Codes.NotFound, "There is no such parking zone."));
+
         foreach (var kind in new[] { "LoadingBay", "BusBay" })
         {
             var what = kind == "LoadingBay" ? "loading bays" : "bus bays";
@@ -108,6 +116,11 @@ public static class SensorEndpoints
                 Views(s).Add(new BayView(a.userReference, kind, req.sensorReference, req.latitude, req.longitude, DateTime.UtcNow));
                 return Api.Ok("The view was recorded.");
             }, plain: true));
+
+            // Not called by the app: the views recorded for the account, e.g. for a test to read
+            // back (user token only, like the account's own records).
+            app.MapGet($"Sensor/{kind}/Views/{{token?}}", (string? token, Store s) => Api.AsUser(s, token, a =>
+                new { status = Api.Ok(), views = Views(s).Where(v => v.userReference == a.userReference && v.kind == kind).ToList() }));
         }
     }
 
