@@ -41,6 +41,10 @@ AccountEndpoints.Map(app);
 NoticeEndpoints.Map(app);
 SensorEndpoints.Map(app);
 MoneyEndpoints.Map(app);
+TollingEndpoints.Map(app);
+VehicleEndpoints.Map(app);
+PermitEndpoints.Map(app);
+ReservationEndpoints.Map(app);
 ParkingEndpoints.Map(app);
 Billing.Map(app, store, builder.Configuration.GetValue("testBilling", false));
 

@@ -152,9 +152,10 @@ public static class Device
 
     sealed class Gps(Location location) : IGeolocation
     {
-        Location Now(double minutesOld = 0) => location == null ? null : new Location(location) { Timestamp = DateTimeOffset.UtcNow.AddMinutes(-minutesOld) };
-        // The phone's last fix is a minute old, as on a phone: the app then asks for a current one.
-        public Task<Location> GetLastKnownLocationAsync() => Task.FromResult(Now(1));
+        Location Now() => location == null ? null : new Location(location) { Timestamp = DateTimeOffset.UtcNow };
+        // The last fix was taken before the app started (as on a phone), so the app asks for a current one.
+        readonly DateTimeOffset _lastFix = DateTimeOffset.UtcNow.AddMinutes(-5);
+        public Task<Location> GetLastKnownLocationAsync() => Task.FromResult(location == null ? null : new Location(location) { Timestamp = _lastFix });
         public Task<Location> GetLocationAsync(GeolocationRequest request, CancellationToken cancelToken) => Task.FromResult(Now());
         public bool IsListeningForeground { get; private set; }
         public bool IsEnabled => location != null;

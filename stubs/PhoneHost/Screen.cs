@@ -10,7 +10,7 @@ namespace PhoneHost;
 /// <summary>One thing on screen: what it shows, the names a command may call it by, and itself.</summary>
 sealed class Node
 {
-    public string Kind;      // label tap frame button toolbar entry switch check radio picker date time item pin web busy
+    public string Kind;      // label tap frame button toolbar entry switch check radio picker date time item map pin web busy image
     public string Text;      // as printed
     public List<string> Names = new();
     public object Target;    // the element (or pin)
@@ -105,6 +105,9 @@ sealed class Screen
                 var rtext = rb.Content as string ?? Name(rb);
                 Add(new Node { Kind = "radio", Text = $"{rtext} ({(rb.IsChecked ? "o" : " ")})", Names = { rtext, Id(rb), Beside(rb) }, Target = rb }, item);
                 return;
+            case Image { Source: UriImageSource u } im when !Tappable(im): // an image fetched from an address: the address
+                Add(new Node { Kind = "image", Text = u.Uri?.ToString(), Target = im }, item);
+                return;
             case ActivityIndicator { IsRunning: true }:
                 Add(new Node { Kind = "busy", Text = "(working)" }, item);
                 return;
@@ -124,11 +127,15 @@ sealed class Screen
         }
         if (e.GetType().FullName == "Maui.GoogleMaps.Map")
         {
+            // The region the map was last moved to, and each pin with its marker colour.
+            if (Prop(e, "VisibleRegion") is { } region)
+                Add(new Node { Kind = "map", Text = $"centre ({Prop(Prop(region, "Center"), "Latitude")}, {Prop(Prop(region, "Center"), "Longitude")}), radius {Prop(Prop(region, "Radius"), "Kilometers"):0.##} km" }, item);
             foreach (var pin in (IEnumerable)e.GetType().GetProperty("Pins")!.GetValue(e)!)
             {
                 string label = Prop(pin, "Label") as string, address = Prop(pin, "Address") as string;
                 var pos = Prop(pin, "Position");
-                Add(new Node { Kind = "pin", Text = $"{label}{(string.IsNullOrEmpty(address) ? "" : " - " + address)} ({Prop(pos, "Latitude")}, {Prop(pos, "Longitude")})", Names = { label }, Target = (e, pin) }, item);
+                var colour = Prop(Prop(pin, "Icon"), "Color") is Microsoft.Maui.Graphics.Color c ? " " + c.ToHex() : "";
+                Add(new Node { Kind = "pin", Text = $"{label}{(string.IsNullOrEmpty(address) ? "" : " - " + address)} ({Prop(pos, "Latitude")}, {Prop(pos, "Longitude")}){colour}", Names = { label }, Target = (e, pin) }, item);
             }
             return;
         }
@@ -360,7 +367,11 @@ sealed class Screen
     public Node Find(string name, int item, params string[] kinds)
     {
         var pool = _nodes.Where(n => kinds.Contains(n.Kind) && (item == 0 || n.Item == item)).ToList();
-        var exact = pool.FirstOrDefault(n => n.Names.Any(x => string.Equals(x.Trim(), name.Trim(), StringComparison.OrdinalIgnoreCase)));
+        // "NAME #N": the Nth of the nodes with that name, in the order shown (two buttons both named Update).
+        if (System.Text.RegularExpressions.Regex.Match(name, @"^(.*\S)\s+#(\d+)$") is { Success: true } nth)
+            return pool.Where(n => n.Names.Any(x => string.Equals(x.Trim(), nth.Groups[1].Value, StringComparison.OrdinalIgnoreCase))).ElementAtOrDefault(int.Parse(nth.Groups[2].Value) - 1);
+        // Kinds in the order given: "tap Apply" means the button, not the field beside it named after it.
+        var exact = kinds.Select(k => pool.FirstOrDefault(n => n.Kind == k && n.Names.Any(x => string.Equals(x.Trim(), name.Trim(), StringComparison.OrdinalIgnoreCase)))).FirstOrDefault(n => n != null);
         if (exact != null) return exact;
         var some = pool.Where(n => n.Names.Any(x => x.Contains(name.Trim(), StringComparison.OrdinalIgnoreCase))).ToList();
         return some.Count == 1 ? some[0] : null;

@@ -13,8 +13,7 @@ using Xunit;
 namespace CalraRa.Tests;
 
 /// <summary>The parking jobs: city and zone lists, the zone map, parking now, in the future and at the hub, parking status.</summary>
-[Collection("phone")]
-public class ParkingTests(ApiServer api)
+public class ParkingTests(ApiServer api) : IClassFixture<ApiServer>
 {
     static ParkingTests() => PhoneHost.Device.Install(Phone.NewPhone(), null, "CalraRa");
 
@@ -88,18 +87,17 @@ public class ParkingTests(ApiServer api)
     }
 
     [Fact]
-    public void ParkInFuture_IsQueuedAtThatDaysRate_AndAnAddedVehicleParksNow()
+    public void ParkInFuture_IsQueuedAtThatDaysRate_AndAnAdditionalVehicleParksNow()
     {
-        var day = DateTime.Today.AddYears(1).ToString("yyyy-MM-dd");
-        var screen = Phone.Run(api, [.. Phone.LogIn, "tap Park Now", "item 2", "item 1", "check Park at a future date", "type Date " + day, "pick Choose duration 3 Hours",
-            "tap Next", "tap Pay - Account Credit", "Confirm", "Confirm", "tap Home",
-            "tap Park Now", "item 3", "item 2", "tap Change VRN", "tap Add Vehicle", "type Vehicle Registration 241D5555", "type Vehicle Label Van", "tap Add",
-            "item 2", "tap Next", "tap Pay - Account Credit", "Confirm"]);
+        var day = DateTime.Today.AddYears(1);
+        var screen = Phone.Run(api, [.. Phone.LogIn, "tap Park Now", "item 2", "item 1", "check Park at a future date", $"type Date {day:yyyy-MM-dd}", "type Time 10:30",
+            "pick Choose duration 3 Hours", "tap Next", "tap Pay - Account Credit", "Confirm", "Confirm", "tap Home",
+            "tap Park Now", "item 3", "item 2", "tap Change VRN", "item 2", "tap Next", "tap Pay - Account Credit", "Confirm"]);
 
         Assert.Contains("label: €6.60", After(screen, "pick Choose duration 3 Hours")); // €2.20 an hour from February 2027
-        Assert.Contains($"191MN1234 is booked to park in Dundalk Zone A (Red) from {DateTime.Today.AddYears(1):dd/MM}", screen);
-        Assert.Contains("label: 241D5555 - Van", After(screen, "item 2"));
-        Assert.Contains("241D5555 is parked in Monaghan Zone B Car Park (Blue) until", After(screen, "tap Pay - Account Credit"));
+        Assert.Contains($"191MN1234 is booked to park in Dundalk Zone A (Red) from {day:dd/MM} 10:30 until 13:30.", screen);
+        Assert.Contains("label: 12D34567 - Work van", After(screen, "item 2"));
+        Assert.Contains("12D34567 is parked in Monaghan Zone B Car Park (Blue) until", After(screen, "tap Pay - Account Credit"));
     }
 
     [Fact]

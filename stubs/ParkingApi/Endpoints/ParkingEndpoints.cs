@@ -2,8 +2,9 @@
 // This file: on-street parking. Cities (seed "cities") and their zones with extended properties and
 // rates ("parkingZones"), the price of a duration now and at a future start, parking with stored
 // credit, a stored card or a new card for the account's own vehicle (Park/User) or an additional one
-// (Park/Friend), the once-off future queue, zone information and the parked list. Every parking
-// session, on-street or hub (HubEndpoints.cs), is kept here: a vehicle is parked once at a time.
+// (Park/Friend), the once-off future queue, zone information and the parked list. Parking sessions,
+// on-street or hub (HubEndpoints.cs), are kept here, an additional vehicle's running ones with the
+// vehicles (VehicleEndpoints): a vehicle is parked once at a time.
 using System.Text.Json.Nodes;
 
 namespace ParkingApi.Endpoints;
@@ -103,7 +104,6 @@ public static class ParkingEndpoints
 
     public static List<ParkingZone> Zones(Store s) => s.Own("parkingZones", () => s.Section<List<ParkingZone>>("parkingZones"));
     public static List<ParkingSession> Sessions(Store s) => s.Own("parkingSessions", () => new List<ParkingSession>());
-    static string Key(string vrn) => new string(vrn.Where(char.IsLetterOrDigit).ToArray()).ToUpperInvariant();
 
     public static void Map(IEndpointRouteBuilder app)
     {
@@ -169,12 +169,10 @@ public static class ParkingEndpoints
         // is the vehicle's registration.
         g.MapGet("Parking/Parked/{token?}", (string? token, Store s) => Api.AsUser(s, token, a =>
         {
-            var now = DateTime.UtcNow;
-            var parked = Sessions(s).Where(p => p.account == a.userReference && p.start <= now && p.end > now).OrderBy(p => p.end).Select(Details).ToList();
+            var parked = Running(s, a.userReference).OrderBy(p => p.end).Select(Details).ToList();
             return new { status = Api.Ok(parked.Count > 0 ? "OK" : "You have no vehicles parked at the moment."), parked };
         }));
 
-        ParkingStopGap.Map(g);
         HubEndpoints.Map(app);
     }
 
@@ -212,9 +210,9 @@ public static class ParkingEndpoints
     {
         var zone = Zones(s).FirstOrDefault(z => z.zone.zoneID == d.zoneID);
         if (zone == null) return new Rc(Codes.NotFound, "There is no such parking zone.");
-        vrn ??= friendID <= 0 ? a.vrn : ParkingStopGap.FriendVrn(s, a, friendID);
+        vrn ??= friendID <= 0 ? a.vrn : VehicleEndpoints.State(s).Friends.FirstOrDefault(f => f.userReference == a.userReference && f.friendID == friendID)?.vrn;
         if (vrn == null) return new Rc(Codes.NotFound, "That vehicle is not on your account.");
-        if (Key(vrn) == "") return new Rc(Codes.BadRequest, "A vehicle registration is required.");
+        if (VehicleEndpoints.Key(vrn) == "") return new Rc(Codes.BadRequest, "A vehicle registration is required.");
         if (start != null && start < DateTime.UtcNow.AddMinutes(-5)) return new Rc(Codes.BadRequest, "That start time has passed; choose a later one.");
         var refused = Refused(zone, d.duration, start ?? DateTime.UtcNow);
         if (refused != null) return refused;
@@ -257,7 +255,10 @@ public static class ParkingEndpoints
         return new { status = Api.Ok("Redirecting to the payment page."), paymentHandlingRedirectURI = page, orderTotalCost = p.Price };
     }
 
-    /// <summary>The session, starting now or at the plan's start, and its ledger line (card payments pay their own debit).</summary>
+    /// <summary>
+    /// The session, starting now or at the plan's start, and its ledger line (card payments pay their
+    /// own debit). An additional vehicle parked now is one of its running sessions (VehicleEndpoints).
+    /// </summary>
     static ParkingSession Record(Store s, Account a, Plan p, bool byCard)
     {
         var start = p.Start ?? DateTime.UtcNow;
@@ -265,25 +266,49 @@ public static class ParkingEndpoints
         var tx = s.AddTransaction(a, TxTypes.Parking, byCard ? p.Price : 0, p.Price,
             $"Parking, {p.Zone.zone.zoneName}, {p.Hours} hour(s), {p.Vrn}{(byCard ? " (card)" : "")}", city, p.Zone.zone.zoneID);
         tx.reference = "PK-" + tx.transactionID;
-        return AddSession(s, new ParkingSession
+        var n = new ParkingSession
         {
             account = a.userReference, vrn = p.Vrn, friendID = p.FriendID, zoneID = p.Zone.zone.zoneID, zoneName = p.Zone.zone.zoneName,
             start = start, end = start.AddHours(p.Hours), price = p.Price, reference = tx.reference,
+        };
+        if (p.FriendID <= 0 || p.Start != null) return AddSession(s, n);
+        EndRunning(s, n);
+        VehicleEndpoints.State(s).Parked.Add(new FriendParking
+        {
+            userReference = a.userReference, friendID = p.FriendID, merchantID = -1, zoneID = n.zoneID, zoneName = n.zoneName, expiry = n.end,
         });
+        return n;
     }
 
-    /// <summary>
-    /// Adds a session. One that starts now ends the vehicle's running session (the app has asked
-    /// whether to cancel it).
-    /// </summary>
+    /// <summary>Adds a session; one that starts now ends the vehicle's running one (the app has asked whether to cancel it).</summary>
     public static ParkingSession AddSession(Store s, ParkingSession n)
     {
-        var now = DateTime.UtcNow;
-        if (n.start <= now)
-            foreach (var p in Sessions(s).Where(p => p.account == n.account && Key(p.vrn) == Key(n.vrn) && p.start <= now && p.end > now))
-                p.end = now;
+        if (n.start <= DateTime.UtcNow) EndRunning(s, n);
         Sessions(s).Add(n);
         return n;
+    }
+
+    static void EndRunning(Store s, ParkingSession n)
+    {
+        var now = DateTime.UtcNow;
+        foreach (var p in Sessions(s).Where(p => p.account == n.account && VehicleEndpoints.Key(p.vrn) == VehicleEndpoints.Key(n.vrn) && p.start <= now && p.end > now))
+            p.end = now;
+        var st = VehicleEndpoints.State(s);
+        foreach (var f in st.Parked.Where(f => f.userReference == n.account && f.expiry > now && VehicleEndpoints.Key(st.Friends.FirstOrDefault(v => v.friendID == f.friendID)?.vrn) == VehicleEndpoints.Key(n.vrn)))
+            f.expiry = now;
+    }
+
+    /// <summary>The account's sessions running now: its own and hub ones, and its additional vehicles' (VehicleEndpoints).</summary>
+    static IEnumerable<ParkingSession> Running(Store s, string account)
+    {
+        var now = DateTime.UtcNow;
+        var st = VehicleEndpoints.State(s);
+        return Sessions(s).Where(p => p.account == account && p.start <= now && p.end > now)
+            .Concat(st.Parked.Where(f => f.userReference == account && f.expiry > now).Select(f => new ParkingSession
+            {
+                account = account, vrn = st.Friends.FirstOrDefault(v => v.friendID == f.friendID)?.vrn ?? "", friendID = f.friendID,
+                zoneID = f.zoneID, zoneName = f.zoneName, merchantID = f.merchantID, merchantName = f.merchantName, end = f.expiry,
+            }));
     }
 
     public static string Message(ParkingSession p) => p.start > DateTime.UtcNow
@@ -295,51 +320,4 @@ public static class ParkingEndpoints
     {
         userReference = p.vrn, p.merchantName, p.zoneName, expiryTime = p.end.ToLocalTime().ToString("yyyy-MM-dd HH:mm"), p.merchantID, p.zoneID,
     };
-}
-
-/// <summary>
-/// What parking needs of issue 7's endpoints until it is merged: the primary registration
-/// (Account/VRNList) and additional vehicles (Park/Friend/List, Park/Friend/Add). Drop this class and
-/// its Map call when issue 7 lands, and let FriendVrn read issue 7's vehicles.
-/// </summary>
-public static class ParkingStopGap
-{
-    record Friend(string account, int friendID, string vrn, string label, DateTime at);
-
-    public class AddRequest
-    {
-        public string userReference { get; set; } = "";
-        public string vrn { get; set; } = "";
-        public string label { get; set; } = "";
-    }
-
-    static List<Friend> Friends(Store s) => s.Own("parkingFriends", () => new List<Friend>());
-
-    public static string? FriendVrn(Store s, Account a, int friendID) => Friends(s).FirstOrDefault(f => f.account == a.userReference && f.friendID == friendID)?.vrn;
-
-    public static void Map(RouteGroupBuilder g)
-    {
-        g.MapGet("Account/VRNList/{token?}", (string? token, Store s) => Api.AsUser(s, token, a => new
-        {
-            status = Api.Ok(),
-            vrns = string.IsNullOrEmpty(a.vrn) ? new List<string>() : new List<string> { a.vrn },
-        }));
-
-        g.MapGet("Park/Friend/List/{token?}", (string? token, Store s) => Api.AsUser(s, token, a => new
-        {
-            status = Api.Ok(),
-            friends = Friends(s).Where(f => f.account == a.userReference).Select(f => new { f.vrn, f.label, f.friendID, dateCreated = f.at, dateEdited = f.at }),
-        }));
-
-        g.MapPost("Park/Friend/Add", (AddRequest req, Store s) => Api.AsUser(s, req.userReference, a =>
-        {
-            var vrn = req.vrn.Trim().ToUpperInvariant();
-            if (vrn == "") return new { status = new Rc(Codes.BadRequest, "A vehicle registration is required."), friendID = 0 };
-            if (vrn == a.vrn.ToUpperInvariant() || Friends(s).Any(f => f.account == a.userReference && f.vrn == vrn))
-                return new { status = new Rc(Codes.BadRequest, $"{vrn} is already one of your vehicles."), friendID = 0 };
-            var f = new Friend(a.userReference, Friends(s).Count + 1, vrn, req.label, DateTime.UtcNow);
-            Friends(s).Add(f);
-            return new { status = Api.Ok($"{vrn} was added to your vehicles."), f.friendID };
-        }));
-    }
 }
