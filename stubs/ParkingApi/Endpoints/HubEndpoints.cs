@@ -86,7 +86,7 @@ public static class HubEndpoints
     record PricedEvent(HubZoneInfo Zone, decimal Duration, decimal Price);
 
     /// <summary>A completed hub event: its session (account "" when the hub completed it itself).</summary>
-    record HubEvent(HubZoneInfo Zone, ParkingSession Session, string External, decimal Duration);
+    record HubEvent(HubZoneInfo Zone, ParkingSession Session, decimal Duration);
 
     static HubSeed Hub(Store s) => s.Own("hub", () => s.Section<HubSeed>("hub"));
     static Dictionary<string, PricedEvent> Priced(Store s) => s.Own("hubPriced", () => new Dictionary<string, PricedEvent>());
@@ -180,7 +180,7 @@ public static class HubEndpoints
         if (a != null)
             s.AddTransaction(a, TxTypes.Parking, 0, priced.Price, $"Hub parking, {z.zoneName}, {minutes} minutes, {session.vrn}", z.merchant.merchantName, z.zoneID, session.reference);
         ParkingEndpoints.AddSession(s, session);
-        Events(s).Add(new HubEvent(priced.Zone, session, req.externalEventReference ?? "", priced.Duration));
+        Events(s).Add(new HubEvent(priced.Zone, session, priced.Duration));
         return new
         {
             status = Api.Ok(ParkingEndpoints.Message(session)),
