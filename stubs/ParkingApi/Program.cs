@@ -41,6 +41,7 @@ AccountEndpoints.Map(app);
 NoticeEndpoints.Map(app);
 SensorEndpoints.Map(app);
 Billing.Map(app, store, builder.Configuration.GetValue("testBilling", false));
+ProfileEndpoints.Map(app);
 
 app.Run();
 return 0;

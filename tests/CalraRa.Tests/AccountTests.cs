@@ -1,0 +1,62 @@
+using Xunit;
+
+namespace CalraRa.Tests;
+
+/// <summary>The account jobs, each run on the phone as a new user would, against the API stand-in.</summary>
+[Collection("phone")]
+public class AccountTests(ApiServer api)
+{
+    /// <summary>What the phone printed from the last time the command was echoed.</summary>
+    static string After(string screen, string command) => screen[screen.LastIndexOf(command, StringComparison.Ordinal)..];
+
+    static string NewEmail() => $"driver.{Guid.NewGuid():N}@example.com";
+
+    static string[] LogIn(string email, string password) => ["type Email " + email, "type Password " + password, "tap Log In"];
+
+    /// <summary>The register page filled in, marketing opted in and terms accepted; leaves one field out when asked.</summary>
+    static string[] Register(string email, string password, string leaveOut = null) =>
+    [
+        "tap Register now",
+        "check I opt-in",
+        "check I accept the terms",
+        .. new[]
+        {
+            ("Email Address", email), ("Pasfhocal | Password", password), ("Confirm Password", password),
+            ("Vehicle Registration", "241d12345"), ("Mobile Number", "0861234567"),
+        }.Where(f => f.Item1 != leaveOut).Select(f => $"type \"{f.Item1}\" {f.Item2}"),
+        "tap Cláraigh | Register",
+    ];
+
+    [Fact]
+    public void Register_ShowsTheTerms_OptsIntoMarketing_AndLogsIn()
+    {
+        var email = NewEmail();
+        var screen = Phone.Run(api, ["tap Register now", "tap I accept the terms", "tap Done", .. Register(email, "Secret12!")[1..],
+            "menu", "go Account Details"]);
+
+        Assert.Contains("== Login (TermsAndConditionsPage) ==", screen);
+        Assert.Contains("web: (html) CalraRa terms and conditions", screen);
+        Assert.Contains("== Home (MainPage) ==", screen);
+        Assert.Contains("entry: [email address: " + email + "]", screen);
+        Assert.Contains("switch: I would like to receive notifications about Offers and Promotions [on]", screen);
+    }
+
+    [Fact]
+    public void Register_WithAMissingField_ShowsTheAppsWarning()
+    {
+        var screen = Phone.Run(api, Register(NewEmail(), "Secret12!", leaveOut: "Mobile Number"));
+
+        Assert.Contains("Toast: " + AppConfig.warning_MobileNumberRequired, screen);
+        Assert.DoesNotContain("(MainPage)", screen);
+    }
+
+    [Fact]
+    public void ForgotPassword_ShowsTheApisAnswer_ThenLogin_AndRefusesAnEmptyEmail()
+    {
+        var screen = Phone.Run(api, "tap Forgot your Password", "tap Send email", "type \"Email Address\" driver@example.com", "tap Send email", "OK");
+
+        Assert.Contains("Toast: " + AppConfig.warning_EmailAddressRequired, screen);
+        Assert.Contains("If driver@example.com is registered with us, an email with a link to reset your password has been sent to it.", screen);
+        Assert.StartsWith("> OK\n== Login (LoginPage) ==", After(screen, "> OK"));
+    }
+}
