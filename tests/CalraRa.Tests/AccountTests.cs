@@ -60,3 +60,28 @@ public class AccountTests(ApiServer api)
         Assert.StartsWith("> OK\n== Login (LoginPage) ==", After(screen, "> OK"));
     }
 }
+
+/// <summary>Important notices, on an API stand-in of its own that keeps the seed's notices.</summary>
+public class NoticeTests
+{
+    [Fact]
+    public void Notices_ShowAtStartWhileUnread_AndNotOnceViewed()
+    {
+        using var api = new ApiServer(withNotices: true);
+        var phone = Phone.NewPhone();
+        Phone.RunOn(api, phone);   // the first start fetches the notices for the next
+
+        var welcome = Phone.RunOn(api, phone, ["tap OK", .. Phone.LogIn]);
+        Assert.Contains("== Welcome to CalraRa (ImportantNoticePage) ==", welcome);
+        Assert.Contains("== Home (MainPage) ==", welcome);
+
+        var charges = Phone.RunOn(api, phone, "tap Continue", "OK", "check I have read this notice", "tap Continue");
+        Assert.Contains("== New parking charges in Monaghan (ImportantNoticePage) ==", charges);
+        Assert.Contains("The I have read this notice indicator has not been selected.", charges);
+        Assert.Contains("== Home (MainPage) ==", charges);
+
+        var after = Phone.RunOn(api, phone);
+        Assert.DoesNotContain("(ImportantNoticePage)", after);
+        Assert.Contains("== Home (MainPage) ==", after);
+    }
+}
