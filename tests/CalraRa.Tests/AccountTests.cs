@@ -79,6 +79,7 @@ public class NoticeTests
         Assert.Contains("== New parking charges in Monaghan (ImportantNoticePage) ==", charges);
         Assert.Contains("The I have read this notice indicator has not been selected.", charges);
         Assert.Contains("== Home (MainPage) ==", charges);
+        Assert.DoesNotContain("There is no such notice.", charges);   // the API took the app's reference
 
         var after = Phone.RunOn(api, phone);
         Assert.DoesNotContain("(ImportantNoticePage)", after);

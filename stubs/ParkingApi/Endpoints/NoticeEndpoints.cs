@@ -50,13 +50,14 @@ public static class NoticeEndpoints
         });
 
         // Body ImportantNoticeViewed { userReference (the user token), noticeReference }; answers RCResponse.
+        // The app sends the reference in lower case: it is matched regardless of case.
         g.MapPost("ImportantNotice/Viewed", (ImportantNoticeViewed req, Store s) =>
         {
-            var known = s.Section<List<Notice>>("importantNotices").Any(n => n.noticeReference == req.noticeReference);
+            var notice = s.Section<List<Notice>>("importantNotices").FirstOrDefault(n => string.Equals(n.noticeReference, req.noticeReference, StringComparison.OrdinalIgnoreCase));
             return Api.AsUser(s, req.userReference, a =>
             {
-                if (!known) return new Rc(Codes.NotFound, "There is no such notice.");
-                a.viewedNotices.Add(req.noticeReference);
+                if (notice == null) return new Rc(Codes.NotFound, "There is no such notice.");
+                a.viewedNotices.Add(notice.noticeReference);
                 return Api.Ok("The notice was marked as viewed.");
             }, plain: true);
         });
