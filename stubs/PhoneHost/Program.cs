@@ -28,6 +28,7 @@ static class Program
           item N [TEXT]        tap list item N (or TEXT inside it)
           pin LABEL            tap a map pin
           open URL             the web view on the page goes to URL
+          refresh              pull the page (or its list) down to refresh it
           back                 the phone's back button
           menu                 open the flyout menu (listed with the page until an item is chosen or back)
           go ITEM              choose a flyout item or tab
@@ -362,6 +363,13 @@ static class Program
                 {
                     var web = screen?.Nodes.FirstOrDefault(x => x.Kind == "web") ?? throw new Miss("no web view on the page");
                     await _web.Open((WebView)web.Target, rest);
+                    break;
+                }
+                case "refresh":
+                {
+                    var target = ShowPages()?.GetVisualTreeDescendants().FirstOrDefault(e => e is RefreshView or ListView { IsPullToRefreshEnabled: true })
+                        ?? throw new Miss("nothing on the page refreshes by pulling");
+                    if (target is RefreshView rv) rv.IsRefreshing = true; else ((ListView)target).BeginRefresh();
                     break;
                 }
                 case "back" when _window.Page is Shell { FlyoutIsPresented: true } open:

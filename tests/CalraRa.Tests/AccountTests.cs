@@ -59,6 +59,24 @@ public class AccountTests(ApiServer api)
         Assert.Contains("If driver@example.com is registered with us, an email with a link to reset your password has been sent to it.", screen);
         Assert.StartsWith("> OK\n== Login (LoginPage) ==", After(screen, "> OK"));
     }
+
+    [Fact]
+    public void HomePage_ShowsTheBalance_Refreshes_AndEachButtonReachesItsScreen()
+    {
+        var phone = Phone.NewPhone();
+        var first = Phone.RunOn(api, phone, [.. Phone.LogIn, "refresh", "tap Top Up", "go Home", "tap Park Now", "go Home",
+            "tap Accessible Parking", "go Home", "tap EV Charging Bays", "go Home", "tap Parking Status"]);
+        Assert.StartsWith("> refresh\n== Home (MainPage) ==\nlabel: My Balance\nlabel: €50.00", After(first, "> refresh"));
+        foreach (var page in new[] { "TopupPage", "CityListPage", "MapAccessibleBayPage", "MapEVChargingPage", "ParkingStatusPage" })
+            Assert.Contains($"({page}) ==", first);
+
+        // The bus and loading bay buttons show once the start-up has found the account may see them.
+        var second = Phone.RunOn(api, phone, "tap Bus Bays", "go Home", "tap Loading Bays", "go Home", "tap Transactions");
+        foreach (var page in new[] { "MapBusBayPage", "MapLoadingBayPage", "TransactionsPage" })
+            Assert.Contains($"({page}) ==", second);
+
+        Assert.Contains("(AdditionalVehiclePage) ==", Phone.RunOn(api, phone, "tap Manage Vehicles", "OK"));
+    }
 }
 
 /// <summary>Important notices, on an API stand-in of its own that keeps the seed's notices.</summary>
