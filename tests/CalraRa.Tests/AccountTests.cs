@@ -77,6 +77,22 @@ public class AccountTests(ApiServer api)
 
         Assert.Contains("(AdditionalVehiclePage) ==", Phone.RunOn(api, phone, "tap Manage Vehicles", "OK"));
     }
+
+    [Fact]
+    public void AccountDetails_AreRead_Changed_Saved_AndReadBack_WithTheMarketingPreference()
+    {
+        var email = NewEmail();
+        var screen = Phone.Run(api, [.. Register(email, "Secret12!"), "menu", "go Account Details", "type \"first name\" Aoife",
+            "type \"company name\" Acme Ltd", "check I would like", "tap Save", "tap Home", "menu", "go Account Details"]);
+
+        Assert.Contains("entry: [mobile number: 0861234567]", screen);
+        Assert.Contains("Your account details have been updated.", screen);
+        var readBack = After(screen, "> go Account Details");
+        Assert.Contains("entry: [first name: Aoife]", readBack);
+        Assert.Contains("entry: [company name: Acme Ltd]", readBack);
+        Assert.Contains("entry: [email address: " + email + "]", readBack);
+        Assert.Contains("switch: I would like to receive notifications about Offers and Promotions [off]", readBack);
+    }
 }
 
 /// <summary>Important notices, on an API stand-in of its own that keeps the seed's notices.</summary>
