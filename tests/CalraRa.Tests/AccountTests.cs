@@ -93,6 +93,20 @@ public class AccountTests(ApiServer api)
         Assert.Contains("entry: [email address: " + email + "]", readBack);
         Assert.Contains("switch: I would like to receive notifications about Offers and Promotions [off]", readBack);
     }
+
+    [Fact]
+    public void ChangePassword_RefusesAMismatch_ThenOnlyTheNewPasswordLogsIn()
+    {
+        var email = NewEmail();
+        var screen = Phone.Run(api, [.. Register(email, "Secret12!"), "menu", "go Change Password", "type \"current password\" Secret12!",
+            "type \"new password\" Changed34!", "type \"confirm password\" Changed43!", "tap Save", "type \"confirm password\" Changed34!", "tap Save",
+            "tap Home", "tap Log Out", .. LogIn(email, "Secret12!"), "OK", "type Password Changed34!", "tap Log In"]);
+
+        Assert.Contains("Toast: New password and confirm password do not match", screen);
+        Assert.Contains("Your password has been changed.", screen);
+        Assert.Contains("The email address or password you entered is incorrect.", screen);
+        Assert.Contains("== Home (MainPage) ==", After(screen, "> type Password Changed34!"));
+    }
 }
 
 /// <summary>Important notices, on an API stand-in of its own that keeps the seed's notices.</summary>
