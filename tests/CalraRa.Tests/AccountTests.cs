@@ -107,6 +107,19 @@ public class AccountTests(ApiServer api)
         Assert.Contains("The email address or password you entered is incorrect.", screen);
         Assert.Contains("== Home (MainPage) ==", After(screen, "> type Password Changed34!"));
     }
+
+    [Fact]
+    public void Unsubscribe_RefusesWithoutTheOption_ThenClosesTheAccount()
+    {
+        var email = NewEmail();
+        var screen = Phone.Run(api, [.. Register(email, "Secret12!"), "menu", "go Unsubscribe", "type \"email address\" " + email,
+            "type \"confirm email address\" " + email, "check I Accept", "tap Confirm Unsubscription", "Yes",
+            "check I wish to unsubscribe", "tap Confirm Unsubscription", "Yes", "tap Home", "tap Log Out", .. LogIn(email, "Secret12!"), "OK"]);
+
+        Assert.Contains("Toast: " + AppConfig.warning_UnsubscribeOptionSelectionedRequired, screen);
+        Assert.Contains("Your account has been closed and your personal data removed.", screen);
+        Assert.Contains("The email address or password you entered is incorrect.", After(screen, "> tap Log In"));
+    }
 }
 
 /// <summary>Important notices, on an API stand-in of its own that keeps the seed's notices.</summary>
