@@ -120,6 +120,18 @@ public class AccountTests(ApiServer api)
         Assert.Contains("Your account has been closed and your personal data removed.", screen);
         Assert.Contains("The email address or password you entered is incorrect.", After(screen, "> tap Log In"));
     }
+
+    [Fact]
+    public void AppSettings_DarkThemeMapOverlayAndMapFirst_AreKeptAfterARestart()
+    {
+        var phone = Phone.NewPhone();
+        Phone.RunOn(api, phone, [.. Phone.LogIn, "menu", "go App Settings", "check Dark Theme", "check Parking Map", "check Show Map"]);
+
+        var again = Phone.RunOn(api, phone, "menu", "go App Settings");
+        Assert.Contains("switch: Parking Map - Show Colour Overlays [on]", again);
+        Assert.Contains("switch: Dark Theme - Off/On [on]", again);
+        Assert.Contains("switch: Show Map on 'Park Now' [on]", again);
+    }
 }
 
 /// <summary>Important notices, on an API stand-in of its own that keeps the seed's notices.</summary>
