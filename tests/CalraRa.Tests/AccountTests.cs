@@ -132,6 +132,14 @@ public class AccountTests(ApiServer api)
         Assert.Contains("switch: Dark Theme - Off/On [on]", again);
         Assert.Contains("switch: Show Map on 'Park Now' [on]", again);
     }
+
+    [Fact]
+    public void About_ShowsTheContentTheApiReturns()
+    {
+        var screen = Phone.Run(api, [.. Phone.LogIn, "menu", "go About"]);
+
+        Assert.Contains("(NewAboutPage) ==\nweb: (html) About CalraRa CalraRa lets you pay for on-street parking", screen);
+    }
 }
 
 /// <summary>Important notices, on an API stand-in of its own that keeps the seed's notices.</summary>
