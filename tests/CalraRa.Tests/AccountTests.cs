@@ -140,6 +140,20 @@ public class AccountTests(ApiServer api)
 
         Assert.Contains("(NewAboutPage) ==\nweb: (html) About CalraRa CalraRa lets you pay for on-street parking", screen);
     }
+
+    [Fact]
+    public async Task Announcements_AreListed_OneIsOpened_AndTheApiHasItMarkedOpened()
+    {
+        var email = NewEmail();
+        var screen = Phone.Run(api, [.. Register(email, "Secret12!"), "tap Announcements", "OK", "item 1", "back"]);
+
+        Assert.Single(System.Text.RegularExpressions.Regex.Matches(screen, "alert: Payment outage on Sunday"));   // urgent: shown until opened
+        Assert.Contains("  3. Christmas parking | 01/12/2026 09:00 |", screen);
+        Assert.Contains("== Announcement Details (AnnouncementDetailPage) ==\nlabel: New EV charging bays", screen);
+
+        var list = await (await InApp.LoggedIn(api, email, "Secret12!")).Announcements_GetAnnouncements();
+        Assert.Equal([1], list.announcements.Where(a => !a.opened).Select(a => a.recordID));
+    }
 }
 
 /// <summary>Important notices, on an API stand-in of its own that keeps the seed's notices.</summary>
@@ -165,5 +179,26 @@ public class NoticeTests
         var after = Phone.RunOn(api, phone);
         Assert.DoesNotContain("(ImportantNoticePage)", after);
         Assert.Contains("== Home (MainPage) ==", after);
+    }
+}
+
+/// <summary>
+/// The app's own services in this process, with the phone's device services installed, for what the
+/// phone does not show. Used from the "phone" collection only, so one test at a time logs in here.
+/// </summary>
+static class InApp
+{
+    static InApp()
+    {
+        PhoneHost.Device.Install(Phone.NewPhone(), null, "CalraRa");
+        Service.ServiceHelper.Initialize(MauiApp.CreateBuilder().RegisterDependencies().Build().Services);
+    }
+
+    /// <summary>Logs in through the login page's view model against api, and returns the app's API service.</summary>
+    public static async Task<IRestService> LoggedIn(ApiServer api, string email, string password)
+    {
+        Settings.APIAddress = api.Address;
+        await new ViewModels.LoginViewModel(null) { Email = email, Password = password }.Login();
+        return Service.ServiceHelper.GetService<IRestService>();
     }
 }
