@@ -154,6 +154,15 @@ public class AccountTests(ApiServer api)
         var list = await (await InApp.LoggedIn(api, email, "Secret12!")).Announcements_GetAnnouncements();
         Assert.Equal([1], list.announcements.Where(a => !a.opened).Select(a => a.recordID));
     }
+
+    [Fact]
+    public async Task ParkOnceOff_OpensItsAddress_AndAWaitingPushTokenIsSentAfterLogin()
+    {
+        Assert.Contains("browser: " + AppConfig.parkOnceOffURI, Phone.Run(api, "tap Park Now"));
+
+        await InApp.LoggedIn(api, "new.driver@example.com", "Parking2!", pushToken: "push-token-1");
+        Assert.False(Settings.PushTokenNeedsUpdating);
+    }
 }
 
 /// <summary>Important notices, on an API stand-in of its own that keeps the seed's notices.</summary>
@@ -194,10 +203,18 @@ static class InApp
         Service.ServiceHelper.Initialize(MauiApp.CreateBuilder().RegisterDependencies().Build().Services);
     }
 
-    /// <summary>Logs in through the login page's view model against api, and returns the app's API service.</summary>
-    public static async Task<IRestService> LoggedIn(ApiServer api, string email, string password)
+    /// <summary>
+    /// Logs in through the login page's view model against api, and returns the app's API service.
+    /// A pushToken is left waiting as the platform's push service would leave it (nothing in the app sets it).
+    /// </summary>
+    public static async Task<IRestService> LoggedIn(ApiServer api, string email, string password, string pushToken = null)
     {
         Settings.APIAddress = api.Address;
+        if (pushToken != null)
+        {
+            Microsoft.Maui.Storage.Preferences.Set(nameof(Settings.PushToken), pushToken);
+            Settings.PushTokenNeedsUpdating = true;
+        }
         await new ViewModels.LoginViewModel(null) { Email = email, Password = password }.Login();
         return Service.ServiceHelper.GetService<IRestService>();
     }
