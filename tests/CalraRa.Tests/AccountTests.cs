@@ -163,6 +163,18 @@ public class AccountTests(ApiServer api)
         await InApp.LoggedIn(api, "new.driver@example.com", "Parking2!", pushToken: "push-token-1");
         Assert.False(Settings.PushTokenNeedsUpdating);
     }
+
+    [Fact]
+    public void LogOut_FromTheHomePageAndTheMenu_ClearsTheSession_AndShowsLogin()
+    {
+        var phone = Phone.NewPhone();
+        var screen = Phone.RunOn(api, phone, [.. Phone.LogIn, "tap Log Out", .. Phone.LogIn, "menu", "go Log Out"]);
+
+        Assert.StartsWith("> tap Log Out\n== Login (LoginPage) ==", After(screen, "> tap Log Out"));
+        Assert.StartsWith("> go Log Out\n== Login (LoginPage) ==", After(screen, "> go Log Out"));
+        Assert.DoesNotContain("UserAuthenticationToken", File.ReadAllText(phone));
+        Assert.Contains("== Login (LoginPage) ==", Phone.RunOn(api, phone));
+    }
 }
 
 /// <summary>Important notices, on an API stand-in of its own that keeps the seed's notices.</summary>
