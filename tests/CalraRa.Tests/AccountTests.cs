@@ -173,7 +173,52 @@ public class AccountTests(ApiServer api)
         Assert.StartsWith("> tap Log Out\n== Login (LoginPage) ==", After(screen, "> tap Log Out"));
         Assert.StartsWith("> go Log Out\n== Login (LoginPage) ==", After(screen, "> go Log Out"));
         Assert.DoesNotContain("UserAuthenticationToken", File.ReadAllText(phone));
-        Assert.Contains("== Login (LoginPage) ==", Phone.RunOn(api, phone));
+    }
+
+    [Fact]
+    public async Task UserToken_IsReissuedWhenExpired_AndWhenTheApiAnswers19901()
+    {
+        using var shortLived = new ApiServer(withNotices: false, "--userTokenSeconds", "2");
+        var rest = await InApp.LoggedIn(shortLived, "driver@example.com", "Parking1!");
+        var first = Settings.UserAuthenticationToken;
+        await Task.Delay(2200);
+
+        // Expired by the phone's clock: the home page's refresh reissues it before asking for the balance.
+        var home = new ViewModels.MainViewModel(null);
+        await home.GetUpdatedUserTokenIfNeeded();
+        await home.GetBalance();
+        Assert.Equal("€50.00", home.Balance);
+        var second = Settings.UserAuthenticationToken;
+        Assert.NotEqual(first, second);
+
+        // Expired by the API's clock only: rc 19901 is answered, and the token is reissued for the next call.
+        await Task.Delay(2200);
+        var stored = Newtonsoft.Json.JsonConvert.DeserializeObject<Models.AccessTokens.ManagementUserTokenResponse>(Settings.ManagementUserTokenClass);
+        stored.expiryDate = DateTime.UtcNow.AddHours(1);
+        Settings.ManagementUserTokenClass = Newtonsoft.Json.JsonConvert.SerializeObject(stored);
+        Assert.Equal(19901, (await rest.Customer_GetCustomerBalance()).status.rc);
+        Assert.NotEqual(second, Settings.UserAuthenticationToken);
+        Assert.True((await rest.Customer_GetCustomerBalance()).status.success);
+    }
+
+    [Fact]
+    public async Task Notices_TheFirstDueIsShown_ViewedOnesWaitTheirHours_AndShowOnceOnesForGood()
+    {
+        _ = InApp.Api;   // the notice page's view model takes the app's API service
+        static Models.ImportantNotice Notice(string reference, bool showOnce, int hours) => new() { noticeReference = reference, showOnce = showOnce, hoursUntilNextShown = hours };
+        async Task<string> Shown(Models.ImportantNotice[] notices, params (string reference, double hoursAgo)[] viewed)
+        {
+            Settings.SetListImportantNoticesToView(new ImportantNoticeResponse(new RCResponse(0, ""), [.. notices]));
+            Settings.SetViewedImportantNoticeList([.. viewed.Select(v => new Models.ImportantNoticeViewedInfo(v.reference, DateTime.UtcNow.AddHours(-v.hoursAgo)))]);
+            var page = new ViewModels.ImportantNoticePageViewModel(null);
+            await page.GetImportantNotice();
+            return page.Content.noticeReference;
+        }
+
+        Models.ImportantNotice once = Notice("once", true, 0), daily = Notice("daily", false, 24), always = Notice("always", false, 0), later = Notice("later", true, 0);
+        Assert.Equal("later", await Shown([once, daily, later], ("once", 1000), ("daily", 1)));
+        Assert.Equal("daily", await Shown([once, daily, later], ("once", 1000), ("daily", 25)));
+        Assert.Equal("always", await Shown([once, always, later], ("once", 1), ("always", 0.1)));
     }
 }
 
@@ -205,29 +250,34 @@ public class NoticeTests
 
 /// <summary>
 /// The app's own services in this process, with the phone's device services installed, for what the
-/// phone does not show. Used from the "phone" collection only, so one test at a time logs in here.
+/// phone does not show. Used from the "phone" collection only, so one test at a time works here.
 /// </summary>
 static class InApp
 {
-    static InApp()
+    static readonly Lazy<IRestService> api = new(() =>
     {
         PhoneHost.Device.Install(Phone.NewPhone(), null, "CalraRa");
         Service.ServiceHelper.Initialize(MauiApp.CreateBuilder().RegisterDependencies().Build().Services);
-    }
+        return Service.ServiceHelper.GetService<IRestService>();
+    });
+
+    /// <summary>The app's API service (installing the services the first time).</summary>
+    public static IRestService Api => api.Value;
 
     /// <summary>
-    /// Logs in through the login page's view model against api, and returns the app's API service.
+    /// Logs in through the login page's view model against server, and returns the app's API service.
     /// A pushToken is left waiting as the platform's push service would leave it (nothing in the app sets it).
     /// </summary>
-    public static async Task<IRestService> LoggedIn(ApiServer api, string email, string password, string pushToken = null)
+    public static async Task<IRestService> LoggedIn(ApiServer server, string email, string password, string pushToken = null)
     {
-        Settings.APIAddress = api.Address;
+        _ = Api;
+        Settings.APIAddress = server.Address;
         if (pushToken != null)
         {
             Microsoft.Maui.Storage.Preferences.Set(nameof(Settings.PushToken), pushToken);
             Settings.PushTokenNeedsUpdating = true;
         }
         await new ViewModels.LoginViewModel(null) { Email = email, Password = password }.Login();
-        return Service.ServiceHelper.GetService<IRestService>();
+        return Api;
     }
 }

@@ -17,7 +17,8 @@ public sealed class ApiServer : IDisposable
 
     public ApiServer() : this(withNotices: false) { }
 
-    internal ApiServer(bool withNotices)
+    /// <summary>args go to the stand-in's command line, e.g. "--userTokenSeconds", "2".</summary>
+    internal ApiServer(bool withNotices, params string[] args)
     {
         var seed = Path.Combine(Path.GetDirectoryName(Phone.Built("ParkingApi")), "seed.json");
         if (!withNotices)
@@ -27,7 +28,7 @@ public sealed class ApiServer : IDisposable
             seed = Path.Combine(Path.GetTempPath(), "calrara-seed-" + Guid.NewGuid().ToString("N") + ".json");
             File.WriteAllText(seed, json.ToJsonString());
         }
-        _process = Process.Start(new ProcessStartInfo("dotnet", [Phone.Built("ParkingApi"), "--urls", "http://127.0.0.1:0", "--seed", seed, "--testBilling", "true"])
+        _process = Process.Start(new ProcessStartInfo("dotnet", [Phone.Built("ParkingApi"), "--urls", "http://127.0.0.1:0", "--seed", seed, "--testBilling", "true", .. args])
         {
             RedirectStandardOutput = true,
             UseShellExecute = false,
