@@ -250,7 +250,7 @@ public class NoticeTests
 
 /// <summary>
 /// The app's own services in this process, with the phone's device services installed, for what the
-/// phone does not show. Used from the "phone" collection only, so one test at a time works here.
+/// phone does not show. Used from the "phone" collection only (as SettingsRulesTests), so one test at a time works here.
 /// </summary>
 static class InApp
 {

@@ -28,6 +28,7 @@ public class CoreRulesTests
 }
 
 /// <summary>Settings' own rules, in this process with the phone's device services installed.</summary>
+[Collection("phone")]   // the device services are the process's: one class at a time installs and uses them
 public class SettingsRulesTests
 {
     static SettingsRulesTests() => PhoneHost.Device.Install(Phone.NewPhone(), null, "CalraRa");

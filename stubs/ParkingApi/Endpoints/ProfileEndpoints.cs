@@ -115,7 +115,7 @@ public static class ProfileEndpoints
                     password = req.password,
                     contactDetails = req.contactDetails,
                     vrn = req.vrn.Trim().ToUpperInvariant(),
-                    paymentTypeID = s.PaymentTypes.LastOrDefault()?.paymentTypeID ?? 0,
+                    paymentTypeID = s.PaymentTypes.LastOrDefault()?.paymentTypeID ?? 0,   // the seed's last: Prepaid Credit
                     userAccountTypes = new AccountTypes { parkingUser = true },
                 };
                 s.Accounts.Add(account);
