@@ -79,10 +79,10 @@ public class AccountTests(ApiServer api)
     }
 
     [Fact]
-    public void AccountDetails_AreRead_Changed_Saved_AndReadBack_WithTheMarketingPreference()
+    public async Task AccountDetails_AreRead_Changed_Saved_AndReadBack_WithTheMarketingPreference()
     {
-        var email = NewEmail();
-        var screen = Phone.Run(api, [.. Register(email, "Secret12!"), "menu", "go Account Details", "type \"first name\" Aoife",
+        var email = await InApp.NewAccount(api);
+        var screen = Phone.Run(api, [.. LogIn(email, "Secret12!"), "menu", "go Account Details", "type \"first name\" Aoife",
             "type \"company name\" Acme Ltd", "check I would like", "tap Save", "tap Home", "menu", "go Account Details"]);
 
         Assert.Contains("entry: [mobile number: 0861234567]", screen);
@@ -91,14 +91,14 @@ public class AccountTests(ApiServer api)
         Assert.Contains("entry: [first name: Aoife]", readBack);
         Assert.Contains("entry: [company name: Acme Ltd]", readBack);
         Assert.Contains("entry: [email address: " + email + "]", readBack);
-        Assert.Contains("switch: I would like to receive notifications about Offers and Promotions [off]", readBack);
+        Assert.Contains("switch: I would like to receive notifications about Offers and Promotions [on]", readBack);
     }
 
     [Fact]
-    public void ChangePassword_RefusesAMismatch_ThenOnlyTheNewPasswordLogsIn()
+    public async Task ChangePassword_RefusesAMismatch_ThenOnlyTheNewPasswordLogsIn()
     {
-        var email = NewEmail();
-        var screen = Phone.Run(api, [.. Register(email, "Secret12!"), "menu", "go Change Password", "type \"current password\" Secret12!",
+        var email = await InApp.NewAccount(api);
+        var screen = Phone.Run(api, [.. LogIn(email, "Secret12!"), "menu", "go Change Password", "type \"current password\" Secret12!",
             "type \"new password\" Changed34!", "type \"confirm password\" Changed43!", "tap Save", "type \"confirm password\" Changed34!", "tap Save",
             "tap Home", "tap Log Out", .. LogIn(email, "Secret12!"), "OK", "type Password Changed34!", "tap Log In"]);
 
@@ -109,10 +109,10 @@ public class AccountTests(ApiServer api)
     }
 
     [Fact]
-    public void Unsubscribe_RefusesWithoutTheOption_ThenClosesTheAccount()
+    public async Task Unsubscribe_RefusesWithoutTheOption_ThenClosesTheAccount()
     {
-        var email = NewEmail();
-        var screen = Phone.Run(api, [.. Register(email, "Secret12!"), "menu", "go Unsubscribe", "type \"email address\" " + email,
+        var email = await InApp.NewAccount(api);
+        var screen = Phone.Run(api, [.. LogIn(email, "Secret12!"), "menu", "go Unsubscribe", "type \"email address\" " + email,
             "type \"confirm email address\" " + email, "check I Accept", "tap Confirm Unsubscription", "Yes",
             "check I wish to unsubscribe", "tap Confirm Unsubscription", "Yes", "tap Home", "tap Log Out", .. LogIn(email, "Secret12!"), "OK"]);
 
@@ -144,8 +144,8 @@ public class AccountTests(ApiServer api)
     [Fact]
     public async Task Announcements_AreListed_OneIsOpened_AndTheApiHasItMarkedOpened()
     {
-        var email = NewEmail();
-        var screen = Phone.Run(api, [.. Register(email, "Secret12!"), "tap Announcements", "OK", "item 1", "back"]);
+        var email = await InApp.NewAccount(api);
+        var screen = Phone.Run(api, [.. LogIn(email, "Secret12!"), "tap Announcements", "OK", "item 1", "back"]);
 
         Assert.Single(System.Text.RegularExpressions.Regex.Matches(screen, "alert: Payment outage on Sunday"));   // urgent: shown until opened
         Assert.Contains("  3. Christmas parking | 01/12/2026 09:00 |", screen);
@@ -178,10 +178,10 @@ public class AccountTests(ApiServer api)
     [Fact]
     public async Task UserToken_IsReissuedWhenExpired_AndWhenTheApiAnswers19901()
     {
-        using var shortLived = new ApiServer(withNotices: false, "--userTokenSeconds", "2");
+        using var shortLived = new ApiServer(withNotices: false, "--userTokenSeconds", "1");
         var rest = await InApp.LoggedIn(shortLived, "driver@example.com", "Parking1!");
         var first = Settings.UserAuthenticationToken;
-        await Task.Delay(2200);
+        await Task.Delay(1100);
 
         // Expired by the phone's clock: the home page's refresh reissues it before asking for the balance.
         var home = new ViewModels.MainViewModel(null);
@@ -192,7 +192,7 @@ public class AccountTests(ApiServer api)
         Assert.NotEqual(first, second);
 
         // Expired by the API's clock only: rc 19901 is answered, and the token is reissued for the next call.
-        await Task.Delay(2200);
+        await Task.Delay(1100);
         var stored = Newtonsoft.Json.JsonConvert.DeserializeObject<Models.AccessTokens.ManagementUserTokenResponse>(Settings.ManagementUserTokenClass);
         stored.expiryDate = DateTime.UtcNow.AddHours(1);
         Settings.ManagementUserTokenClass = Newtonsoft.Json.JsonConvert.SerializeObject(stored);
@@ -263,6 +263,23 @@ static class InApp
 
     /// <summary>The app's API service (installing the services the first time).</summary>
     public static IRestService Api => api.Value;
+
+    /// <summary>A new account registered through the app's API service against server: its email (password Secret12!).</summary>
+    public static async Task<string> NewAccount(ApiServer server)
+    {
+        _ = Api;
+        Settings.APIAddress = server.Address;
+        var email = $"driver.{Guid.NewGuid():N}@example.com";
+        var registered = await Api.Customer_Register(new Models.RegisterRequest
+        {
+            contactDetails = new() { email = email, mobile = "0861234567" },
+            password = "Secret12!",
+            vrn = "241D12345",
+            agreeToTermsAndConditions = true,
+        });
+        Assert.True(registered.status.success, registered.status.response);
+        return email;
+    }
 
     /// <summary>
     /// Logs in through the login page's view model against server, and returns the app's API service.
