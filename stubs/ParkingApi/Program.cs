@@ -40,6 +40,11 @@ SubscriberEndpoints.Map(app);
 AccountEndpoints.Map(app);
 NoticeEndpoints.Map(app);
 SensorEndpoints.Map(app);
+MoneyEndpoints.Map(app);
+TollingEndpoints.Map(app);
+VehicleEndpoints.Map(app);
+PermitEndpoints.Map(app);
+ReservationEndpoints.Map(app);
 Billing.Map(app, store, builder.Configuration.GetValue("testBilling", false));
 ProfileEndpoints.Map(app);
 

@@ -204,7 +204,7 @@ public class AccountTests(ApiServer api)
     [Fact]
     public async Task Notices_TheFirstDueIsShown_ViewedOnesWaitTheirHours_AndShowOnceOnesForGood()
     {
-        _ = InApp.Api;   // the notice page's view model takes the app's API service
+        InApp.Api(api);   // the notice page's view model takes the app's API service
         static Models.ImportantNotice Notice(string reference, bool showOnce, int hours) => new() { noticeReference = reference, showOnce = showOnce, hoursUntilNextShown = hours };
         async Task<string> Shown(Models.ImportantNotice[] notices, params (string reference, double hoursAgo)[] viewed)
         {
@@ -249,28 +249,23 @@ public class NoticeTests
 }
 
 /// <summary>
-/// The app's own services in this process, with the phone's device services installed, for what the
-/// phone does not show. Used from the "phone" collection only (as SettingsRulesTests), so one test at a time works here.
+/// The app's own services in this process (SensorBayTests.InProcess installs them), for what the
+/// phone does not show. Used from the "phone" collection only, so one test at a time works here.
 /// </summary>
 static class InApp
 {
-    static readonly Lazy<IRestService> api = new(() =>
+    /// <summary>The app's API service, pointed at server.</summary>
+    public static IRestService Api(ApiServer server)
     {
-        PhoneHost.Device.Install(Phone.NewPhone(), null, "CalraRa");
-        Service.ServiceHelper.Initialize(MauiApp.CreateBuilder().RegisterDependencies().Build().Services);
+        SensorBayTests.InProcess.Start(server);
         return Service.ServiceHelper.GetService<IRestService>();
-    });
-
-    /// <summary>The app's API service (installing the services the first time).</summary>
-    public static IRestService Api => api.Value;
+    }
 
     /// <summary>A new account registered through the app's API service against server: its email (password Secret12!).</summary>
     public static async Task<string> NewAccount(ApiServer server)
     {
-        _ = Api;
-        Settings.APIAddress = server.Address;
         var email = $"driver.{Guid.NewGuid():N}@example.com";
-        var registered = await Api.Customer_Register(new Models.RegisterRequest
+        var registered = await Api(server).Customer_Register(new Models.RegisterRequest
         {
             contactDetails = new() { email = email, mobile = "0861234567" },
             password = "Secret12!",
@@ -287,14 +282,13 @@ static class InApp
     /// </summary>
     public static async Task<IRestService> LoggedIn(ApiServer server, string email, string password, string pushToken = null)
     {
-        _ = Api;
-        Settings.APIAddress = server.Address;
+        var api = Api(server);
         if (pushToken != null)
         {
             Microsoft.Maui.Storage.Preferences.Set(nameof(Settings.PushToken), pushToken);
             Settings.PushTokenNeedsUpdating = true;
         }
         await new ViewModels.LoginViewModel(null) { Email = email, Password = password }.Login();
-        return Api;
+        return api;
     }
 }

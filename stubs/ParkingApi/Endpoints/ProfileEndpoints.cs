@@ -1,6 +1,6 @@
 // Stand-in for the parking API server that CalraRa's RestService, BaseService and HubService call.
 // This file: the subscriber's own account: registering (with the seed's "accountPages.registerTerms"),
-// a forgotten password, account details, contact details, password, marketing preference,
+// a forgotten password, contact details, password, marketing preference,
 // unsubscribing and the push notification token; announcements from the seed's "announcements",
 // with which each account has opened kept in memory; the About page's content ("accountPages.about").
 using System.Text.RegularExpressions;
@@ -128,10 +128,6 @@ public static class ProfileEndpoints
         g.MapPost("Account/Password/Reset", (ResetPasswordRequest req) => Results.Json(LooksLikeEmail(req.email)
             ? Api.Ok($"If {req.email.Trim()} is registered with us, an email with a link to reset your password has been sent to it.")
             : new Rc(Codes.BadRequest, "Please enter a valid email address.")));
-
-        // LoginResponse { status, details }.
-        g.MapGet("Account/Details/{token}", (string token, Store s) =>
-            Api.AsUser(s, token, a => new { status = Api.Ok(), details = AccountEndpoints.Details(s, a) }));
 
         // RCResponse. The email is the login name, so it must stay unique.
         g.MapPut("Account/Update/ContactDetails", (UpdateContactRequest req, Store s) => Api.AsUser(s, req.userReference, a =>
