@@ -47,6 +47,7 @@ PermitEndpoints.Map(app);
 ReservationEndpoints.Map(app);
 ParkingEndpoints.Map(app);
 Billing.Map(app, store, builder.Configuration.GetValue("testBilling", false));
+ProfileEndpoints.Map(app);
 
 app.Run();
 return 0;

@@ -170,7 +170,7 @@ public class SensorBayTests(ApiServer api)
     /// The app in this test process: the phone's own device services (PhoneHost's Device.Install,
     /// loaded from its build) and the app's RestService, pointed at the API stand-in.
     /// </summary>
-    static class InProcess
+    internal static class InProcess
     {
         static bool _installed;
 
