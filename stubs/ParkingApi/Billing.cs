@@ -30,10 +30,10 @@ public static class Billing
     {
         app.MapGet("Gateway/Pay/{id}", (string id) =>
         {
-            Payment p;
-            lock (_payments)
-                if (!_payments.Remove(id, out p))
-                    return Results.NotFound();
+            Payment? p;
+            lock (_payments) _payments.Remove(id, out p);
+            if (p == null)
+                return Results.NotFound();
             if (_paid)
             {
                 lock (store.Gate) p.OnPaid();

@@ -49,12 +49,12 @@ namespace AndroidX.Car.App.Model
         }
     }
 
-    /// <summary>A titled list of rows (e.g. a menu screen).</summary>
-    public sealed class ListTemplate : Java.Lang.Object, ITemplate
+    /// <summary>A titled single list of items: what ListTemplate and GridTemplate hold.</summary>
+    public abstract class SingleListTemplate : Java.Lang.Object, ITemplate
     {
-        private ListTemplate(string? title, Action? headerAction, ItemList? singleList, ActionStrip? actionStrip, bool loading)
+        protected SingleListTemplate(Builder b)
         {
-            Title = title; HeaderAction = headerAction; SingleList = singleList; ActionStrip = actionStrip; IsLoading = loading;
+            Title = b.TitleValue; HeaderAction = b.HeaderActionValue; SingleList = b.List; ActionStrip = b.Strip; IsLoading = b.Loading;
         }
 
         public string? Title { get; }
@@ -63,20 +63,29 @@ namespace AndroidX.Car.App.Model
         public ActionStrip? ActionStrip { get; }
         public bool IsLoading { get; }
 
-        public sealed class Builder
+        public abstract class Builder
         {
-            private string? _title;
-            private Action? _headerAction;
-            private ItemList? _list;
-            private ActionStrip? _strip;
-            private bool _loading;
+            internal string? TitleValue;
+            internal Action? HeaderActionValue;
+            internal ItemList? List;
+            internal ActionStrip? Strip;
+            internal bool Loading;
+        }
+    }
 
-            public Builder SetTitle(string title) { _title = title; return this; }
-            public Builder SetHeaderAction(Action headerAction) { _headerAction = headerAction; return this; }
-            public Builder SetSingleList(ItemList list) { _list = list; return this; }
-            public Builder SetActionStrip(ActionStrip actionStrip) { _strip = actionStrip; return this; }
-            public Builder SetLoading(bool isLoading) { _loading = isLoading; return this; }
-            public ListTemplate Build() => new(_title, _headerAction, _list, _strip, _loading);
+    /// <summary>A titled list of rows (e.g. a menu screen).</summary>
+    public sealed class ListTemplate : SingleListTemplate
+    {
+        private ListTemplate(Builder b) : base(b) { }
+
+        public new sealed class Builder : SingleListTemplate.Builder
+        {
+            public Builder SetTitle(string title) { TitleValue = title; return this; }
+            public Builder SetHeaderAction(Action headerAction) { HeaderActionValue = headerAction; return this; }
+            public Builder SetSingleList(ItemList list) { List = list; return this; }
+            public Builder SetActionStrip(ActionStrip actionStrip) { Strip = actionStrip; return this; }
+            public Builder SetLoading(bool isLoading) { Loading = isLoading; return this; }
+            public ListTemplate Build() => new(this);
         }
     }
 
@@ -152,33 +161,16 @@ namespace AndroidX.Car.App.Model
     }
 
     /// <summary>A grid of GridItems under a title.</summary>
-    public sealed class GridTemplate : Java.Lang.Object, ITemplate
+    public sealed class GridTemplate : SingleListTemplate
     {
-        private GridTemplate(string? title, Action? headerAction, ItemList? singleList, ActionStrip? actionStrip, bool loading)
+        private GridTemplate(Builder b) : base(b) { }
+
+        public new sealed class Builder : SingleListTemplate.Builder
         {
-            Title = title; HeaderAction = headerAction; SingleList = singleList; ActionStrip = actionStrip; IsLoading = loading;
-        }
-
-        public string? Title { get; }
-        public Action? HeaderAction { get; }
-        public ItemList? SingleList { get; }
-        public ActionStrip? ActionStrip { get; }
-        public bool IsLoading { get; }
-
-        public sealed class Builder
-        {
-            private string? _title;
-            private Action? _headerAction;
-            private ItemList? _list;
-            private ActionStrip? _strip;
-            private bool _loading;
-
-            public Builder SetTitle(string title) { _title = title; return this; }
-            public Builder SetHeaderAction(Action headerAction) { _headerAction = headerAction; return this; }
-            public Builder SetSingleList(ItemList list) { _list = list; return this; }
-            public Builder SetActionStrip(ActionStrip actionStrip) { _strip = actionStrip; return this; }
-            public Builder SetLoading(bool isLoading) { _loading = isLoading; return this; }
-            public GridTemplate Build() => new(_title, _headerAction, _list, _strip, _loading);
+            public Builder SetTitle(string title) { TitleValue = title; return this; }
+            public Builder SetHeaderAction(Action headerAction) { HeaderActionValue = headerAction; return this; }
+            public Builder SetSingleList(ItemList list) { List = list; return this; }
+            public GridTemplate Build() => new(this);
         }
     }
 }
