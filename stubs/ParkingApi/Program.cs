@@ -80,6 +80,9 @@ namespace ParkingApi
     {
         public static Rc Ok(string message = "OK") => new(Codes.Ok, message);
 
+        /// <summary>An amount as the answers write it: "€12.50".</summary>
+        public static string Euro(decimal d) => "€" + d.ToString("0.00", System.Globalization.CultureInfo.InvariantCulture);
+
         /// <summary>A failure in the shape every response model shares: { "status": {rc, response, success} }.</summary>
         public static IResult Fail(int rc, string message) => Results.Json(new { status = new Rc(rc, message) });
 

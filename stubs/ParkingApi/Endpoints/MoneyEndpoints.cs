@@ -72,7 +72,6 @@ public static class MoneyEndpoints
 {
     public const int CardDeclined = 50001;
 
-    static string Euro(decimal d) => "€" + d.ToString("0.00", CultureInfo.InvariantCulture);
 
     /// <summary>Each account's auto top-up setting, kept in memory.</summary>
     static Dictionary<string, AutoTopUpInfo> AutoTopUps(Store s) => s.Own("autoTopUp", () => s.Section<AutoTopUpSeed>("autoTopUp").accounts);
@@ -90,7 +89,7 @@ public static class MoneyEndpoints
 
     static Rc? OutOfLimits(TopUpLimits l, decimal amount, string what = "top-up")
         => amount < l.minimum || amount > l.maximum
-            ? new Rc(Codes.BadRequest, $"The {what} amount must be between {Euro(l.minimum)} and {Euro(l.maximum)}.")
+            ? new Rc(Codes.BadRequest, $"The {what} amount must be between {Api.Euro(l.minimum)} and {Api.Euro(l.maximum)}.")
             : null;
 
     public static void Map(IEndpointRouteBuilder app)
@@ -121,7 +120,7 @@ public static class MoneyEndpoints
             if (a.storedCards.All(c => c.storedCardID != req.storedCardID)) return new Rc(Codes.NotFound, "There is no such card on your account.");
             if (!Billing.ChargeStoredCard()) return new Rc(CardDeclined, "Your card was declined, your account was not topped up.");
             Credit(s, a, req.amount, "stored card", "TU-" + Guid.NewGuid().ToString("N")[..8].ToUpperInvariant());
-            return Api.Ok($"Your account was topped up with {Euro(req.amount)}. Your balance is {Euro(s.Balance(a))}.");
+            return Api.Ok($"Your account was topped up with {Api.Euro(req.amount)}. Your balance is {Api.Euro(s.Balance(a))}.");
         }, plain: true));
 
         // StoredCardsResponse { status, storedCards [ { storedCardID, cardMask } ] }.
@@ -159,7 +158,7 @@ public static class MoneyEndpoints
             if (OutOfLimits(s.Section<AutoTopUpSeed>("autoTopUp").limits, req.amount, "auto top-up") is Rc refused) return refused;
             var info = AutoTopUps(s).TryGetValue(a.userReference, out var i) ? i : AutoTopUps(s)[a.userReference] = new AutoTopUpInfo();
             info.autoTopupAmount = req.amount;
-            return Api.Ok($"Your auto top-up amount is now {Euro(req.amount)}.");
+            return Api.Ok($"Your auto top-up amount is now {Api.Euro(req.amount)}.");
         }, plain: true));
 
         // Body UpdatePaymentType; a bare RCResponse.

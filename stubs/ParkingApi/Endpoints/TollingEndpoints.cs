@@ -3,7 +3,6 @@
 // and updating a tag, Premium Car Park Access on a tag (its monthly fee taken from the credit), EV
 // declarations, ordering tags (paid from stored credit, a stored card or a new card) and ordering
 // tag holders from stored credit. Seed: the "tolling" section. Card payments go through Billing.
-using System.Globalization;
 
 namespace ParkingApi.Endpoints;
 
@@ -141,7 +140,6 @@ public static class TollingEndpoints
     static TollingSeed Seed(Store s) => s.Own("tollingSeed", () => s.Section<TollingSeed>("tolling"));
     public static TollingState State(Store s) => s.Own("tolling", () => new TollingState { Tags = s.Section<TollingSeed>("tolling").tags });
 
-    static string Euro(decimal d) => "€" + d.ToString("0.00", CultureInfo.InvariantCulture);
     static bool ClassKnown(Store s, int id) => Seed(s).vehicleClasses.Any(c => c.vehicleClassID == id);
     static string Plate(string vrn) => (vrn ?? "").Trim().ToUpperInvariant();
 
@@ -240,9 +238,9 @@ public static class TollingEndpoints
         {
             var (price, error) = CheckOrder(s, req);
             if (error != null) return new Rc(Codes.BadRequest, error);
-            if (s.Balance(a) < price) return new Rc(Codes.BadRequest, $"Your credit ({Euro(s.Balance(a))}) does not cover the order ({Euro(price)}); please top up.");
+            if (s.Balance(a) < price) return new Rc(Codes.BadRequest, $"Your credit ({Api.Euro(s.Balance(a))}) does not cover the order ({Api.Euro(price)}); please top up.");
             var o = Place(s, a, "TollTag", req.order, price, "stored credit");
-            return Api.Ok($"Your TollTag order {o.reference} was placed and {Euro(price)} was taken from your credit. It will be posted to {req.order.deliveryAddress.addressLine1}.");
+            return Api.Ok($"Your TollTag order {o.reference} was placed and {Api.Euro(price)} was taken from your credit. It will be posted to {req.order.deliveryAddress.addressLine1}.");
         }, plain: true));
 
         g.MapPost("User/TollTags/Order/StoredCard", (TollTagOrderRequest req, Store s) => Api.AsUser(s, req.userReference, a =>
@@ -252,7 +250,7 @@ public static class TollingEndpoints
             if (a.storedCards.All(c => c.storedCardID != req.storedCardID)) return new Rc(Codes.NotFound, "That card is not stored on your account.");
             if (!Billing.ChargeStoredCard()) return new Rc(PaymentDeclined, "Your card payment was declined; the order was not placed.");
             var o = Place(s, a, "TollTag", req.order, price, "stored card");
-            return Api.Ok($"Your TollTag order {o.reference} was placed and {Euro(price)} was charged to your card.");
+            return Api.Ok($"Your TollTag order {o.reference} was placed and {Api.Euro(price)} was charged to your card.");
         }, plain: true));
 
         // TopupNewCardResponse { status, paymentHandlingRedirectURI }: the order is placed once paid.
@@ -278,9 +276,9 @@ public static class TollingEndpoints
                 total += known.orderItemPrice * i.quantity;
             }
             if (Missing(req.deliveryAddress) is string m) return new Rc(Codes.BadRequest, m);
-            if (s.Balance(a) < total) return new Rc(Codes.BadRequest, $"Your credit ({Euro(s.Balance(a))}) does not cover the order ({Euro(total)}); please top up.");
+            if (s.Balance(a) < total) return new Rc(Codes.BadRequest, $"Your credit ({Api.Euro(s.Balance(a))}) does not cover the order ({Api.Euro(total)}); please top up.");
             var o = Place(s, a, "Items", req, total, "stored credit");
-            return Api.Ok($"Your order {o.reference} was placed and {Euro(total)} was taken from your credit. It will be posted to {req.deliveryAddress.addressLine1}.");
+            return Api.Ok($"Your order {o.reference} was placed and {Api.Euro(total)} was taken from your credit. It will be posted to {req.deliveryAddress.addressLine1}.");
         }, plain: true));
     }
 
@@ -292,14 +290,14 @@ public static class TollingEndpoints
         var month = DateTime.UtcNow.ToString("yyyy-MM");
         var fee = Seed(s).accessTagMonthlyFee;
         var charge = active && tag.accessFeeMonth != month;
-        if (charge && s.Balance(a) < fee) return new Rc(Codes.BadRequest, $"Your credit ({Euro(s.Balance(a))}) does not cover the {Euro(fee)} monthly service fee; please top up.");
+        if (charge && s.Balance(a) < fee) return new Rc(Codes.BadRequest, $"Your credit ({Api.Euro(s.Balance(a))}) does not cover the {Api.Euro(fee)} monthly service fee; please top up.");
         if (charge)
         {
             s.AddTransaction(a, TxTypes.Fee, 0, fee, $"Premium Car Park Access, TollTag {tag.serialNumber}, {DateTime.UtcNow:MMMM yyyy}", reference: tag.serialNumber);
             tag.accessFeeMonth = month;
         }
         tag.access = active;
-        return Api.Ok($"Premium Car Park Access {done} for TollTag {tag.serialNumber}" + (charge ? $"; the {Euro(fee)} service fee for this month was taken from your credit." : "."));
+        return Api.Ok($"Premium Car Park Access {done} for TollTag {tag.serialNumber}" + (charge ? $"; the {Api.Euro(fee)} service fee for this month was taken from your credit." : "."));
     }
 
     /// <summary>The order's price, or why it is refused.</summary>
