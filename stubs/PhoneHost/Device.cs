@@ -45,7 +45,7 @@ public static class Device
         };
     }
 
-    static void Hook(Type type, string method, object implementation) =>
+    public static void Hook(Type type, string method, object implementation) =>
         type.GetMethod(method, BindingFlags.Static | BindingFlags.NonPublic)!.Invoke(null, [implementation]);
 
     /// <summary>Preferences kept in one JSON file: {"sharedName|key": "value"}.</summary>

@@ -7,7 +7,6 @@ namespace CalraRa.Tests;
 public class AccountTests(ApiServer api)
 {
     /// <summary>What the phone printed from the last time the command was echoed.</summary>
-    static string After(string screen, string command) => screen[screen.LastIndexOf(command, StringComparison.Ordinal)..];
 
     static string NewEmail() => $"driver.{Guid.NewGuid():N}@example.com";
 
@@ -57,7 +56,7 @@ public class AccountTests(ApiServer api)
 
         Assert.Contains("Toast: " + AppConfig.warning_EmailAddressRequired, screen);
         Assert.Contains("If driver@example.com is registered with us, an email with a link to reset your password has been sent to it.", screen);
-        Assert.StartsWith("> OK\n== Login (LoginPage) ==", After(screen, "> OK"));
+        Assert.StartsWith("> OK\n== Login (LoginPage) ==", Phone.After(screen, "OK"));
     }
 
     [Fact]
@@ -66,7 +65,7 @@ public class AccountTests(ApiServer api)
         var phone = Phone.NewPhone();
         var first = Phone.RunOn(api, phone, [.. Phone.LogIn, "refresh", "tap Top Up", "go Home", "tap Park Now", "go Home",
             "tap Accessible Parking", "go Home", "tap EV Charging Bays", "go Home", "tap Parking Status"]);
-        Assert.StartsWith("> refresh\n== Home (MainPage) ==\nlabel: My Balance\nlabel: €50.00", After(first, "> refresh"));
+        Assert.StartsWith("> refresh\n== Home (MainPage) ==\nlabel: My Balance\nlabel: €50.00", Phone.After(first, "refresh"));
         foreach (var page in new[] { "TopupPage", "CityListPage", "MapAccessibleBayPage", "MapEVChargingPage", "ParkingStatusPage" })
             Assert.Contains($"({page}) ==", first);
 
@@ -87,7 +86,7 @@ public class AccountTests(ApiServer api)
 
         Assert.Contains("entry: [mobile number: 0861234567]", screen);
         Assert.Contains("Your account details have been updated.", screen);
-        var readBack = After(screen, "> go Account Details");
+        var readBack = Phone.After(screen, "go Account Details");
         Assert.Contains("entry: [first name: Aoife]", readBack);
         Assert.Contains("entry: [company name: Acme Ltd]", readBack);
         Assert.Contains("entry: [email address: " + email + "]", readBack);
@@ -105,7 +104,7 @@ public class AccountTests(ApiServer api)
         Assert.Contains("Toast: New password and confirm password do not match", screen);
         Assert.Contains("Your password has been changed.", screen);
         Assert.Contains("The email address or password you entered is incorrect.", screen);
-        Assert.Contains("== Home (MainPage) ==", After(screen, "> type Password Changed34!"));
+        Assert.Contains("== Home (MainPage) ==", Phone.After(screen, "type Password Changed34!"));
     }
 
     [Fact]
@@ -118,7 +117,7 @@ public class AccountTests(ApiServer api)
 
         Assert.Contains("Toast: " + AppConfig.warning_UnsubscribeOptionSelectionedRequired, screen);
         Assert.Contains("Your account has been closed and your personal data removed.", screen);
-        Assert.Contains("The email address or password you entered is incorrect.", After(screen, "> tap Log In"));
+        Assert.Contains("The email address or password you entered is incorrect.", Phone.After(screen, "tap Log In"));
     }
 
     [Fact]
@@ -170,8 +169,8 @@ public class AccountTests(ApiServer api)
         var phone = Phone.NewPhone();
         var screen = Phone.RunOn(api, phone, [.. Phone.LogIn, "tap Log Out", .. Phone.LogIn, "menu", "go Log Out"]);
 
-        Assert.StartsWith("> tap Log Out\n== Login (LoginPage) ==", After(screen, "> tap Log Out"));
-        Assert.StartsWith("> go Log Out\n== Login (LoginPage) ==", After(screen, "> go Log Out"));
+        Assert.StartsWith("> tap Log Out\n== Login (LoginPage) ==", Phone.After(screen, "tap Log Out"));
+        Assert.StartsWith("> go Log Out\n== Login (LoginPage) ==", Phone.After(screen, "go Log Out"));
         Assert.DoesNotContain("UserAuthenticationToken", File.ReadAllText(phone));
     }
 
@@ -249,7 +248,7 @@ public class NoticeTests
 }
 
 /// <summary>
-/// The app's own services in this process (SensorBayTests.InProcess installs them), for what the
+/// The app's own services in this process (InProcess installs them), for what the
 /// phone does not show. Used from the "phone" collection only, so one test at a time works here.
 /// </summary>
 static class InApp
@@ -257,7 +256,7 @@ static class InApp
     /// <summary>The app's API service, pointed at server.</summary>
     public static IRestService Api(ApiServer server)
     {
-        SensorBayTests.InProcess.Start(server);
+        InProcess.Start(server);
         return Service.ServiceHelper.GetService<IRestService>();
     }
 

@@ -1,4 +1,3 @@
-using System.Reflection;
 using AndroidX.Car.App;
 using AndroidX.Car.App.Model;
 using CalraRa.Models.SpacefinderModels;
@@ -36,8 +35,7 @@ public class AndroidAutoTests(ApiServer api)
     public void Template_RoundsDistances_ColoursFreeAndTaken_AndWithNoBaysShowsThePlaceholderAndItsToast()
     {
         // The phone's own device services (preferences in a file of its own).
-        Assembly.LoadFrom(Phone.Built("PhoneHost")).GetType("PhoneHost.Device").GetMethod("Install")
-            .Invoke(null, [Phone.NewPhone(), null, "CalraRa"]);
+        PhoneHost.Device.Install(Phone.NewPhone(), null, "CalraRa");
         Settings.UserLocation = JsonConvert.SerializeObject(new Location(54.0, -6.4));
         Settings.LastSensorResponse = JsonConvert.SerializeObject(new SensorLocationDataResponse
         {

@@ -11,7 +11,6 @@ namespace CalraRa.Tests;
 /// <summary>Top-ups, stored card, auto top-up, transactions and the gateway and status pages, on a server of their own.</summary>
 public class MoneyTests(ApiServer api) : IClassFixture<ApiServer>
 {
-    static string After(string screen, string command) => screen[screen.LastIndexOf("> " + command)..];
 
     [Fact]
     public void TopUp_RefusesAnAmountOutOfRange_StoredCardDeclined_NewCardCancelled_StatusHomeReturns()
@@ -22,8 +21,8 @@ public class MoneyTests(ApiServer api) : IClassFixture<ApiServer>
         Assert.Contains("The minimum Topup amount is €5.00 and the maximum Topup amount is €250.00", screen);
         Assert.Equal(2, screen.Split("alert: Confirm Top Up").Length - 1); // 250.01 never reaches the confirmation
         Assert.Contains("Toast: Your card was declined", screen);
-        Assert.Contains(K.status_PaymentCancelledMessage, After(screen, "tap Topup - New Card"));
-        var home = After(screen, "tap Home");
+        Assert.Contains(K.status_PaymentCancelledMessage, Phone.After(screen, "tap Topup - New Card"));
+        var home = Phone.After(screen, "tap Home");
         Assert.Contains("(MainPage)", home);
         Assert.Contains("€50.00", home);
     }
@@ -34,16 +33,16 @@ public class MoneyTests(ApiServer api) : IClassFixture<ApiServer>
         api.SetBillingPaid(true);
         try
         {
-            var screen = Phone.Run(api, ["type Email new.driver@example.com", "type Password Parking2!", "tap Log In",
+            var screen = Phone.Run(api, [.. Phone.LogInNewDriver,
                 "menu", "go Payment Details", "tap Add Card", "tap Home", "tap Top Up", "type \"Topup Amount\" 20",
                 "tap Topup - Stored Card ************2222", "Yes", "tap Home",
                 "menu", "go Payment Details", "tap Delete Card", "No", "tap Delete Card", "Yes", "tap Home", "menu", "go Payment Details"]);
 
             Assert.Contains(K.status_CardStored, screen);
             Assert.Contains("Your account was topped up with €20.00. Your balance is €19.00.", screen);
-            Assert.Contains("label: ************2222", After(screen, "No"));
+            Assert.Contains("label: ************2222", Phone.After(screen, "No"));
             Assert.Contains("Your card was removed.", screen);
-            Assert.Contains("button: Add Card", After(screen, "go Payment Details"));
+            Assert.Contains("button: Add Card", Phone.After(screen, "go Payment Details"));
         }
         finally { api.SetBillingPaid(false); }
     }
@@ -55,9 +54,9 @@ public class MoneyTests(ApiServer api) : IClassFixture<ApiServer>
             "tap Change Payment Type", "pick \"Select a Payment Type\" Monthly Invoice", "tap Request Change"]);
 
         Assert.Contains("Your current auto topup amount is €20.00", screen);
-        Assert.Contains("Your auto top-up amount is now €40.00.", After(screen, "tap Save"));
-        Assert.Contains("Your current auto topup amount is €40.00", After(screen, "go Auto Top-Up"));
-        var changed = After(screen, "tap Request Change");
+        Assert.Contains("Your auto top-up amount is now €40.00.", Phone.After(screen, "tap Save"));
+        Assert.Contains("Your current auto topup amount is €40.00", Phone.After(screen, "go Auto Top-Up"));
+        var changed = Phone.After(screen, "tap Request Change");
         Assert.Contains("label: Monthly Invoice", changed);
         Assert.DoesNotContain("Choose Amount", changed);
     }
@@ -70,8 +69,8 @@ public class MoneyTests(ApiServer api) : IClassFixture<ApiServer>
         var week = screen[screen.IndexOf("> tap Transactions")..screen.IndexOf("> item 1")];
         Assert.Contains("Parking, Dundalk Zone A, 3 hours", week);
         Assert.DoesNotContain("Parking, Monaghan Zone A", week);
-        Assert.Contains("label: PK-7002", After(screen, "item 1"));
-        Assert.Contains("4. Top-up by stored card | €40.00", After(screen, "2"));
+        Assert.Contains("label: PK-7002", Phone.After(screen, "item 1"));
+        Assert.Contains("4. Top-up by stored card | €40.00", Phone.After(screen, "2"));
         Assert.Contains("Toast: Your statement has been sent to driver@example.com.", screen);
     }
 
@@ -81,10 +80,10 @@ public class MoneyTests(ApiServer api) : IClassFixture<ApiServer>
         var screen = Phone.Run(api, [.. Phone.LogIn, "menu", "go Payment Details", "tap Change Card", "back",
             "open http://payment/card_fail_cancel", "back", "open https://payment/TOPUP_SUCCESS", "back", "open https://payment/newcardadded", "back", "back"]);
 
-        Assert.Contains(K.warning_ContactSupport_ErrorHappened, After(screen, "open http://payment/card_fail_cancel"));
-        Assert.Contains(K.status_TopupSuccessful, After(screen, "open https://payment/TOPUP_SUCCESS"));
-        Assert.Contains(K.status_CardStored, After(screen, "open https://payment/newcardadded"));
-        Assert.Contains("label: " + K.status_PaymentCancelled, After(screen, "back"));
+        Assert.Contains(K.warning_ContactSupport_ErrorHappened, Phone.After(screen, "open http://payment/card_fail_cancel"));
+        Assert.Contains(K.status_TopupSuccessful, Phone.After(screen, "open https://payment/TOPUP_SUCCESS"));
+        Assert.Contains(K.status_CardStored, Phone.After(screen, "open https://payment/newcardadded"));
+        Assert.Contains("label: " + K.status_PaymentCancelled, Phone.After(screen, "back"));
     }
 
     [Fact]

@@ -6,7 +6,6 @@ using CalraRa.Models;
 using CalraRa.Shared.HubModels;
 using CalraRa.Shared.Models.Map;
 using CalraRa.ViewModels;
-using Microsoft.Extensions.DependencyInjection;
 using Location = Microsoft.Maui.Devices.Sensors.Location;
 using Xunit;
 
@@ -17,9 +16,7 @@ public class ParkingTests(ApiServer api) : IClassFixture<ApiServer>
 {
     static ParkingTests() => PhoneHost.Device.Install(Phone.NewPhone(), null, "CalraRa");
 
-    static readonly string[] NewDriver = ["type Email new.driver@example.com", "type Password Parking2!", "tap Log In"];
 
-    static string After(string screen, string command) => screen[screen.LastIndexOf("> " + command)..];
 
     /// <summary>The balances the home page showed, first and last.</summary>
     static (decimal first, decimal last) Balances(string screen)
@@ -33,13 +30,13 @@ public class ParkingTests(ApiServer api) : IClassFixture<ApiServer>
     {
         var screen = Phone.Run(api, [.. Phone.LogIn, "tap Park Now", "item 1", "back", "item 3", "item 2"]);
 
-        var cities = After(screen, "tap Park Now");
+        var cities = Phone.After(screen, "tap Park Now");
         Assert.Contains("1. Drogheda", cities);
         Assert.Contains("3. Monaghan", cities);
         Assert.DoesNotContain("4.", cities.Split("== end ==")[0]); // the hub merchant "Monaghan" gives way to the city
-        Assert.Contains("1. Drogheda West Street (Red) | Hours (08:00 - 18:00)", After(screen, "item 1"));
-        Assert.Contains("2. Monaghan Zone B Car Park (Blue) | Hours (08:00 - 20:00)", After(screen, "item 3"));
-        var page = After(screen, "item 2");
+        Assert.Contains("1. Drogheda West Street (Red) | Hours (08:00 - 18:00)", Phone.After(screen, "item 1"));
+        Assert.Contains("2. Monaghan Zone B Car Park (Blue) | Hours (08:00 - 20:00)", Phone.After(screen, "item 3"));
+        var page = Phone.After(screen, "item 2");
         Assert.Contains("(ParkVehiclePageOne)", page);
         Assert.Contains("picker: Choose duration [1 Hour] : 1 Hour | 2 Hours | 4 Hours | All Day (8 Hours)", page);
         Assert.Contains("label: €1.00", page);
@@ -50,15 +47,15 @@ public class ParkingTests(ApiServer api) : IClassFixture<ApiServer>
     {
         var screen = Phone.Run(api, [.. Phone.LogIn, "tap Park Now", "go Map", "tap tbMapLocation", "", "pin 102", "tap Park Here"]);
 
-        var map = After(screen, "go Map");
+        var map = Phone.After(screen, "go Map");
         Assert.Contains("pin: 101 - Monaghan Zone A (Red) (54.2486, -6.9686)", map);
         Assert.Contains("pin: 9002 - Drogheda Scotch Hall Car Park (Blue)", map);
         Assert.Contains("pin: 9001 - Drogheda West Street (Red) (53.7151, -6.3517)", map); // the polygon's centred pin
-        Assert.Contains("buttons: My Location | Monaghan Town Centre | Dundalk Town Centre | Dundalk, Louth Hospital | Close", After(screen, "tap tbMapLocation"));
-        var overlay = After(screen, "pin 102");
+        Assert.Contains("buttons: My Location | Monaghan Town Centre | Dundalk Town Centre | Dundalk, Louth Hospital | Close", Phone.After(screen, "tap tbMapLocation"));
+        var overlay = Phone.After(screen, "pin 102");
         Assert.Contains("label: Hours: 08:00-20:00", overlay);
         Assert.Contains("label: Durations: 1 Hour/2 Hours/4 Hours/All Day (8 Hours)", overlay);
-        Assert.Contains("label: Monaghan Zone B Car Park (Blue)", After(screen, "tap Park Here"));
+        Assert.Contains("label: Monaghan Zone B Car Park (Blue)", Phone.After(screen, "tap Park Here"));
     }
 
     [Fact]
@@ -69,10 +66,10 @@ public class ParkingTests(ApiServer api) : IClassFixture<ApiServer>
             "tap Next", "tap Pay - Account Credit", "Confirm", "Confirm", "tap Home",
             "tap Park Now", "item 3", "item 1", "tap Next", "tap Pay - New Card", "Confirm", "Confirm", "tap Home"]);
 
-        Assert.Contains("label: €4.10", After(screen, "check Sms Expiry Reminder"));
+        Assert.Contains("label: €4.10", Phone.After(screen, "check Sms Expiry Reminder"));
         Assert.Contains("191MN1234 is parked in Monaghan Zone A (Red) until", screen);
-        Assert.Contains("alert: Currently Parked", After(screen, "tap Pay - New Card"));
-        Assert.Contains(K.status_PaymentCancelledMessage, After(screen, "tap Pay - New Card"));
+        Assert.Contains("alert: Currently Parked", Phone.After(screen, "tap Pay - New Card"));
+        Assert.Contains(K.status_PaymentCancelledMessage, Phone.After(screen, "tap Pay - New Card"));
         var (first, last) = Balances(screen);
         Assert.Equal(first - 4.10m, last);
     }
@@ -80,9 +77,9 @@ public class ParkingTests(ApiServer api) : IClassFixture<ApiServer>
     [Fact]
     public void ParkNow_RefusesCreditTheAccountLacks()
     {
-        var screen = Phone.Run(api, [.. NewDriver, "tap Park Now", "item 2", "item 2", "tap Next", "tap Pay - Account Credit", "Confirm", "OK"]);
+        var screen = Phone.Run(api, [.. Phone.LogInNewDriver, "tap Park Now", "item 2", "item 2", "tap Next", "tap Pay - Account Credit", "Confirm", "OK"]);
 
-        Assert.Contains("Your balance of €0.00 is not enough for this parking (€1.50); please top up.", After(screen, "tap Pay - Account Credit"));
+        Assert.Contains("Your balance of €0.00 is not enough for this parking (€1.50); please top up.", Phone.After(screen, "tap Pay - Account Credit"));
         Assert.DoesNotContain("(StatusPage)", screen);
     }
 
@@ -94,10 +91,10 @@ public class ParkingTests(ApiServer api) : IClassFixture<ApiServer>
             "pick Choose duration 3 Hours", "tap Next", "tap Pay - Account Credit", "Confirm", "Confirm", "tap Home",
             "tap Park Now", "item 3", "item 2", "tap Change VRN", "item 2", "tap Next", "tap Pay - Account Credit", "Confirm"]);
 
-        Assert.Contains("label: €6.60", After(screen, "pick Choose duration 3 Hours")); // €2.20 an hour from February 2027
+        Assert.Contains("label: €6.60", Phone.After(screen, "pick Choose duration 3 Hours")); // €2.20 an hour from February 2027
         Assert.Contains($"191MN1234 is booked to park in Dundalk Zone A (Red) from {day:dd/MM} 10:30 until 13:30.", screen);
-        Assert.Contains("label: 12D34567 - Work van", After(screen, "item 2"));
-        Assert.Contains("12D34567 is parked in Monaghan Zone B Car Park (Blue) until", After(screen, "tap Pay - Account Credit"));
+        Assert.Contains("label: 12D34567 - Work van", Phone.After(screen, "item 2"));
+        Assert.Contains("12D34567 is parked in Monaghan Zone B Car Park (Blue) until", Phone.After(screen, "tap Pay - Account Credit"));
     }
 
     [Fact]
@@ -106,20 +103,15 @@ public class ParkingTests(ApiServer api) : IClassFixture<ApiServer>
         var screen = Phone.Run(api, [.. Phone.LogIn, "tap Park Now", "item 1", "item 1", "pick Choose duration 2 hours",
             "tap Next", "tap Pay", "Confirm", "tap Home"]);
 
-        Assert.Contains("label: €4.80", After(screen, "pick Choose duration 2 hours"));
-        Assert.Contains("alert: Confirm Payment", After(screen, "tap Pay"));
+        Assert.Contains("label: €4.80", Phone.After(screen, "pick Choose duration 2 hours"));
+        Assert.Contains("alert: Confirm Payment", Phone.After(screen, "tap Pay"));
         Assert.Contains("191MN1234 is parked in Drogheda West Street (Red) until", screen);
         var (first, last) = Balances(screen);
         Assert.Equal(first - 4.80m, last);
     }
 
     /// <summary>The app's services in this process, against the API stand-in.</summary>
-    IRestService Services()
-    {
-        Settings.APIAddress = api.Address;
-        Service.ServiceHelper.Initialize(new ServiceCollection().AddSingleton<IRestService, RestService>().BuildServiceProvider());
-        return Service.ServiceHelper.GetService<IRestService>();
-    }
+    IRestService Services() => InProcess.UseApi(api);
 
     [Fact]
     public async Task ParkingStatus_ListsTheVehiclesParkedNow_OrTheServersMessage()

@@ -27,9 +27,9 @@ public class PermitTests(ApiServer api) : IClassFixture<ApiServer>
     [Fact]
     public void WithoutCreditOrCard_TheEmailIsAsked_TheWalletRefused_AndANewCardLeftUnpaid()
     {
-        var screen = Phone.Run(api, "type Email new.driver@example.com", "type Password Parking2!", "tap Log In",
+        var screen = Phone.Run(api, [.. Phone.LogInNewDriver,
             "go Buy a Parking Permit", "tap Close", "type vehicle 221LH987", "tap Next", "type email", "tap Next",
-            "type email noel@example.com", "tap Next", "item 1", "item 2");
+            "type email noel@example.com", "tap Next", "item 1", "item 2"]);
 
         Assert.Contains("Please provide an email address", screen);
         Assert.DoesNotContain("************", screen);

@@ -116,4 +116,41 @@ public static class Phone
 
     /// <summary>Commands that log the seeded account in from the login page.</summary>
     public static readonly string[] LogIn = ["type Email driver@example.com", "type Password Parking1!", "tap Log In"];
+
+    /// <summary>Commands that log the seeded account with no credit and no card in.</summary>
+    public static readonly string[] LogInNewDriver = ["type Email new.driver@example.com", "type Password Parking2!", "tap Log In"];
+
+    /// <summary>What the phone showed from the last time it echoed the command on.</summary>
+    public static string After(string screen, string command) => screen[screen.LastIndexOf("> " + command, StringComparison.Ordinal)..];
+}
+
+/// <summary>
+/// The app in this test process: the phone's own device services (PhoneHost's Device.Install) and
+/// the app's RestService, pointed at the API stand-in.
+/// </summary>
+internal static class InProcess
+{
+    static bool _installed;
+
+    public static void Start(ApiServer api)
+    {
+        lock (typeof(InProcess))
+        {
+            if (!_installed)
+            {
+                PhoneHost.Device.Install(Phone.NewPhone(), new Microsoft.Maui.Devices.Sensors.Location(54.249, -6.968), "CalraRa");
+                UseApi(api);
+                _installed = true;
+            }
+            Settings.APIAddress = api.Address;
+        }
+    }
+
+    /// <summary>The app's RestService, registered as MauiProgram does, with the API address set to api.</summary>
+    public static IRestService UseApi(ApiServer api)
+    {
+        Settings.APIAddress = api.Address;
+        Service.ServiceHelper.Initialize(new Microsoft.Extensions.DependencyInjection.ServiceCollection().AddSingleton<IRestService, RestService>().BuildServiceProvider());
+        return Service.ServiceHelper.GetService<IRestService>();
+    }
 }

@@ -1,9 +1,7 @@
 using System.Globalization;
 using System.Reflection;
 using CalraRa.Models.Reservation;
-using CalraRa.Service;
 using CalraRa.ViewModels;
-using Microsoft.Extensions.DependencyInjection;
 using Xunit;
 
 namespace CalraRa.Tests;
@@ -13,7 +11,6 @@ public class ReservationTests(ApiServer api) : IClassFixture<ApiServer>
 {
     static string Day(int fromToday) => DateTime.Today.AddDays(fromToday).ToString("yyyy-MM-dd", CultureInfo.InvariantCulture);
 
-    static string After(string screen, string command) => screen[screen.LastIndexOf("> " + command)..];
 
     static readonly string[] ToMarketCarPark = ["go Reserve Parking", "pin Monaghan Market Car Park", "tap Reserve Parking"];
 
@@ -27,33 +24,32 @@ public class ReservationTests(ApiServer api) : IClassFixture<ApiServer>
 
         Assert.Contains($"\"{Day(-1)}\" is not a date from {Day(0)}", screen);
         Assert.Contains("Toast: The promo code SPRING is not valid for Monaghan Market Car Park.", screen);
-        Assert.Contains("label: 26.25", After(screen, "tap Next"));
+        Assert.Contains("label: 26.25", Phone.After(screen, "tap Next"));
         Assert.Contains("Your card payment was declined; the reservation was not made.", screen);
         var detail = $"Reservation/CompletedReservationDetails?completedReservationID=50001&src=app - \"Reservation 50001 completed: Monaghan Market Car Park, Weekly Pass, {DateTime.Today.AddDays(7):dd/MM/yyyy}";
-        Assert.Contains(detail, After(screen, "tap Pay - Stored Credit"));
-        Assert.Contains("label: €23.75", After(screen, "tap Done"));
-        Assert.Contains("1. Monaghan Market Car Park |", After(screen, "go My Reservations"));
-        Assert.Contains(detail, After(screen, "item 1"));
+        Assert.Contains(detail, Phone.After(screen, "tap Pay - Stored Credit"));
+        Assert.Contains("label: €23.75", Phone.After(screen, "tap Done"));
+        Assert.Contains("1. Monaghan Market Car Park |", Phone.After(screen, "go My Reservations"));
+        Assert.Contains(detail, Phone.After(screen, "item 1"));
     }
 
     [Fact]
     public void WithoutCreditOrCard_TermsAreAsked_TheWalletRefused_AndANewCardLeftUnpaid()
     {
-        var screen = Phone.Run(api, ["type Email new.driver@example.com", "type Password Parking2!", "tap Log In", .. ToMarketCarPark,
+        var screen = Phone.Run(api, [.. Phone.LogInNewDriver, .. ToMarketCarPark,
             "tap Next", "tap Next", "type vehicle 221LH987", "tap Pay - Stored Credit", "check I agree", "tap Pay - Stored Credit", "OK", "tap Pay - New Card"]);
 
         Assert.DoesNotContain("Pay - Stored Card", screen);
         Assert.Contains("Toast: " + K.warning_TermsAgreementRequired, screen);
         Assert.Contains("does not cover this reservation (€8.00)", screen);
-        Assert.Contains(K.status_PaymentCancelledMessage, After(screen, "tap Pay - New Card"));
+        Assert.Contains(K.status_PaymentCancelledMessage, Phone.After(screen, "tap Pay - New Card"));
     }
 
     [Fact]
     public async Task TheSelectionSendsTheChosenDateAndCode_AndOnlyAGoodOnePricesIt()
     {
         PhoneHost.Device.Install(Phone.NewPhone(), null, "CalraRa");
-        Settings.APIAddress = api.Address;
-        ServiceHelper.Initialize(new ServiceCollection().AddSingleton<IRestService, RestService>().BuildServiceProvider());
+        InProcess.UseApi(api);
         var vm = new MasterReservationsSteps(null, new Area { areaID = 1, areaName = "Monaghan Market Car Park" });
         await (Task)typeof(MasterReservationsSteps).GetMethod("OnPageLoad", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(vm, null);
         async Task<bool> Valid(int fromToday, string code)

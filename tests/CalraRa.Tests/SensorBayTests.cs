@@ -1,13 +1,10 @@
-using System.Reflection;
 using System.Text.Json.Nodes;
 using System.Text.RegularExpressions;
 using CalraRa.Models.SpacefinderModels;
 using CalraRa.Service;
 using CalraRa.ViewModels;
-using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Maui.ApplicationModel;
 using Microsoft.Maui.Devices;
-using Microsoft.Maui.Devices.Sensors;
 using Xunit;
 
 namespace CalraRa.Tests;
@@ -85,7 +82,7 @@ public class SensorBayTests(ApiServer api)
         Assert.Contains("\"sensorReference\":\"Bus Bay - Church Square\"", bus);
         Assert.Contains("\"kind\":\"LoadingBay\"", await http.GetStringAsync(api.Address + "Sensor/LoadingBay/Views/" + token));
 
-        var other = Phone.Run(api, "type Email new.driver@example.com", "type Password Parking2!", "tap Log In", "menu");
+        var other = Phone.Run(api, [.. Phone.LogInNewDriver, "menu"]);
         Assert.Contains("menu: EV Charging Bays", other);
         Assert.DoesNotContain("Bus Bays", other);
         Assert.DoesNotContain("Loading Bays", other);
@@ -109,13 +106,13 @@ public class SensorBayTests(ApiServer api)
         vm.SensorZonesList = [Bay(true, true)];
         vm.previousPin = new Maui.GoogleMaps.Pin { Label = "5009", Tag = "5009" };
         var opened = new List<Uri>();
-        InProcess.Hook(typeof(Launcher), "SetDefault", new Opens(opened));
+        PhoneHost.Device.Hook(typeof(Launcher), "SetDefault", new Opens(opened));
         foreach (var platform in new[] { DevicePlatform.Android, DevicePlatform.iOS, DevicePlatform.Create("PhoneHost") })
         {
-            InProcess.Hook(typeof(DeviceInfo), "SetCurrent", new Handset(platform));
+            PhoneHost.Device.Hook(typeof(DeviceInfo), "SetCurrent", new Handset(platform));
             await vm.PinMapNavClicked();
         }
-        InProcess.Hook(typeof(DeviceInfo), "SetCurrent", new Handset(DevicePlatform.Create("PhoneHost")));
+        PhoneHost.Device.Hook(typeof(DeviceInfo), "SetCurrent", new Handset(DevicePlatform.Create("PhoneHost")));
         Assert.Equal(new[] { "http://maps.google.com/?daddr=54.2484,-6.9682", "http://maps.apple.com/?daddr=54.2484,-6.9682" }, opened.Select(u => u.ToString()));
     }
 
@@ -165,34 +162,6 @@ public class SensorBayTests(ApiServer api)
     /// <summary>The numbered list items on a screen, by their first text, comma separated.</summary>
     static string Items(string screen) => string.Join(",",
         Regex.Matches(screen, @"^  \d+\. ([^|\n]+?)(?: \||\n|$)", RegexOptions.Multiline).Select(m => m.Groups[1].Value));
-
-    /// <summary>
-    /// The app in this test process: the phone's own device services (PhoneHost's Device.Install,
-    /// loaded from its build) and the app's RestService, pointed at the API stand-in.
-    /// </summary>
-    internal static class InProcess
-    {
-        static bool _installed;
-
-        public static void Start(ApiServer api)
-        {
-            lock (typeof(InProcess))
-            {
-                if (!_installed)
-                {
-                    Assembly.LoadFrom(Phone.Built("PhoneHost")).GetType("PhoneHost.Device")!.GetMethod("Install")!
-                        .Invoke(null, [Phone.NewPhone(), new Location(54.249, -6.968), "CalraRa"]);
-                    ServiceHelper.Initialize(new ServiceCollection().AddSingleton<IRestService, RestService>().BuildServiceProvider());
-                    _installed = true;
-                }
-                Settings.APIAddress = api.Address;
-            }
-        }
-
-        /// <summary>Installs a device service through Essentials' internal hook, as the PhoneHost does.</summary>
-        public static void Hook(Type type, string method, object implementation) =>
-            type.GetMethod(method, BindingFlags.Static | BindingFlags.NonPublic)!.Invoke(null, [implementation]);
-    }
 
     sealed class Handset(DevicePlatform platform) : IDeviceInfo
     {

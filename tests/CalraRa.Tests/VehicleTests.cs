@@ -5,7 +5,6 @@ namespace CalraRa.Tests;
 [Collection("phone")]
 public class VehicleTests(ApiServer api)
 {
-    static readonly string[] LogInNewDriver = ["type Email new.driver@example.com", "type Password Parking2!", "tap Log In"];
 
     /// <summary>The part of the output after the last time the phone printed this page.</summary>
     static string Last(string screen, string page) => screen[screen.LastIndexOf($"({page}) ==", StringComparison.Ordinal)..];
@@ -13,7 +12,7 @@ public class VehicleTests(ApiServer api)
     [Fact]
     public void AdditionalVehicles_PrimaryFirst_AddTwoEditOneDeleteOne_EmptyRegistrationRefused()
     {
-        var screen = Phone.Run(api, [.. LogInNewDriver, "tap Manage Vehicles",
+        var screen = Phone.Run(api, [.. Phone.LogInNewDriver, "tap Manage Vehicles",
             "tap Add Vehicle", "tap Add",
             "type e.g. 123D4567 08ky4321", "tap Add",
             "tap Add Vehicle", "type e.g. 123D4567 221D555", "tap Add",
@@ -45,7 +44,7 @@ public class VehicleTests(ApiServer api)
     [Fact]
     public void CarParkAccess_IntroFromAppControls_ActivateShowsQRCodeAddress_ThenDeactivate()
     {
-        var screen = Phone.Run(api, [.. LogInNewDriver, "menu", "go Car Park Access", "tap Continue",
+        var screen = Phone.Run(api, [.. Phone.LogInNewDriver, "menu", "go Car Park Access", "tap Continue",
             "item 1", "tap Activate Car Park Access",
             "type e.g. 123D4567 221LH988", "tap Update", // refused while it has access
             "back", "item 1", "tap Deactivate Car Park Access", "back"]);
