@@ -38,6 +38,7 @@ public partial class MainPage : ContentPage
     {
         base.OnAppearing();
         await vm.GetBalance();
+        await vm.CheckForAnnouncements();
         if (!await CheckPermissions())
             ShowToast("Please allow Location permissions for this app.");
     }

@@ -29,7 +29,7 @@ public static class Settings
     public static string ManagementUserTokenClass { get => Preferences.Get(nameof(ManagementUserTokenClass), ""); set => Preferences.Set(nameof(ManagementUserTokenClass), value ?? ""); }
     public static string StatusPageMessage { get => Preferences.Get(nameof(StatusPageMessage), ""); set => Preferences.Set(nameof(StatusPageMessage), value ?? ""); }
     public static string UserLocation { get => Preferences.Get(nameof(UserLocation), ""); set => Preferences.Set(nameof(UserLocation), value ?? ""); }
-    public static string PushToken => Preferences.Get(nameof(PushToken), "");
+    public static string PushToken { get => Preferences.Get(nameof(PushToken), ""); set => Preferences.Set(nameof(PushToken), value); }
     public static bool PushTokenNeedsUpdating { get => Preferences.Get(nameof(PushTokenNeedsUpdating), false); set => Preferences.Set(nameof(PushTokenNeedsUpdating), value); }
     public static bool HasJustRegistered { get => Preferences.Get(nameof(HasJustRegistered), false); set => Preferences.Set(nameof(HasJustRegistered), value); }
     public static bool HasOptedInForMarketing { get => Preferences.Get(nameof(HasOptedInForMarketing), false); set => Preferences.Set(nameof(HasOptedInForMarketing), value); }

@@ -258,8 +258,8 @@ namespace CalraRa.ViewModels
         public AdditionalVehicleVM(INavigation navigation, AdditionalVehicle model) : base(navigation)
         {
             AdditionalVehicle = model;
-            // Both properties refer to the same instance; no copy is made here.
-            AdditionalVehicleBeforeAnyChanges = model;
+            // A copy: the edit page changes the model, and the toll tag check reads the vehicle as it was.
+            AdditionalVehicleBeforeAnyChanges = new AdditionalVehicle { vrn = model.vrn, label = model.label, friendID = model.friendID, dateCreated = model.dateCreated, dateEdited = model.dateEdited };
 
 
             _api = ServiceHelper.GetService<IRestService>();

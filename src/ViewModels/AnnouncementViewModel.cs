@@ -129,6 +129,7 @@ namespace CalraRa.ViewModels
                 ShowLoading(true, "Loading...");
                 UserDialogs.Instance.ShowLoading(specificMessage, MaskType.Clear);
             }
+            IsBusy = !isFinished;
         }
 
         public async Task ShowUrgentAnnouncements()

@@ -430,10 +430,7 @@ namespace CalraRa.ViewModels
                 }
                 else
                 {
-
-                    // The failure response is not shown to the user here, unlike the other pay
-                    // paths; the finally block hides the loading indicator again anyway.
-                    HideLoading();
+                    UserDialogs.Instance.Alert(result.status.response);
                 }
             }
             catch (Exception e)

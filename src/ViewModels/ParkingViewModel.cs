@@ -157,8 +157,7 @@ namespace CalraRa.ViewModels
                         selectedDurationText = Zone.availability.durations[selectedIndex].description;
                     }
                     catch { }
-                    // The fetched rate replaces ParkingRate outright, so any SMS cost added
-                    // earlier is not part of the new value.
+                    // The fetched rate keeps the SMS cost while the reminder is on.
                     GetParkingRateCommand.Execute(false);
                 }
             }
@@ -266,7 +265,7 @@ namespace CalraRa.ViewModels
                 // On an unsuccessful response the previous rate stays as it is.
                 if (reponse.status.success)
                 {
-                    ParkingRate = reponse.rate.rate;
+                    ParkingRate = reponse.rate.rate + (SMSExpiryReminder ? (decimal)zone.smsCost : 0);
                 }
             }
             catch (Exception ex)

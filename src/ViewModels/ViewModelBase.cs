@@ -279,6 +279,22 @@ namespace CalraRa.ViewModels
 
 
 
+        bool isBusy;
+        /// <summary>
+        /// True while the loading indicator shows; pulled lists bind their spinner to it.
+        /// </summary>
+        public bool IsBusy
+        {
+            get { return isBusy; }
+            set
+            {
+                if (SetProperty(ref isBusy, value))
+                    OnPropertyChanged(nameof(IsNotBusy));
+            }
+        }
+
+        public bool IsNotBusy => !IsBusy;
+
         public void ShowLoading(string specificMessage = "Loading...")
         {
             // Hides any overlay already showing first, so repeated calls replace the message
@@ -286,11 +302,13 @@ namespace CalraRa.ViewModels
             HideLoading();
             // MaskType.Clear blocks touches behind the overlay without dimming the screen.
             UserDialogs.Instance.ShowLoading(specificMessage, Acr.UserDialogs.MaskType.Clear);
+            IsBusy = true;
         }
 
         public void HideLoading()
         {
             UserDialogs.Instance.HideLoading();
+            IsBusy = false;
         }
 
         /// <summary>

@@ -31,6 +31,8 @@ static partial class Program
           open URL             the web view on the page goes to URL
           refresh              pull the page (or its list) down to refresh it
           back                 the phone's back button
+          up                   the navigation bar's back arrow (the page's Shell.BackButtonBehavior command, else back
+                               from the pushed page)
           menu                 open the flyout menu (listed with the page until an item is chosen or back)
           go ITEM              choose a flyout item or tab
           car                  connect the car (Android Auto) or print its screen
@@ -86,6 +88,7 @@ static partial class Program
     static void Start()
     {
         var app = CalraRa.MauiProgram.CreateMauiApp();
+        Push.Start();
         _context = new MauiContext(new PhoneServices(app.Services, _dialogs));
         var application = app.Services.GetRequiredService<IApplication>();
         _window = (Window)application.CreateWindow(new ActivationState(_context));
@@ -381,6 +384,9 @@ static partial class Program
                     if (!((IWindow)_window).BackButtonClicked())
                         Console.WriteLine("back: nothing to go back to (the phone would leave the app)");
                     break;
+                case "up":
+                    await Up();
+                    break;
                 case "menu":
                     Menu();
                     break;
@@ -402,6 +408,24 @@ static partial class Program
     }
 
     sealed class Miss(string message) : Exception(message);
+
+    /// <summary>The navigation bar's back arrow, as MAUI's navigation bar handles it: the page's
+    /// BackButtonBehavior command where it sets one, else the pushed page is popped (the page's
+    /// OnBackButtonPressed is not asked, unlike the phone's back button).</summary>
+    static async Task Up()
+    {
+        var page = ShowPages();
+        if (page != null && Shell.GetBackButtonBehavior(page) is { Command: { } command } behaviour)
+        {
+            if (command.CanExecute(behaviour.CommandParameter)) command.Execute(behaviour.CommandParameter);
+        }
+        else if (page?.Parent is NavigationPage navigation && navigation.Navigation.NavigationStack.Count > 1)
+            await navigation.PopAsync();
+        else if (_window.Page is Shell { CurrentItem.CurrentItem: { } section } && section.Stack.Count > 1 && section.Stack[^1] == page)
+            await section.Navigation.PopAsync();
+        else
+            throw new Miss("no back arrow on this page (nothing was pushed onto it)");
+    }
 
     static readonly MethodInfo SendTapped = typeof(TapGestureRecognizer).GetMethod("SendTapped", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
 

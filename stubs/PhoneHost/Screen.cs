@@ -254,6 +254,8 @@ sealed class Screen
         }
         if (_items == before)
         {
+            // The platform shows the empty view as a child of the list: it takes the list's binding context.
+            if (iv.EmptyView is View { Parent: null } child) iv.AddLogicalChild(child);
             var empty = iv.EmptyView is View ev ? string.Join(" / ", Texts(ev)) : iv.EmptyView?.ToString();
             _lines.Add("  (empty)" + (string.IsNullOrEmpty(empty) ? "" : " " + empty));
         }

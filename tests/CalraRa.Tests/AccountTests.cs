@@ -10,7 +10,8 @@ public class AccountTests(ApiServer api)
 
     static string NewEmail() => $"driver.{Guid.NewGuid():N}@example.com";
 
-    static string[] LogIn(string email, string password) => ["type Email " + email, "type Password " + password, "tap Log In"];
+    /// <summary>OK: the home page's urgent announcement (see Phone.LogIn).</summary>
+    static string[] LogIn(string email, string password) => ["type Email " + email, "type Password " + password, "tap Log In", "OK"];
 
     /// <summary>The register page filled in, marketing opted in and terms accepted; leaves one field out when asked.</summary>
     static string[] Register(string email, string password, string leaveOut = null) =>
@@ -31,7 +32,7 @@ public class AccountTests(ApiServer api)
     {
         var email = NewEmail();
         var screen = Phone.Run(api, ["tap Register now", "tap I accept the terms", "tap Done", .. Register(email, "Secret12!")[1..],
-            "menu", "go Account Details"]);
+            "OK", "menu", "go Account Details"]);   // OK: the home page's urgent announcement
 
         Assert.Contains("== Login (TermsAndConditionsPage) ==", screen);
         Assert.Contains("web: (html) CalraRa terms and conditions", screen);
@@ -152,6 +153,15 @@ public class AccountTests(ApiServer api)
 
         var list = await (await InApp.LoggedIn(api, email, "Secret12!")).Announcements_GetAnnouncements();
         Assert.Equal([1], list.announcements.Where(a => !a.opened).Select(a => a.recordID));
+    }
+
+    [Fact]
+    public async Task HomePage_CountsTheUnreadAnnouncements()
+    {
+        var email = await InApp.NewAccount(api);
+        var screen = Phone.Run(api, LogIn(email, "Secret12!"));
+
+        Assert.Contains("button: (2) Announcements", Phone.After(screen, "OK")); // three, the urgent one opened
     }
 
     [Fact]
@@ -277,16 +287,13 @@ static class InApp
 
     /// <summary>
     /// Logs in through the login page's view model against server, and returns the app's API service.
-    /// A pushToken is left waiting as the platform's push service would leave it (nothing in the app sets it).
+    /// A pushToken is handed to the app's push service class first, as the platform's push service does.
     /// </summary>
     public static async Task<IRestService> LoggedIn(ApiServer server, string email, string password, string pushToken = null)
     {
         var api = Api(server);
         if (pushToken != null)
-        {
-            Microsoft.Maui.Storage.Preferences.Set(nameof(Settings.PushToken), pushToken);
-            Settings.PushTokenNeedsUpdating = true;
-        }
+            new Platforms.Android.PushNotificationService().OnNewToken(pushToken);
         await new ViewModels.LoginViewModel(null) { Email = email, Password = password }.Login();
         return api;
     }

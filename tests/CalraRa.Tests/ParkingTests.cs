@@ -75,6 +75,23 @@ public class ParkingTests(ApiServer api) : IClassFixture<ApiServer>
     }
 
     [Fact]
+    public void ParkNow_TheSmsReminderStaysInThePriceOfAnotherDuration()
+    {
+        var screen = Phone.Run(api, [.. Phone.LogIn, "tap Park Now", "item 3", "item 1", "check Sms Expiry Reminder", "pick Choose duration 2 Hours"]);
+
+        Assert.Contains("label: €4.10", Phone.After(screen, "pick Choose duration 2 Hours"));
+    }
+
+    [Fact]
+    public void ParkNow_ADeclinedStoredCardIsSaid()
+    {
+        // The second "Confirm" answers "Currently Parked" when another test has parked the vehicle.
+        var screen = Phone.Run(api, [.. Phone.LogIn, "tap Park Now", "item 3", "item 1", "tap Next", "tap Pay Stored Card", "Confirm", "Confirm", "OK"]);
+
+        Assert.Contains("Your stored card was declined; the parking was not paid.", screen);
+    }
+
+    [Fact]
     public void ParkNow_RefusesCreditTheAccountLacks()
     {
         var screen = Phone.Run(api, [.. Phone.LogInNewDriver, "tap Park Now", "item 2", "item 2", "tap Next", "tap Pay - Account Credit", "Confirm", "OK"]);

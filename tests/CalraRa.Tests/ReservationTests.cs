@@ -34,6 +34,14 @@ public class ReservationTests(ApiServer api) : IClassFixture<ApiServer>
     }
 
     [Fact]
+    public void MyReservations_IsPulledToRefresh()
+    {
+        var screen = Phone.Run(api, [.. Phone.LogIn, "go Reserve Parking", "go My Reservations", "refresh"]);
+
+        Assert.StartsWith("> refresh\nLoading: Loading...\nLoading done: Loading...\n== Reservations ", Phone.After(screen, "refresh"));
+    }
+
+    [Fact]
     public void WithoutCreditOrCard_TermsAreAsked_TheWalletRefused_AndANewCardLeftUnpaid()
     {
         var screen = Phone.Run(api, [.. Phone.LogInNewDriver, .. ToMarketCarPark,

@@ -42,6 +42,17 @@ public class VehicleTests(ApiServer api)
     }
 
     [Fact]
+    public void EditAdditionalVehicle_OnATollTag_AsksAboutTheTollTag()
+    {
+        using var own = new ApiServer(); // the seeded tag moves to the new vehicle
+        var screen = Phone.Run(own, [.. Phone.LogIn, "menu", "go Manage Toll Tags", "item 1", "type vehicle registration 151-d-333", "tap Update",
+            "menu", "go Home", "tap Manage Vehicles", "tap Add Vehicle", "type e.g. 123D4567 151-D-333", "tap Add",
+            "item 3", "type e.g. 123D4567 152-D-444", "tap Update", "No thanks."]);
+
+        Assert.Contains("alert: " + AppConfig.confirm_TollingVRNMatch_Title, Phone.After(screen, "tap Update"));
+    }
+
+    [Fact]
     public void CarParkAccess_IntroFromAppControls_ActivateShowsQRCodeAddress_ThenDeactivate()
     {
         var screen = Phone.Run(api, [.. Phone.LogInNewDriver, "menu", "go Car Park Access", "tap Continue",
