@@ -10,9 +10,6 @@ public class AccountTests(ApiServer api)
 
     static string NewEmail() => $"driver.{Guid.NewGuid():N}@example.com";
 
-    /// <summary>OK: the home page's urgent announcement (see Phone.LogIn).</summary>
-    static string[] LogIn(string email, string password) => ["type Email " + email, "type Password " + password, "tap Log In", "OK"];
-
     /// <summary>The register page filled in, marketing opted in and terms accepted; leaves one field out when asked.</summary>
     static string[] Register(string email, string password, string leaveOut = null) =>
     [
@@ -82,7 +79,7 @@ public class AccountTests(ApiServer api)
     public async Task AccountDetails_AreRead_Changed_Saved_AndReadBack_WithTheMarketingPreference()
     {
         var email = await InApp.NewAccount(api);
-        var screen = Phone.Run(api, [.. LogIn(email, "Secret12!"), "menu", "go Account Details", "type \"first name\" Aoife",
+        var screen = Phone.Run(api, [.. Phone.LogInAs(email, "Secret12!"), "menu", "go Account Details", "type \"first name\" Aoife",
             "type \"company name\" Acme Ltd", "check I would like", "tap Save", "tap Home", "menu", "go Account Details"]);
 
         Assert.Contains("entry: [mobile number: 0861234567]", screen);
@@ -98,9 +95,9 @@ public class AccountTests(ApiServer api)
     public async Task ChangePassword_RefusesAMismatch_ThenOnlyTheNewPasswordLogsIn()
     {
         var email = await InApp.NewAccount(api);
-        var screen = Phone.Run(api, [.. LogIn(email, "Secret12!"), "menu", "go Change Password", "type \"current password\" Secret12!",
+        var screen = Phone.Run(api, [.. Phone.LogInAs(email, "Secret12!"), "menu", "go Change Password", "type \"current password\" Secret12!",
             "type \"new password\" Changed34!", "type \"confirm password\" Changed43!", "tap Save", "type \"confirm password\" Changed34!", "tap Save",
-            "tap Home", "tap Log Out", .. LogIn(email, "Secret12!"), "OK", "type Password Changed34!", "tap Log In"]);
+            "tap Home", "tap Log Out", .. Phone.LogInAs(email, "Secret12!"), "OK", "type Password Changed34!", "tap Log In"]);
 
         Assert.Contains("Toast: New password and confirm password do not match", screen);
         Assert.Contains("Your password has been changed.", screen);
@@ -112,9 +109,9 @@ public class AccountTests(ApiServer api)
     public async Task Unsubscribe_RefusesWithoutTheOption_ThenClosesTheAccount()
     {
         var email = await InApp.NewAccount(api);
-        var screen = Phone.Run(api, [.. LogIn(email, "Secret12!"), "menu", "go Unsubscribe", "type \"email address\" " + email,
+        var screen = Phone.Run(api, [.. Phone.LogInAs(email, "Secret12!"), "menu", "go Unsubscribe", "type \"email address\" " + email,
             "type \"confirm email address\" " + email, "check I Accept", "tap Confirm Unsubscription", "Yes",
-            "check I wish to unsubscribe", "tap Confirm Unsubscription", "Yes", "tap Home", "tap Log Out", .. LogIn(email, "Secret12!"), "OK"]);
+            "check I wish to unsubscribe", "tap Confirm Unsubscription", "Yes", "tap Home", "tap Log Out", .. Phone.LogInAs(email, "Secret12!"), "OK"]);
 
         Assert.Contains("Toast: " + AppConfig.warning_UnsubscribeOptionSelectionedRequired, screen);
         Assert.Contains("Your account has been closed and your personal data removed.", screen);
@@ -145,7 +142,7 @@ public class AccountTests(ApiServer api)
     public async Task Announcements_AreListed_OneIsOpened_AndTheApiHasItMarkedOpened()
     {
         var email = await InApp.NewAccount(api);
-        var screen = Phone.Run(api, [.. LogIn(email, "Secret12!"), "tap Announcements", "OK", "item 1", "back"]);
+        var screen = Phone.Run(api, [.. Phone.LogInAs(email, "Secret12!"), "tap Announcements", "OK", "item 1", "back"]);
 
         Assert.Single(System.Text.RegularExpressions.Regex.Matches(screen, "alert: Payment outage on Sunday"));   // urgent: shown until opened
         Assert.Contains("  3. Christmas parking | 01/12/2026 09:00 |", screen);
@@ -159,7 +156,7 @@ public class AccountTests(ApiServer api)
     public async Task HomePage_CountsTheUnreadAnnouncements()
     {
         var email = await InApp.NewAccount(api);
-        var screen = Phone.Run(api, LogIn(email, "Secret12!"));
+        var screen = Phone.Run(api, Phone.LogInAs(email, "Secret12!"));
 
         Assert.Contains("button: (2) Announcements", Phone.After(screen, "OK")); // three, the urgent one opened
     }

@@ -114,12 +114,15 @@ public static class Phone
         return output.Result;
     }
 
-    /// <summary>Commands that log the seeded account in from the login page. The home page pops up an urgent
-    /// announcement that the account has not opened on this server yet: OK opens it (else it is an unknown command).</summary>
-    public static readonly string[] LogIn = ["type Email driver@example.com", "type Password Parking1!", "tap Log In", "OK"];
+    /// <summary>Commands that log an account in from the login page. The home page pops up an urgent announcement
+    /// that the account has not opened on this server yet: OK opens it (else it is an unknown command).</summary>
+    public static string[] LogInAs(string email, string password) => ["type Email " + email, "type Password " + password, "tap Log In", "OK"];
+
+    /// <summary>Commands that log the seeded account in from the login page.</summary>
+    public static readonly string[] LogIn = LogInAs("driver@example.com", "Parking1!");
 
     /// <summary>Commands that log the seeded account with no credit and no card in.</summary>
-    public static readonly string[] LogInNewDriver = ["type Email new.driver@example.com", "type Password Parking2!", "tap Log In", "OK"];
+    public static readonly string[] LogInNewDriver = LogInAs("new.driver@example.com", "Parking2!");
 
     /// <summary>What the phone showed from the last time it echoed the command on.</summary>
     public static string After(string screen, string command) => screen[screen.LastIndexOf("> " + command, StringComparison.Ordinal)..];
