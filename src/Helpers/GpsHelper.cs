@@ -72,7 +72,8 @@ namespace CalraRa.Helpers
             {
             }
             // serialize/store for use by background ops
-            Settings.UserLocation = Newtonsoft.Json.JsonConvert.SerializeObject(location);
+            if (location != null)
+                Settings.UserLocation = Newtonsoft.Json.JsonConvert.SerializeObject(location);
             return location;
         }
 
