@@ -7,6 +7,7 @@ using MvvmHelpers.Commands;
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Controls.Xaml;
 using Microsoft.Maui.Platform;
+using System.Globalization;
 
 namespace CalraRa;
 
@@ -58,9 +59,9 @@ public partial class HubParkVehiclePageOne : ContentPage
 
         // A missing point list or a zero coordinate hides the map header. Both 200-unit rows
         // collapse to zero so the content starts at the top instead of over an empty gap.
-        if (vm.Zone.zone.locationPointList != null && vm.Zone.zone.locationPointList[0].latitude != 0 && vm.Zone.zone.locationPointList[0].longitude != 0)
+        if (vm.Zone.zone.locationPointList != null && vm.Zone.zone.locationPointList.Any() && vm.Zone.zone.locationPointList[0].latitude != 0 && vm.Zone.zone.locationPointList[0].longitude != 0)
         {
-            pinPosition = LocationHelper.ValidateLatLng(vm.Zone.zone.locationPointList[0].latitude.ToString(), vm.Zone.zone.locationPointList[0].longitude.ToString());
+            pinPosition = LocationHelper.ValidateLatLng(vm.Zone.zone.locationPointList[0].latitude.ToString(CultureInfo.InvariantCulture), vm.Zone.zone.locationPointList[0].longitude.ToString(CultureInfo.InvariantCulture));
 
             // A zero returned by ValidateLatLng is treated as an unusable position, so no pin or
             // region is set.
