@@ -66,6 +66,7 @@ public partial class MapAccessibleBayPage : ContentPage
     {
         MainThread.BeginInvokeOnMainThread(() =>
         {
+            map.Pins.Clear();
             for (int i = 0; i < vm.SensorZonesList.Count; i++)
             {
                 Position position = GpsHelper.ValidateLatLng(vm.SensorZonesList[i].sensorGPSPosition.latititude.ToString(), vm.SensorZonesList[i].sensorGPSPosition.longitude.ToString());
@@ -281,7 +282,8 @@ public partial class MapAccessibleBayPage : ContentPage
                 // contains the tapped text still wins.
                 if ((btnclicked.ToLowerInvariant().Contains("my location")))
                 {
-                    MoveMapToUserGPSLocation();
+                    if (vm.CurrentGPSLocation != null) { MoveMapToUserGPSLocation(); }
+                    else { MoveMapToDefaultLocation(); }
                     curMapLocationACTION = btnclicked.ToLowerInvariant();
                 }
 

@@ -18,7 +18,7 @@ public class SensorBayTests(ApiServer api)
     public void Map_ShowsPinsByState_AnOverlayPerPin_MovesToAnArea_AndParksInTheBaysZone()
     {
         var s = Steps(Phone.Run(api, [.. Phone.LogIn, "go Accessible Parking", "pin 6006", "go Bus Bays", "tap tbMapLocation", "3",
-            "go Loading Bays", "go EV Charging Bays", "pin 5007", "tap Park Here", ""]));
+            "go Loading Bays", "go EV Charging Bays", "pin 5007", "tap Park Here", "", "go Accessible Parking"]));
 
         Assert.Contains("pin: 5001 (54.2486, -6.9686) #00FF00", s[1]);   // free
         Assert.Contains("pin: 5002 (54.2478, -6.9671) #FF0000", s[1]);   // occupied
@@ -32,6 +32,7 @@ public class SensorBayTests(ApiServer api)
         Assert.Contains("label: Status: Occupied", s[8]);
         Assert.Contains("(ParkVehiclePageOne)", s[9] + s[10]);
         Assert.Contains("Monaghan Zone A", s[9] + s[10]);
+        Assert.Single(Regex.Matches(s.Last(x => x.StartsWith("go Accessible Parking")), "pin: 5001 "));   // shown again: no pin twice
     }
 
     [Fact]
