@@ -58,7 +58,7 @@ public partial class MapBusBayPage : ContentPage
     /// <summary>
     /// Order matters here: the GPS fix is needed first so the centring and the distances use it,
     /// then the bay list has to be loaded before pins are built from it. The click handlers are
-    /// attached on every appearance, so they are added again each time the page reappears.
+    /// removed before being attached, so each stays subscribed only once.
     /// </summary>
     protected async override void OnAppearing()
     {
@@ -82,6 +82,8 @@ public partial class MapBusBayPage : ContentPage
 
         RecordThatBusBaysWereViewed();
 
+        map.PinClicked -= Map_PinClicked;
+        map.MapClicked -= Map_ItselfClicked;
         map.PinClicked += Map_PinClicked;
         map.MapClicked += Map_ItselfClicked;
         vm.HideLoading();
@@ -118,6 +120,7 @@ public partial class MapBusBayPage : ContentPage
     {
         MainThread.BeginInvokeOnMainThread(() =>
         {
+            map.Pins.Clear();
             for (int x = 0; x < vm.SensorZonesList.Count; x++)
             {
                 Position pos = GpsHelper.ValidateLatLng(vm.SensorZonesList[x].sensorGPSPosition.latititude.ToString(), vm.SensorZonesList[x].sensorGPSPosition.longitude.ToString());
