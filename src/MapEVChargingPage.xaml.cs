@@ -64,6 +64,7 @@ public partial class MapEVChargingPage : ContentPage
     {
         MainThread.BeginInvokeOnMainThread(() =>
         {
+            map.Pins.Clear();
             for (var i = 0; i < vm.SensorZonesList.Count; i++)
             {
                 var position = GpsHelper.ValidateLatLng(vm.SensorZonesList[i].sensorGPSPosition.latititude.ToString(), vm.SensorZonesList[i].sensorGPSPosition.longitude.ToString());
