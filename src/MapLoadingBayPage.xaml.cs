@@ -39,8 +39,8 @@ public partial class MapLoadingBayPage : ContentPage
     }
 
     /// <summary>
-    /// The handlers are added on every appearance and never removed, so a page shown twice raises
-    /// each pin click more than once. Pins are also added again without clearing.
+    /// The handlers are detached before being added on every appearance, so a page shown twice raises
+    /// each pin click once. Pins are cleared before they are added again.
     /// </summary>
     protected async override void OnAppearing()
     {
@@ -63,6 +63,8 @@ public partial class MapLoadingBayPage : ContentPage
         RecordThatLoadingBaysWereViewed();
 
         //setup handlers for clicks
+        map.PinClicked -= Map_PinClicked;
+        map.MapClicked -= Map_ItselfClicked;
         map.PinClicked += Map_PinClicked;
         map.MapClicked += Map_ItselfClicked;
 
@@ -72,8 +74,8 @@ public partial class MapLoadingBayPage : ContentPage
 
     /// <summary>
     /// The request runs on a background task and is not awaited, so a failure inside it never
-    /// reaches this catch. CurrentGPSLocation is read inside the task and may be null when no
-    /// location was found.
+    /// reaches this catch. CurrentGPSLocation is read inside the task; when no location was found
+    /// 0, 0 is sent, as the bay details page does.
     /// </summary>
     private void RecordThatLoadingBaysWereViewed(string viewedDescription = "Full List")
     {
@@ -81,7 +83,7 @@ public partial class MapLoadingBayPage : ContentPage
         {
             var x = Task.Run(async () =>
             {
-                var resp = _api.RegisterLoadingBayListViewed(new LoadingBayViewRequest(Settings.UserAuthenticationToken, viewedDescription ?? "unknown", vm.CurrentGPSLocation.Latitude, vm.CurrentGPSLocation.Longitude));
+                var resp = _api.RegisterLoadingBayListViewed(new LoadingBayViewRequest(Settings.UserAuthenticationToken, viewedDescription ?? "unknown", vm.CurrentGPSLocation?.Latitude ?? 0, vm.CurrentGPSLocation?.Longitude ?? 0));
             });
         }
         catch (Exception) { }
@@ -94,6 +96,7 @@ public partial class MapLoadingBayPage : ContentPage
         // show before the pins appear.
         MainThread.BeginInvokeOnMainThread(() =>
         {
+            map.Pins.Clear();
             for (int i = 0; i < vm.SensorZonesList.Count; i++)
             {
                 // Coordinates go through strings so GpsHelper.ValidateLatLng can check them before
@@ -204,6 +207,11 @@ public partial class MapLoadingBayPage : ContentPage
 
     private void MoveMapToUserGPSLocation()
     {
+        if (vm.CurrentGPSLocation == null)
+        {
+            MoveMapToDefaultLocation();
+            return;
+        }
         var VirtualDrivingRange = MapSpan.FromCenterAndRadius(new Position(vm.CurrentGPSLocation.Latitude, vm.CurrentGPSLocation.Longitude), Distance.FromMiles(K.MapZoomOutFromInitialLocationInMiles));
         map.MoveToRegion(VirtualDrivingRange, false);
     }
