@@ -67,7 +67,7 @@ public static class MauiProgram
                 {
                     await _api.Api_CheckIsAlive();
                     await _api.AppControlSettings(false);
-                    if (string.IsNullOrEmpty(Settings.UserAuthenticationToken))
+                    if (!string.IsNullOrEmpty(Settings.UserAuthenticationToken))
                         await _api.Customer_GetCustomerBalance();
                     await _api.ImportantNoticeList();
                     await _api.Sensor_Accessible_List("0");
