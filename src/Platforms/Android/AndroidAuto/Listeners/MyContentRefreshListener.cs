@@ -56,7 +56,7 @@ namespace CalraRa.Platforms.Android.AndroidAuto.Listeners
                 Row r4 = new Row.Builder()
                                     .SetTitle("Loading2....")
                                     .AddText("Please wait2")
-                                    .SetBrowsable(true)
+                                    .SetBrowsable(false)
                                                         .Build();
                 builder.AddItem(r4);
 
@@ -94,7 +94,7 @@ namespace CalraRa.Platforms.Android.AndroidAuto.Listeners
                         Row r = new Row.Builder()
                                     .SetTitle(sensor.sensorExtraInformation.title)
                                 .AddText(CalculateDistanceToRegionHelper(sensor.sensorGPSPosition.latititude, sensor.sensorGPSPosition.longitude, myCurrentLocation.Latitude, myCurrentLocation.Longitude) + "km")
-                                    .SetBrowsable(true)
+                                    .SetBrowsable(false)
                                     .SetMetadata(new Metadata.Builder().SetPlace(new Place.Builder(CarLocation.Create(sensor.sensorGPSPosition.latititude, sensor.sensorGPSPosition.longitude)).SetMarker(new PlaceMarker.Builder().SetColor(CarColor.Red).Build()).Build()).Build())
                                                         .Build();
                         builder.AddItem(r);
