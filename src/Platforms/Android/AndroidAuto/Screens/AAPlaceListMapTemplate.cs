@@ -124,7 +124,7 @@ namespace CalraRa.Platforms.Android.AndroidAuto.Screens
                     try
                     {
                         string KMTemp = KM;
-                        double Dist = CalculateDistanceToRegionHelper(SensorData.sensorGPSPosition.latititude, SensorData.sensorGPSPosition.longitude, uLocation.Latitude, uLocation.Longitude);
+                        double Dist = uLocation == null ? 0 : CalculateDistanceToRegionHelper(SensorData.sensorGPSPosition.latititude, SensorData.sensorGPSPosition.longitude, uLocation.Latitude, uLocation.Longitude);
                         // Distances that round to 0.0 (under 0.05 km) or reach 1000 km show the
                         // status text alone.
                         if (Dist > 0 && Dist < 1000)
