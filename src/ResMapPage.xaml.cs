@@ -42,6 +42,7 @@ public partial class ResMapPage : ContentPage
         // counts list entries, not the pins actually added.
         MainThread.BeginInvokeOnMainThread(() =>
         {
+            map.Pins.Clear();
             for (int i = 0; i < vm.ReservationLocationList.Count; i++)
             {
                 var pinLocation = GpsHelper.ValidateLatLng(vm.ReservationLocationList[i].coordinates.latitude.ToString(), vm.ReservationLocationList[i].coordinates.longitude.ToString());
