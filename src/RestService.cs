@@ -1437,14 +1437,16 @@ class RestService : BaseService, IRestService
     {
         RCResponse response = new RCResponse();
 
-        // The token-check result is the starting value of response. A failed check carries on to
-        // the request instead of returning early.
+        // The token-check result is the starting value of response. A failed check is returned
+        // without sending the request.
         response = await CheckAuthenticationTokensAreValid();
 
         if (response.success == false)
         {
-            model.userReference = Settings.UserAuthenticationToken;
+            return response;
         }
+
+        model.userReference = Settings.UserAuthenticationToken;
        
         
         try
