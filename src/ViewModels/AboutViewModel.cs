@@ -65,7 +65,7 @@ namespace CalraRa.ViewModels
                 Uri uri = new Uri(_uri);
                 // A launch failure is passed to CrashError instead of being thrown, because the
                 // callers are async void and could not catch it.
-                await Browser.OpenAsync(uri, BrowserLaunchMode.SystemPreferred);
+                await Launcher.OpenAsync(uri);
             }
             catch (Exception ex)
             {
