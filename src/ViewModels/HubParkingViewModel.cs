@@ -170,6 +170,7 @@ public class HubParkingViewModel : ViewModelBase
     public async Task<HubParkingPriceResponse> GetParkingEventPrice(int zoneID, decimal duration)
     {
         var response = new HubParkingPriceResponse();
+        var pending  = response;
         _lastPricedEvent = response;
 
         try
@@ -177,6 +178,12 @@ public class HubParkingViewModel : ViewModelBase
             var hubPriceRequest = new HubParkingPriceRequest { duration = duration, zoneID = zoneID };
 
             response = await _hub.ParkingEventPrice(hubPriceRequest);
+
+            // A newer lookup has started since this one; its result takes precedence.
+            if (!ReferenceEquals(_lastPricedEvent, pending))
+            {
+                return response;
+            }
 
             // On failure ParkingRate keeps its old value, but _lastPricedEvent stays the empty
             // response set above.
