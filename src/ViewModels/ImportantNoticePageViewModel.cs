@@ -166,9 +166,9 @@ public class ImportantNoticePageViewModel : ViewModelBase
             {
                 if (rcNoticeInfo.notices.Count() > 0)
                     {
-                    // Assigns the backing field directly, so no change notification is raised for
-                    // Content itself; the title, button and checkbox setters below do notify.
-                    content = rcNoticeInfo.notices.ToList()[0];
+                    // Assigns through the property so a change notification is raised for
+                    // Content; the title, button and checkbox setters below also notify.
+                    Content = rcNoticeInfo.notices.ToList()[0];
 
                     if (Content.useHTMLContent)
                     {
