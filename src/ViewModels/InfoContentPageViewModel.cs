@@ -75,9 +75,9 @@ public class InfoContentPageViewModel : ViewModelBase
 
     public async Task GatherInformation()
     {
-        // Backing fields are assigned directly below, so bound views get no change notification
-        // for Content, IsHTMLContent or IsURL.
-        content = await GatherInformationFromType();
+        // Values are assigned through the properties below, so bound views get change notification
+        // for Content, IsHTMLContent and IsURL.
+        Content = await GatherInformationFromType();
 
         if (content != null)
         {
@@ -85,14 +85,14 @@ public class InfoContentPageViewModel : ViewModelBase
             { 
                 if(content.isHTML)
                 {
-                    isHTMLContent = true;
+                    IsHTMLContent = true;
                 }
                 // Only load a WebView in these cases
                 else if(!string.IsNullOrEmpty(content.content))
                 {
                     if(content.content.ToLowerInvariant().Trim().Contains("https://"))
                     {
-                        isURL = true;
+                        IsURL = true;
                     }
                 }
             }
