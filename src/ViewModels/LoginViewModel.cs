@@ -131,7 +131,7 @@ namespace CalraRa.ViewModels
             }
             catch (Exception ex)
             {
-
+                CrashError(ex);
             }
             finally
             {
