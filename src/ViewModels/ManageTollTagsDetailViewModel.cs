@@ -360,6 +360,11 @@ namespace CalraRa.ViewModels
         async Task<RCResponse> UpdateEV()
         {
             RCResponse response = new();
+            if (selectedEVClassIndex < 0 || selectedEVClassIndex >= evClasses.Count)
+            {
+                ShowTimedPopupError("Please select an EV class");
+                return response;
+            }
             try
             {
                 TollTagEVDeclarationRequest TollTagEVDeclarationRequest = new TollTagEVDeclarationRequest
