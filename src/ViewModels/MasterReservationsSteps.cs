@@ -428,9 +428,9 @@ namespace CalraRa.ViewModels
 
                 List<ProductSelection> _products = new List<ProductSelection>();
 
-                // One product with quantity 1. The end date is one month from now, not from
-                // dateFrom. A null or empty promo code is sent as an empty string.
-                var _prod = new ProductSelection(area.areaID, products[SelectedIndex].productID, 1, dateFrom, DateTime.Now.AddMonths(1), (string.IsNullOrEmpty(promocode)) ? "" : promocode, new List<string>());
+                // One product with quantity 1. The end date is one month after dateFrom. A null or
+                // empty promo code is sent as an empty string.
+                var _prod = new ProductSelection(area.areaID, products[SelectedIndex].productID, 1, dateFrom, dateFrom.AddMonths(1), (string.IsNullOrEmpty(promocode)) ? "" : promocode, new List<string>());
 
                 _products.Add(_prod);
 
@@ -483,12 +483,12 @@ namespace CalraRa.ViewModels
         {
 
             // check selection once more before moving to the next page
+            ProductIsValid = false;
             await ValidateProductSelection();
 
-            // This checks the stored response, not the result of the call just made. A failed
-            // revalidation leaves the last good response here and still moves forward. If no
-            // validation has ever succeeded, status may still be unset.
-            if (productSelectionResponse.status.success)
+            // This checks the result of the call just made, so a failed revalidation stays on
+            // this step.
+            if (ProductIsValid)
             {
 
                 SelectedReservationSettings _reservation = new SelectedReservationSettings() { currencySymbol = CurrencyIdentifier, details = details, prod = productSelectionResponse, productName = productName };
@@ -630,11 +630,11 @@ namespace CalraRa.ViewModels
             await GetStoredCards();
             await GetStoredCreditAreas();
 
-            NewCardCommand = new Command(async () => await ValidateNewCard());
+            NewCardCommand = new Command(async () => await ValidateNewCard(), () => canExecute);
 
-            StoredCardCommand = new Command(async () => await ValidateStoredCard());
+            StoredCardCommand = new Command(async () => await ValidateStoredCard(), () => canExecute);
 
-            StoredCreditCommand = new Command(async () => await ValidateStoredCredit());
+            StoredCreditCommand = new Command(async () => await ValidateStoredCredit(), () => canExecute);
 
             // No finally block here: an exception from one of the awaited calls would leave the
             // loading indicator shown.
@@ -705,8 +705,8 @@ namespace CalraRa.ViewModels
 
         private void CanPayNewCard(bool value)
         {
-            // canExecute is shared by all three payment commands. None of the commands shown here
-            // is built with a CanExecute predicate, so ChangeCanExecute only raises the event.
+            // canExecute is shared by all three payment commands, and each command's CanExecute
+            // predicate reads it; ChangeCanExecute makes the bound control re-read it.
             canExecute = value;
             ((Command)NewCardCommand).ChangeCanExecute();
         }
