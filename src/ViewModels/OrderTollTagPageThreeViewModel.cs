@@ -129,9 +129,9 @@ namespace CalraRa.ViewModels
             {
                 ShowLoading("Loading...");
 
-                // ConfigureAwait(false) means the code after it may run off the UI thread. That
+                // Awaited on the captured context so the code after it stays on the UI thread. That
                 // includes PopulatePaymentOptions, which sets a bound property.
-                await GetStoredCards().ConfigureAwait(false);
+                await GetStoredCards();
 
                 PopulatePaymentOptions();
 
