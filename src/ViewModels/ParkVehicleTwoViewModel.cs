@@ -242,7 +242,14 @@ namespace CalraRa.ViewModels
             // not re-enable it after calling them.
             if (ParkInFutureSelected == false)
             {
-                await PayNewCard().ConfigureAwait(true);
+                if (friendID == -1)
+                {
+                    await PayNewCard().ConfigureAwait(true);
+                }
+                else
+                {
+                    await AdditionalVehicle_PayNewCard().ConfigureAwait(true);
+                }
             }
             else
             {

@@ -115,6 +115,23 @@ public class ParkingTests(ApiServer api) : IClassFixture<ApiServer>
     }
 
     [Fact]
+    public void ParkNow_AnAdditionalVehiclePaidByANewCard_IsTheOneParked()
+    {
+        api.SetBillingPaid(true);
+        try
+        {
+            // The second "Confirm" answers "Currently Parked": the seeded work van is parked in Monaghan Zone A.
+            var screen = Phone.Run(api, [.. Phone.LogIn, "tap Park Now", "item 3", "item 2", "tap Change VRN", "item 2", "tap Next",
+                "tap Pay - New Card", "Confirm", "Confirm", "tap Home", "tap Parking Status"]);
+
+            var status = Phone.After(screen, "tap Parking Status");
+            Assert.Matches(@"12D34567 [^\n]*Monaghan Zone B Car Park", status);
+            Assert.DoesNotMatch(@"191MN1234 [^\n]*Monaghan Zone B Car Park", status);
+        }
+        finally { api.SetBillingPaid(false); }
+    }
+
+    [Fact]
     public void HubParking_TheHubPricesTheDuration_AndStoredCreditPaysIt()
     {
         var screen = Phone.Run(api, [.. Phone.LogIn, "tap Park Now", "item 1", "item 1", "pick Choose duration 2 hours",
