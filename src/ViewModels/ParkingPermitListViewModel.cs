@@ -57,7 +57,7 @@ public class ParkingPermitListViewModel : ViewModelBase
 
             if (response.status.success)
             {
-                // An empty list leaves the earlier contents in place and shows the server message
+                // An empty list clears the earlier contents and shows the server message
                 // instead.
                 if (response.list.Count > 0)
                 {
@@ -65,6 +65,7 @@ public class ParkingPermitListViewModel : ViewModelBase
                 }
                 else
                 {
+                    PermitCollection.Clear();
                     ErrorMessage = response.status.response;
                 }
             }
