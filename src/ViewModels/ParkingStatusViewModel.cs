@@ -29,7 +29,11 @@ namespace CalraRa.ViewModels
         public bool IsParked
         {
             get { return isParked; }
-            set { SetProperty(ref isParked, value, nameof(IsParked)); }
+            set
+            {
+                if (SetProperty(ref isParked, value, nameof(IsParked)))
+                    OnPropertyChanged(nameof(IsNotParked));
+            }
         }
 
         /// <summary>
