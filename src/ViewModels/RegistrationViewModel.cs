@@ -274,6 +274,7 @@ public class RegistrationViewModel : ViewModelBase
                                         else
                                         {
                                             await Navigation.PopAsync();
+                                            return;
                                         }
                                     }
                                 }
