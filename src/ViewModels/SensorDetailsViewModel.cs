@@ -5,6 +5,7 @@ using CalraRa.Helpers;
 using CalraRa.Models.SpacefinderModels;
 using CalraRa.Service;
 using System;
+using System.Globalization;
 using System.Threading.Tasks;
 using System.Windows.Input;
 
@@ -147,9 +148,9 @@ namespace CalraRa.ViewModels
         {
             if (Zone == null)
                 return;
-            // Coordinates use ToString with the current culture, so a comma decimal separator
-            // would break the "lat,long" destination format.
-            string zoneGpsCoordinatesAsString = Zone.sensorGPSPosition.latititude.ToString() + "," + Zone.sensorGPSPosition.longitude.ToString();
+            // Coordinates use ToString with the invariant culture, so the decimal separator
+            // cannot break the "lat,long" destination format.
+            string zoneGpsCoordinatesAsString = Zone.sensorGPSPosition.latititude.ToString(CultureInfo.InvariantCulture) + "," + Zone.sensorGPSPosition.longitude.ToString(CultureInfo.InvariantCulture);
             await Launcher.OpenAsync($"http://maps.google.com/?daddr={zoneGpsCoordinatesAsString}");
         }
 
