@@ -440,7 +440,7 @@ namespace CalraRa.ViewModels
         /// <summary>
         /// Amount must be non-empty and inside [minimum, maximum] inclusive; for example, with
         /// minimum 5 and maximum 100, "5" and "100" pass and "4.99" fails. A non-numeric string
-        /// makes decimal.Parse throw rather than return false.
+        /// returns false.
         /// </summary>
         bool ValidateAmount()
         {
@@ -449,7 +449,7 @@ namespace CalraRa.ViewModels
                 return false;
             }
 
-            if (decimal.Parse(selectedAmount) < amounts.minimum || decimal.Parse(selectedAmount) > amounts.maximum)
+            if (!decimal.TryParse(selectedAmount, out var amount) || amount < amounts.minimum || amount > amounts.maximum)
             {
                 return false;
             }

@@ -96,7 +96,7 @@ public class MoneyTests(ApiServer api) : IClassFixture<ApiServer>
         bool Valid(string amount) { vm.SelectedAmount = amount; return (bool)validate.Invoke(vm, null); }
 
         Assert.True(Valid("5") && Valid("250") && Valid("20.50"));
-        Assert.False(Valid("") || Valid("4.99") || Valid("250.01"));
+        Assert.False(Valid("") || Valid("4.99") || Valid("250.01") || Valid("abc"));
     }
 
     [Fact]
