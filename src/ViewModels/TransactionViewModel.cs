@@ -111,7 +111,7 @@ namespace CalraRa.ViewModels
                 var response = await _api.Transactions_SendTransactionStatement(request);
 
                 // Closed before the toast so the toast is not covered by the loading mask. The
-                // catch path has no HideLoading call.
+                // catch path closes it too.
                 HideLoading();
 
                 if (response.success)
@@ -139,6 +139,7 @@ namespace CalraRa.ViewModels
             }
             catch (Exception ex)
             {
+                HideLoading();
                 CrashError(ex);
             }
         }
