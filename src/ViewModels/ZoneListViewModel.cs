@@ -113,6 +113,10 @@ namespace CalraRa.ViewModels
                             cc.zoneHours = cc.ReturnZoneHourDisplay(cc);
                         });
                     }
+                    else
+                    {
+                        HubZones.Clear();
+                    }
                 }
                 else
                 {
@@ -206,6 +210,10 @@ namespace CalraRa.ViewModels
                         {
                             cc.zoneHours = $"Hours ({cc.availability.access.opening.TrimEnd()} - {cc.availability.access.closing.TrimEnd()})";
                         });
+                    }
+                    else
+                    {
+                        ListZones.Clear();
                     }
                 }
                 else
