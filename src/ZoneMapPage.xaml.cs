@@ -48,6 +48,8 @@ public partial class ZoneMapPage : ContentPage
         {
             await vm.GetParkingZonesForHub(true);
         }
+        map.Pins.Clear();
+        map.Polygons.Clear();
         CreatePins();
         
         map.PinClicked += Map_PinClicked;
@@ -90,7 +92,7 @@ public partial class ZoneMapPage : ContentPage
                     {
                         DrawHubPolygonOverlay(vm.HubZones[i].zone);
                     }
-                    else
+                    else if (vm.HubZones[i].zone.locationPointList.Count > 0)
                     {
                         Position position = LocationHelper.ValidateLatLng(vm.HubZones[i].zone.locationPointList[0].latitude.ToString(), vm.HubZones[i].zone.locationPointList[0].longitude.ToString());
                         map.Pins.Add(new Pin
