@@ -53,8 +53,10 @@ public partial class MapAccessibleBayPage : ContentPage
 
         CreatePins();
 
-        // The handlers are added on every appearance and never removed, so after the page shows N
-        // times each tap runs N times.
+        // The handlers are removed before they are added, so each tap runs them once however often
+        // the page shows.
+        map.PinClicked -= Map_PinClicked;
+        map.MapClicked -= Map_ItselfClicked;
         map.PinClicked += Map_PinClicked;
         map.MapClicked += Map_ItselfClicked;
 

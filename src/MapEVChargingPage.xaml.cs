@@ -48,8 +48,10 @@ public partial class MapEVChargingPage : ContentPage
         }
         CreatePins();
 
-        // These handlers are attached on every appearance, so returning to the page adds them
-        // again and each tap then runs them more than once.
+        // These handlers are removed before they are attached, so returning to the page does not
+        // add them again.
+        map.PinClicked -= Map_PinClicked;
+        map.MapClicked -= Map_ItselfClicked;
         map.PinClicked += Map_PinClicked;
         map.MapClicked += Map_ItselfClicked;
 

@@ -31,6 +31,8 @@ public partial class ResMapPage : ContentPage
         await GetUserGPSLocationHelper();
         await vm.GetReservationAreaList();
         CreatePins();
+        map.PinClicked -= Map_PinClicked;
+        map.MapClicked -= Map_ItselfClicked;
         map.PinClicked += Map_PinClicked;
         map.MapClicked += Map_ItselfClicked;
         vm.HideLoading();

@@ -52,6 +52,8 @@ public partial class ZoneMapPage : ContentPage
         map.Polygons.Clear();
         CreatePins();
         
+        map.PinClicked -= Map_PinClicked;
+        map.MapClicked -= Map_ItselfClicked;
         map.PinClicked += Map_PinClicked;
         map.MapClicked += Map_ItselfClicked;
         vm.HideLoading();
