@@ -317,7 +317,8 @@ public partial class MapBusBayPage : ContentPage
                 // map a second time.
                 if (selectedMapFilter.ToLowerInvariant().Contains("my location"))
                 {
-                    MoveMapToUserGPSLocation();
+                    if (vm.CurrentGPSLocation != null) { MoveMapToUserGPSLocation(); }
+                    else { MoveMapToDefaultLocation(); }
                     curMapLocationACTION = selectedMapFilter.ToLowerInvariant();
                 }
 

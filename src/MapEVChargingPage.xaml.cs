@@ -253,7 +253,8 @@ public partial class MapEVChargingPage : ContentPage
                 // afterwards and moves to the first area whose title contains the chosen text.
                 if (action.ToLowerInvariant().Contains("my location"))
                 {
-                    MoveMapToUserGPSLocation();
+                    if (vm.CurrentGPSLocation != null) { MoveMapToUserGPSLocation(); }
+                    else { MoveMapToDefaultLocation(); }
                     curMapLocationACTION = action.ToLowerInvariant();
                 }
                 foreach (var attraction in list.areaList)

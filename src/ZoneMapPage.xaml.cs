@@ -499,7 +499,8 @@ public partial class ZoneMapPage : ContentPage
 
                 if (action.ToLowerInvariant().Contains("my location"))
                 {
-                    MoveMapToUserGPSLocation();
+                    if (vm.CurrentGPSLocation != null) { MoveMapToUserGPSLocation(); }
+                    else { MoveMapToDefaultLocation(); }
                     curMapLocationACTION = action.ToLowerInvariant();
                 }
 
