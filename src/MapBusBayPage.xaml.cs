@@ -92,7 +92,7 @@ public partial class MapBusBayPage : ContentPage
     /// <summary>
     /// Fire-and-forget: the page never waits for the report. The catch only sees errors raised
     /// while the task is being scheduled, not errors from inside it. CurrentGPSLocation is read
-    /// when the task runs, so it must already be set.
+    /// when the task runs; when no location was found 0, 0 is sent, as the bay details page does.
     /// </summary>
     private void RecordThatBusBaysWereViewed(string viewedDescription = "Full List")
     {
@@ -103,8 +103,8 @@ public partial class MapBusBayPage : ContentPage
                 _api.RegisterBusBayListViewed(new BusBayViewRequest(
                     Settings.UserAuthenticationToken,
                     viewedDescription ?? "unknown",
-                    vm.CurrentGPSLocation.Latitude,
-                    vm.CurrentGPSLocation.Longitude));
+                    vm.CurrentGPSLocation?.Latitude ?? 0,
+                    vm.CurrentGPSLocation?.Longitude ?? 0));
             });
         }
         catch (Exception e)
