@@ -71,7 +71,7 @@ public partial class DetailsAccessibleBayPage : ContentPage
 
         // Latitude and longitude go through ToString and back through ValidateLatLng, so an
         // unparsable value turns into the default Position and no pin is drawn.
-        Position _pinPosition = ValidateLatLng(vm.Zone.sensorGPSPosition.latititude.ToString(), vm.Zone.sensorGPSPosition.longitude.ToString());
+        Position _pinPosition = ValidateLatLng(vm.Zone.sensorGPSPosition.latititude.ToString(CultureInfo.InvariantCulture), vm.Zone.sensorGPSPosition.longitude.ToString(CultureInfo.InvariantCulture));
         // A position where either coordinate is exactly zero counts as missing, because that is
         // what ValidateLatLng returns when parsing fails. When that happens the map stays at its
         // default view with no pin.

@@ -87,7 +87,7 @@ public partial class DetailsBusBayPage : ContentPage
             return;
         }
 
-        var pinPosition = ValidateLatLng(vm.Zone.sensorGPSPosition.latititude.ToString(), vm.Zone.sensorGPSPosition.longitude.ToString());
+        var pinPosition = ValidateLatLng(vm.Zone.sensorGPSPosition.latititude.ToString(System.Globalization.CultureInfo.InvariantCulture), vm.Zone.sensorGPSPosition.longitude.ToString(System.Globalization.CultureInfo.InvariantCulture));
 
         // A parsed 0 on either axis is treated as invalid, so a bay exactly on the equator or
         // prime meridian gets no pin; here the map row stays visible but empty.

@@ -76,7 +76,7 @@ public partial class DetailsEVChargingBayPage : ContentPage
             return;
         }
 
-        var pinPosition = ValidateLatLng(vm.Zone.sensorGPSPosition.latititude.ToString(), vm.Zone.sensorGPSPosition.longitude.ToString());
+        var pinPosition = ValidateLatLng(vm.Zone.sensorGPSPosition.latititude.ToString(CultureInfo.InvariantCulture), vm.Zone.sensorGPSPosition.longitude.ToString(CultureInfo.InvariantCulture));
 
         // A position with either coordinate at 0 counts as absent, which covers both parse
         // failures returning the default position and a stored 0 value.

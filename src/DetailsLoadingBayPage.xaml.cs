@@ -67,7 +67,7 @@ public partial class DetailsLoadingBayPage : ContentPage
 
             return;
         }
-        Position pinPosition = ValidateLatLng(vm.Zone.sensorGPSPosition.latititude.ToString(), vm.Zone.sensorGPSPosition.longitude.ToString());
+        Position pinPosition = ValidateLatLng(vm.Zone.sensorGPSPosition.latititude.ToString(CultureInfo.InvariantCulture), vm.Zone.sensorGPSPosition.longitude.ToString(CultureInfo.InvariantCulture));
 
         // A coordinate of exactly 0 on either axis counts as missing, so bays on the equator or
         // prime meridian get no pin or region. A parse failure yields the default Position, which

@@ -4,6 +4,7 @@ using CalraRa.Models.SpacefinderModels;
 using CalraRa.Service;
 using CalraRa.ViewModels;
 using Maui.GoogleMaps;
+using System.Globalization;
 
 namespace CalraRa;
 
@@ -71,7 +72,7 @@ public partial class MapAccessibleBayPage : ContentPage
             map.Pins.Clear();
             for (int i = 0; i < vm.SensorZonesList.Count; i++)
             {
-                Position position = GpsHelper.ValidateLatLng(vm.SensorZonesList[i].sensorGPSPosition.latititude.ToString(), vm.SensorZonesList[i].sensorGPSPosition.longitude.ToString());
+                Position position = GpsHelper.ValidateLatLng(vm.SensorZonesList[i].sensorGPSPosition.latititude.ToString(CultureInfo.InvariantCulture), vm.SensorZonesList[i].sensorGPSPosition.longitude.ToString(CultureInfo.InvariantCulture));
                 BitmapDescriptor icons = vm.ShowPinIcon(vm.SensorZonesList[i]);
 
 

@@ -21,6 +21,7 @@ using PinType = Maui.GoogleMaps.PinType;
 using MapClickedEventArgs = Maui.GoogleMaps.MapClickedEventArgs;
 using Location = Microsoft.Maui.Devices.Sensors.Location;
 using Microsoft.Maui.Devices.Sensors;
+using System.Globalization;
 
 namespace CalraRa;
 
@@ -123,7 +124,7 @@ public partial class MapBusBayPage : ContentPage
             map.Pins.Clear();
             for (int x = 0; x < vm.SensorZonesList.Count; x++)
             {
-                Position pos = GpsHelper.ValidateLatLng(vm.SensorZonesList[x].sensorGPSPosition.latititude.ToString(), vm.SensorZonesList[x].sensorGPSPosition.longitude.ToString());
+                Position pos = GpsHelper.ValidateLatLng(vm.SensorZonesList[x].sensorGPSPosition.latititude.ToString(CultureInfo.InvariantCulture), vm.SensorZonesList[x].sensorGPSPosition.longitude.ToString(CultureInfo.InvariantCulture));
                 // Label and Tag both hold the sensor ID as text. The click handler matches the
                 // zone by Label, so Label must stay equal to sensorID.ToString().
                 Pin pin = new Pin()

@@ -8,6 +8,7 @@ using CalraRa.Helpers;
 using CalraRa.Models.SpacefinderModels;
 using CalraRa.Service;
 using CalraRa.ViewModels;
+using System.Globalization;
 
 namespace CalraRa;
 
@@ -69,7 +70,7 @@ public partial class MapEVChargingPage : ContentPage
             map.Pins.Clear();
             for (var i = 0; i < vm.SensorZonesList.Count; i++)
             {
-                var position = GpsHelper.ValidateLatLng(vm.SensorZonesList[i].sensorGPSPosition.latititude.ToString(), vm.SensorZonesList[i].sensorGPSPosition.longitude.ToString());
+                var position = GpsHelper.ValidateLatLng(vm.SensorZonesList[i].sensorGPSPosition.latititude.ToString(CultureInfo.InvariantCulture), vm.SensorZonesList[i].sensorGPSPosition.longitude.ToString(CultureInfo.InvariantCulture));
                 map.Pins.Add(new Pin()
                 {
                     Type = PinType.Place,

@@ -8,6 +8,7 @@ using static CalraRa.K;
 using CalraRa.Service;
 using static CalraRa.Service.ServiceHelper;
 using System.Collections.ObjectModel;
+using System.Globalization;
 
 namespace CalraRa;
 
@@ -101,7 +102,7 @@ public partial class MapLoadingBayPage : ContentPage
             {
                 // Coordinates go through strings so GpsHelper.ValidateLatLng can check them before
                 // a Position is built.
-                var position = GpsHelper.ValidateLatLng(vm.SensorZonesList[i].sensorGPSPosition.latititude.ToString(), vm.SensorZonesList[i].sensorGPSPosition.longitude.ToString());
+                var position = GpsHelper.ValidateLatLng(vm.SensorZonesList[i].sensorGPSPosition.latititude.ToString(CultureInfo.InvariantCulture), vm.SensorZonesList[i].sensorGPSPosition.longitude.ToString(CultureInfo.InvariantCulture));
 
                 // Label and Tag both hold sensorID as text. Map_PinClicked finds the zone again by
                 // matching Label, so the two must stay in the same format.

@@ -2,6 +2,7 @@ using Maui.GoogleMaps;
 using CalraRa.Helpers;
 using CalraRa.ViewModels;
 using System.Collections.ObjectModel;
+using System.Globalization;
 using static CalraRa.K;
 
 namespace CalraRa;
@@ -109,7 +110,7 @@ public partial class ResMapPage : ContentPage
         {
             // Zone coordinates are strings, so they are trimmed and parsed before the distance
             // call.
-            vm.SensorDistanceKM = GpsHelper.CalculateDistanceToRegionHelper(double.Parse(vm.selectedZone.coordinates.latitude.Trim()), double.Parse(vm.selectedZone.coordinates.longitude.Trim()), vm.CurrentGPSLocation.Latitude, vm.CurrentGPSLocation.Longitude).ToString() + "KM";
+            vm.SensorDistanceKM = GpsHelper.CalculateDistanceToRegionHelper(double.Parse(vm.selectedZone.coordinates.latitude.Trim(), CultureInfo.InvariantCulture), double.Parse(vm.selectedZone.coordinates.longitude.Trim(), CultureInfo.InvariantCulture), vm.CurrentGPSLocation.Latitude, vm.CurrentGPSLocation.Longitude).ToString() + "KM";
         }
         //if we are here, user has allowed parking
         vm.IsAllowedPark = true;

@@ -13,6 +13,7 @@ using CalraRa.Shared.Models.Map;
 using CalraRa.Shared.HubModels;
 using CalraRa.Shared.HubModels.Response;
 using CommunityToolkit.Mvvm.Messaging;
+using System.Globalization;
 
 namespace CalraRa;
 
@@ -96,7 +97,7 @@ public partial class ZoneMapPage : ContentPage
                     }
                     else if (vm.HubZones[i].zone.locationPointList.Count > 0)
                     {
-                        Position position = LocationHelper.ValidateLatLng(vm.HubZones[i].zone.locationPointList[0].latitude.ToString(), vm.HubZones[i].zone.locationPointList[0].longitude.ToString());
+                        Position position = LocationHelper.ValidateLatLng(vm.HubZones[i].zone.locationPointList[0].latitude.ToString(CultureInfo.InvariantCulture), vm.HubZones[i].zone.locationPointList[0].longitude.ToString(CultureInfo.InvariantCulture));
                         map.Pins.Add(new Pin
                         {
                             Type = PinType.Place,

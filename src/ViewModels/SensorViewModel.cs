@@ -12,6 +12,7 @@ using Microsoft.Maui.Devices.Sensors;
 using CalraRa.Service;
 using CalraRa.Models;
 using Location = Microsoft.Maui.Devices.Sensors.Location;
+using System.Globalization;
 
 namespace CalraRa.ViewModels
 {
@@ -349,9 +350,9 @@ namespace CalraRa.ViewModels
             }
 
             // Builds "lat,long" from the sensor's position, e.g. "53.27,-9.05", for the daddr
-            // (destination address) query parameter. The text comes from the current culture's
-            // ToString, so the format follows that culture.
-            string latlong = selectedZone.sensorGPSPosition.latititude.ToString() + "," + selectedZone.sensorGPSPosition.longitude.ToString();
+            // (destination address) query parameter, written with the invariant culture so a comma
+            // decimal separator cannot break it.
+            string latlong = selectedZone.sensorGPSPosition.latititude.ToString(CultureInfo.InvariantCulture) + "," + selectedZone.sensorGPSPosition.longitude.ToString(CultureInfo.InvariantCulture);
 
             // Only iOS and Android are handled. On any other platform the command does nothing.
             if (Settings.IsIOS)

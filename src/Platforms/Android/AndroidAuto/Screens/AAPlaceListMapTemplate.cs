@@ -7,6 +7,7 @@ using CalraRa.Helpers;
 using CalraRa.Models;
 using CalraRa.Models.SpacefinderModels;
 using CalraRa.Platforms.Android.AndroidAuto.Listeners;
+using System.Globalization;
 
 namespace CalraRa.Platforms.Android.AndroidAuto.Screens
 {
@@ -132,7 +133,7 @@ namespace CalraRa.Platforms.Android.AndroidAuto.Screens
                             KMTemp = Dist.ToString() + "km - " + KM;
                         }
 
-                        searchQuery = $"{SensorData.sensorGPSPosition.latititude.ToString()},{SensorData.sensorGPSPosition.longitude.ToString()}";
+                        searchQuery = $"{SensorData.sensorGPSPosition.latititude.ToString(CultureInfo.InvariantCulture)},{SensorData.sensorGPSPosition.longitude.ToString(CultureInfo.InvariantCulture)}";
                         mapQuery = global::Android.Net.Uri.Parse($"geo:0,0?q={searchQuery}");
                         mapIntent = new global::Android.Content.Intent("androidx.car.app.action.NAVIGATE", mapQuery);
 
