@@ -93,7 +93,7 @@ namespace CalraRa.Platforms.Android.AndroidAuto.Listeners
                         // Each row carries a place with a red marker so the map pins that space.
                         Row r = new Row.Builder()
                                     .SetTitle(sensor.sensorExtraInformation.title)
-                                .AddText(CalculateDistanceToRegionHelper(sensor.sensorGPSPosition.latititude, sensor.sensorGPSPosition.longitude, myCurrentLocation.Latitude, myCurrentLocation.Longitude) + "km")
+                                .AddText((myCurrentLocation == null ? 0 : CalculateDistanceToRegionHelper(sensor.sensorGPSPosition.latititude, sensor.sensorGPSPosition.longitude, myCurrentLocation.Latitude, myCurrentLocation.Longitude)) + "km")
                                     .SetBrowsable(false)
                                     .SetMetadata(new Metadata.Builder().SetPlace(new Place.Builder(CarLocation.Create(sensor.sensorGPSPosition.latititude, sensor.sensorGPSPosition.longitude)).SetMarker(new PlaceMarker.Builder().SetColor(CarColor.Red).Build()).Build()).Build())
                                                         .Build();
