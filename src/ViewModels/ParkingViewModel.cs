@@ -242,8 +242,11 @@ namespace CalraRa.ViewModels
                 });
             }
         }
+        private int lastRateRequest;
         private async Task GetParkingRate()
         {
+            // Replies may come back out of order; only the newest request's rate is shown.
+            var request = ++lastRateRequest;
             try
             {
                 ParkingRateResponse reponse;
@@ -263,7 +266,7 @@ namespace CalraRa.ViewModels
                     reponse = await _api.Parking_GetParkingRate(Zone.zone.zoneID.ToString(), selectedDurationValue);
                 }
                 // On an unsuccessful response the previous rate stays as it is.
-                if (reponse.status.success)
+                if (reponse.status.success && request == lastRateRequest)
                 {
                     ParkingRate = reponse.rate.rate + (SMSExpiryReminder ? (decimal)zone.smsCost : 0);
                 }
