@@ -41,7 +41,7 @@ namespace CalraRa.Platforms.Android.AndroidAuto.Listeners
         {
             try
             {
-                List<Sensor> signStatus = new List<Sensor>();
+                List<Sensor> sensors = new List<Sensor>();
 
                 //Initializing Builder builder to create our list
                 ItemList.Builder builder = new ItemList.Builder();
@@ -61,12 +61,12 @@ namespace CalraRa.Platforms.Android.AndroidAuto.Listeners
                 builder.AddItem(r4);
 
                 Location myCurrentLocation = GpsHelper.DeserializeAndReturnUserLocation();
-                signStatus = Settings.DeserializeAndReturnSensorResponse().sensorList;
+                sensors = Settings.DeserializeAndReturnSensorResponse().sensorList;
                 // Orders sensors nearest first; any exception here leaves them in their loaded
                 // order.
                 try
                 {
-                    signStatus = signStatus.OrderBy(x => CalculateDistanceToRegionHelper(x.sensorGPSPosition.latititude, x.sensorGPSPosition.longitude, myCurrentLocation.Latitude, myCurrentLocation.Longitude)).ToList();
+                    sensors = sensors.OrderBy(x => CalculateDistanceToRegionHelper(x.sensorGPSPosition.latititude, x.sensorGPSPosition.longitude, myCurrentLocation.Latitude, myCurrentLocation.Longitude)).ToList();
                 }
                 catch
                 {
@@ -74,10 +74,10 @@ namespace CalraRa.Platforms.Android.AndroidAuto.Listeners
                 }
                 // A fresh builder drops the placeholder, so if every sensor is occupied or offline
                 // the list ends up empty.
-                if (signStatus.Count > 0)
+                if (sensors.Count > 0)
                     builder = new ItemList.Builder();
                 int count = 0;
-                foreach (var sensor in signStatus)
+                foreach (var sensor in sensors)
                 {
                     if (count == 0)
                     {

@@ -111,26 +111,26 @@ namespace CalraRa.Platforms.Android.AndroidAuto.Screens
                     counter++;
 
                     CarColor cc = CarColor.Red;
-                    string KM = "Currently unavailable.";
+                    string statusText = "Currently unavailable.";
                     // Green with "Available space" only when the bay is both online and
                     // unoccupied; an offline bay counts as unavailable.
                     if (SensorData.sensorStatus.isOccupied == false && SensorData.sensorStatus.isOnline == true)
                     {
                         cc = CarColor.Green;
-                        KM = "Available space";
+                        statusText = "Available space";
                     }
 
                     // A bay whose row fails to build is left out, and the remaining bays are still
                     // listed.
                     try
                     {
-                        string KMTemp = KM;
+                        string rowText = statusText;
                         double Dist = uLocation == null ? 0 : CalculateDistanceToRegionHelper(SensorData.sensorGPSPosition.latititude, SensorData.sensorGPSPosition.longitude, uLocation.Latitude, uLocation.Longitude);
                         // Distances that round to 0.0 (under 0.05 km) or reach 1000 km show the
                         // status text alone.
                         if (Dist > 0 && Dist < 1000)
                         {
-                            KMTemp = Dist.ToString() + "km - " + KM;
+                            rowText = Dist.ToString() + "km - " + statusText;
                         }
 
                         searchQuery = $"{SensorData.sensorGPSPosition.latititude.ToString(CultureInfo.InvariantCulture)},{SensorData.sensorGPSPosition.longitude.ToString(CultureInfo.InvariantCulture)}";
@@ -139,7 +139,7 @@ namespace CalraRa.Platforms.Android.AndroidAuto.Screens
 
                         listRow = new Row.Builder()
                                          .SetTitle(SensorData.sensorExtraInformation.title)
-                                         .AddText(KMTemp)
+                                         .AddText(rowText)
                                          .SetOnClickListener(new MapOnClickListener(CarContext, mapIntent))
                                          .SetBrowsable(true)
                                          .SetMetadata(new Metadata.Builder().SetPlace(new Place.Builder(CarLocation.Create(SensorData.sensorGPSPosition.latititude, SensorData.sensorGPSPosition.longitude)).SetMarker(new PlaceMarker.Builder().SetColor(cc).Build()).Build()).Build())
