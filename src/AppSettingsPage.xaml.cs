@@ -15,8 +15,8 @@ public partial class AppSettingsPage : ContentPage
 
         Title = K.title_AppSettings;
 
-        Models.AppControlSettingsResponse getcar1Response = Settings.DeserializeAndReturnAppControlSettingsResponse(); 
-        Models.AppControlSettings appSettings = getcar1Response.appSettings;
+        Models.AppControlSettingsResponse appControlSettings = Settings.DeserializeAndReturnAppControlSettingsResponse(); 
+        Models.AppControlSettings appSettings = appControlSettings.appSettings;
 
         // Overlay switch is hidden when server app settings disable map overlays.
         if (!appSettings.on_MapOverlay)

@@ -47,15 +47,15 @@ namespace CalraRa
         /// </summary>
         protected override bool OnBackButtonPressed()
         {
-            var rtnr = Settings
+            var onZoneCityList = Settings
                 .DeserializeAndReturnAppControlSettingsResponse()
                 .appSettings
                 .on_zoneCityList;
 
-            if (rtnr)
+            if (onZoneCityList)
                 Dispatcher.Dispatch(new Action(() => { vm.ProgrammaticallyOpenFlyoutSideMenu(); }));
 
-            return rtnr;
+            return onZoneCityList;
         }
     }
 }

@@ -34,7 +34,7 @@ public partial class FavAccessibleBayPage : ContentPage
     {
         base.OnAppearing();
         vm.ShowLoading("Loading...");
-        List<Sensor> lists1 = new List<Sensor>();
+        List<Sensor> favourites = new List<Sensor>();
         // Online bays come first; every stored favourite is marked as favourited and given the
         // gold star before display.
         foreach (var i in Settings.GetFavList().OrderByDescending(x => x.sensorStatus.isOnline.Equals(true)).ToList())
@@ -42,9 +42,9 @@ public partial class FavAccessibleBayPage : ContentPage
             i.Favourited = true;
             i.NotFavourited = false;
             i.StarColor = K.goldcolor;
-            lists1.Add(i);
+            favourites.Add(i);
         }
-        vm.ListZones.ReplaceRange(lists1);
+        vm.ListZones.ReplaceRange(favourites);
         if (vm.ListZones.Count == 0)
         {
             vm.IsFavSpacesListingPageEmpty = true;

@@ -22,7 +22,7 @@ public partial class FavBusBayPage : ContentPage
 
         // Tapping clears the selection, so tapping the same bay again raises ItemSelected once
         // more; clearing it also fires ItemSelected with null, which the handler ignores.
-        lvAreas.ItemTapped += alx;
+        lvAreas.ItemTapped += LvAreas_ItemTapped;
         lvAreas.ItemSelected += LvAreas_ItemSelected;
 
     }
@@ -32,19 +32,19 @@ public partial class FavBusBayPage : ContentPage
         base.OnAppearing();
         vm.ShowLoading("Loading...");
 
-        List<Models.SpacefinderModels.Sensor> newzones = new List<Models.SpacefinderModels.Sensor>();
+        List<Models.SpacefinderModels.Sensor> favourites = new List<Models.SpacefinderModels.Sensor>();
         // Online bays first: OrderByDescending on a bool puts true before false, and the sort is
         // stable, so saved order is kept within each group.
-        foreach (Models.SpacefinderModels.Sensor tmp in Settings.GetBusBayFavList().OrderByDescending(x => (x.sensorStatus.isOnline).Equals(true)).ToList())
+        foreach (Models.SpacefinderModels.Sensor sensor in Settings.GetBusBayFavList().OrderByDescending(x => (x.sensorStatus.isOnline).Equals(true)).ToList())
         {
             // Every sensor here comes from the favourites list, so each one is marked favourited
             // and gets the gold star shown by the item template.
-            tmp.Favourited = true;
-            tmp.NotFavourited = false;
-            tmp.StarColor = K.goldcolor;
-            newzones.Add(tmp);
+            sensor.Favourited = true;
+            sensor.NotFavourited = false;
+            sensor.StarColor = K.goldcolor;
+            favourites.Add(sensor);
         }
-        vm.ListZones.ReplaceRange(newzones);
+        vm.ListZones.ReplaceRange(favourites);
         
         if (vm.ListZones.Count == 0)
         {
@@ -167,7 +167,7 @@ public partial class FavBusBayPage : ContentPage
         return true;
     }
 
-    private void alx(object sender, ItemTappedEventArgs e)
+    private void LvAreas_ItemTapped(object sender, ItemTappedEventArgs e)
     {
         lvAreas.SelectedItem = null;
     }

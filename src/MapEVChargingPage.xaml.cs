@@ -238,9 +238,9 @@ public partial class MapEVChargingPage : ContentPage
             var list = await vm.GetSensorAreaForEVCharging();
             var actionSheetList = new List<string>();
             actionSheetList.Add("My Location");
-            foreach (var attraction in list.areaList)
+            foreach (var area in list.areaList)
             {
-                actionSheetList.Add(attraction.title);
+                actionSheetList.Add(area.title);
             }
             var action = await _dialogService.DisplayActionSheet("Move Map To", "Close", null, actionSheetList.ToArray());
             if (action != null)
@@ -258,13 +258,13 @@ public partial class MapEVChargingPage : ContentPage
                     else { MoveMapToDefaultLocation(); }
                     curMapLocationACTION = action.ToLowerInvariant();
                 }
-                foreach (var attraction in list.areaList)
+                foreach (var area in list.areaList)
                 {
                     // Matching is a case-insensitive substring test, so the first area whose title
                     // contains the chosen text wins.
-                    if (attraction.title.ToLowerInvariant().Contains(action.ToLowerInvariant()))
+                    if (area.title.ToLowerInvariant().Contains(action.ToLowerInvariant()))
                     {
-                        MoveMapToSelectedLocation(attraction.areaGPS.latititude, attraction.areaGPS.longitude, attraction.mapZoom);
+                        MoveMapToSelectedLocation(area.areaGPS.latititude, area.areaGPS.longitude, area.mapZoom);
                         curMapLocationACTION = action.ToLowerInvariant();
                         break;
                     }

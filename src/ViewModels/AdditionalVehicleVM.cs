@@ -379,14 +379,14 @@ namespace CalraRa.ViewModels
                     // Whether tolling is enabled comes from the cached app control settings.
                     if (Settings.DeserializeAndReturnAppControlSettingsResponse().appSettings.on_tolling)
                     {
-                        var tmts = await _api.Tolling_GetUserTollTags();
+                        var tollTagsResponse = await _api.Tolling_GetUserTollTags();
 
-                        if (tmts != null)
+                        if (tollTagsResponse != null)
                         {
-                            if (tmts.status.success)
+                            if (tollTagsResponse.status.success)
                             {
 
-                                foreach (TollTag tt in tmts.tags)
+                                foreach (TollTag tt in tollTagsResponse.tags)
                                 {
                                     // The comparison is trimmed and case-insensitive against the
                                     // pre-edit registration, so a tag on the old plate is found.

@@ -267,8 +267,8 @@ public class RegistrationViewModel : ViewModelBase
                                         {
                                             // Yes switches the shell to the tolling management
                                             // tab; No pops this page.
-                                            var item1 = Shell.Current as AppShell;
-                                            var tab = item1.GetManageTollingTab();
+                                            var shell = Shell.Current as AppShell;
+                                            var tab = shell.GetManageTollingTab();
                                             Shell.Current.CurrentItem = tab;
                                         }
                                         else

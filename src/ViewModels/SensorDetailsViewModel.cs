@@ -74,11 +74,11 @@ namespace CalraRa.ViewModels
                 }
                 if (_key == K.key_SensorType_ListLoadingBay)
                 {
-                    LoadingBayViewRequest busBayView = new LoadingBayViewRequest(Settings.UserAuthenticationToken, viewedDescription ?? "unknown", _lat, _long);
+                    LoadingBayViewRequest loadingBayView = new LoadingBayViewRequest(Settings.UserAuthenticationToken, viewedDescription ?? "unknown", _lat, _long);
                     _ = Task.Run(async () =>
                     {
                         //Do the async work in the backgroud and the record gets saved
-                        _ = _api.RegisterLoadingBayListViewed(busBayView);
+                        _ = _api.RegisterLoadingBayListViewed(loadingBayView);
                     });
                 }
             }

@@ -238,14 +238,14 @@ namespace CalraRa.ViewModels
         /// </summary>
         internal async Task<SensorAreaGroupResponse> GetSensorAreaForEVCharging()
         {
-            SensorAreaGroupResponse subS = new ();
+            SensorAreaGroupResponse areaResponse = new ();
             try
             {
-                subS = await _api.Sensor_EVCharging_Area_List();
-                if (subS.areaList.Count > 0)
+                areaResponse = await _api.Sensor_EVCharging_Area_List();
+                if (areaResponse.areaList.Count > 0)
                 {
                     SensorAreaCollection.Clear();
-                    SensorAreaCollection = subS.areaList;
+                    SensorAreaCollection = areaResponse.areaList;
                 }
             }
             catch (Exception ex)
@@ -253,19 +253,19 @@ namespace CalraRa.ViewModels
                 CrashError(ex);
             }
 
-            return subS;
+            return areaResponse;
         }
 
         internal async Task<SensorAreaGroupResponse> GetSensorAreaForAccessibleBays()
         {
-            SensorAreaGroupResponse subS = new ();
+            SensorAreaGroupResponse areaResponse = new ();
             try
             {
-                subS = await _api.Sensor_Accessible_Area_List();
-                if (subS.areaList.Count > 0)
+                areaResponse = await _api.Sensor_Accessible_Area_List();
+                if (areaResponse.areaList.Count > 0)
                 {
                     SensorAreaCollection.Clear();
-                    SensorAreaCollection = subS.areaList;
+                    SensorAreaCollection = areaResponse.areaList;
                 }
             }
             catch (Exception ex)
@@ -273,19 +273,19 @@ namespace CalraRa.ViewModels
                 CrashError(ex);
             }
 
-            return subS;
+            return areaResponse;
         }
 
         internal  async Task<SensorAreaGroupResponse> GetSensorAreaForLoadingBays()
         {
-            SensorAreaGroupResponse subS = new ();
+            SensorAreaGroupResponse areaResponse = new ();
             try
             {
-                subS = await _api.Sensor_LoadingBay_Area_List();
-                if (subS.areaList.Count > 0)
+                areaResponse = await _api.Sensor_LoadingBay_Area_List();
+                if (areaResponse.areaList.Count > 0)
                 {
                     SensorAreaCollection.Clear();
-                    SensorAreaCollection = subS.areaList;
+                    SensorAreaCollection = areaResponse.areaList;
                 }
             }
             catch (Exception ex)
@@ -293,26 +293,26 @@ namespace CalraRa.ViewModels
                 CrashError(ex);
             }
 
-            return subS;
+            return areaResponse;
         }
 
         internal async Task<SensorAreaGroupResponse> GetSensorAreaForBusBays()
         {
-            SensorAreaGroupResponse subS = new ();
+            SensorAreaGroupResponse areaResponse = new ();
             try
             {
-                subS = await _api.Sensor_BusBay_Area_List();
-                if (subS.areaList.Count > 0)
+                areaResponse = await _api.Sensor_BusBay_Area_List();
+                if (areaResponse.areaList.Count > 0)
                 {
                     SensorAreaCollection.Clear();
-                    SensorAreaCollection = subS.areaList;
+                    SensorAreaCollection = areaResponse.areaList;
                 }
             }
             catch (Exception ex)
             {
                 CrashError(ex);
             }
-            return subS;
+            return areaResponse;
         }
         public async Task GetBusBayList()
         {
