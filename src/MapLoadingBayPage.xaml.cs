@@ -82,9 +82,9 @@ public partial class MapLoadingBayPage : ContentPage
     {
         try
         {
-            var x = Task.Run(async () =>
+            Task.Run(async () =>
             {
-                var resp = _api.RegisterLoadingBayListViewed(new LoadingBayViewRequest(Settings.UserAuthenticationToken, viewedDescription ?? "unknown", vm.CurrentGPSLocation?.Latitude ?? 0, vm.CurrentGPSLocation?.Longitude ?? 0));
+                _api.RegisterLoadingBayListViewed(new LoadingBayViewRequest(Settings.UserAuthenticationToken, viewedDescription ?? "unknown", vm.CurrentGPSLocation?.Latitude ?? 0, vm.CurrentGPSLocation?.Longitude ?? 0));
             });
         }
         catch (Exception) { }

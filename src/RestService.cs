@@ -761,11 +761,6 @@ class RestService : BaseService, IRestService
                 var content = await responseTask.Content.ReadAsStringAsync();
                 response = JsonConvert.DeserializeObject<ParkingCitiesResponse>(content);
 
-                if (response.status.success)
-                {
-                    var count = response.cities.Count;
-                }
-
                 await GetNewUserTokenFromBadResponse(response.status);
             }
             else

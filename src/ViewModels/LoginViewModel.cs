@@ -112,7 +112,7 @@ namespace CalraRa.ViewModels
                             acceptsMarketing = Settings.HasOptedInForMarketing // should be true as tested above
                         };
 
-                        var registerMarketingPrefResp = await _api.Customer_UpdateMarketingPreferences(marketingPrefsModel);
+                        await _api.Customer_UpdateMarketingPreferences(marketingPrefsModel);
                     }
 
                     // The bay view permissions need the user token, so the start-up checks (made

@@ -45,13 +45,6 @@ namespace CalraRa.Platforms.Android.AndroidAuto.Listeners
 
                 //Initializing Builder builder to create our list
                 ItemList.Builder builder = new ItemList.Builder();
-                double latitude = 53.292435034375565;
-                double longitude = -6.246000630733812;
-
-                Place p1 = new Place.Builder(CarLocation.Create(latitude, longitude)).SetMarker(new PlaceMarker.Builder().SetColor(CarColor.Red).Build()).Build();
-
-                string q = latitude.ToString() + "," + longitude.ToString();
-                var gmmIntentUri = global::Android.Net.Uri.Parse("geo:0,0?q=" + q);
                 // Placeholder row that stays in the list when no sensors are loaded.
                 Row r4 = new Row.Builder()
                                     .SetTitle("Loading2....")
@@ -76,20 +69,12 @@ namespace CalraRa.Platforms.Android.AndroidAuto.Listeners
                 // the list ends up empty.
                 if (sensors.Count > 0)
                     builder = new ItemList.Builder();
-                int count = 0;
                 foreach (var sensor in sensors)
                 {
-                    if (count == 0)
-                    {
-                        Place p = new Place.Builder(CarLocation.Create(sensor.sensorGPSPosition.latititude, sensor.sensorGPSPosition.longitude)).SetMarker(new PlaceMarker.Builder().SetColor(CarColor.Red).Build()).Build();
-                    }
-                    count++;
                     // Only free, online sensors get a row; its text is the rounded distance, e.g.
                     // "0.3km".
                     if (!sensor.sensorStatus.isOccupied && sensor.sensorStatus.isOnline)
                     {
-                        q = sensor.sensorGPSPosition.latititude.ToString() + "," + sensor.sensorGPSPosition.longitude.ToString();
-                        gmmIntentUri = global::Android.Net.Uri.Parse("geo:0,0?q=" + q);
                         // Each row carries a place with a red marker so the map pins that space.
                         Row r = new Row.Builder()
                                     .SetTitle(sensor.sensorExtraInformation.title)

@@ -53,11 +53,8 @@ namespace CalraRa.Platforms.Android.AndroidAuto.Screens
         {
             try
             {
-                CarIcon icon = new CarIcon.Builder(AndroidX.Core.Graphics.Drawable.IconCompat.CreateWithResource(_carContext, Resource.Mipmap.playstore_icon_round)).Build();
-                CarIcon qcIcon = new CarIcon.Builder(AndroidX.Core.Graphics.Drawable.IconCompat.CreateWithResource(_carContext, Resource.Mipmap.ic_launcher_foreground)).Build();
                 ActionStrip.Builder actionStripBuilder = new ActionStrip.Builder();
                 actionStripBuilder.AddAction(new AndroidX.Car.App.Model.Action.Builder().SetTitle("Exit").SetOnClickListener(new ExitOnClickListener(CarContext)).Build());
-                CarIcon occupanyIcon_Red = new CarIcon.Builder(AndroidX.Core.Graphics.Drawable.IconCompat.CreateWithResource(CarContext, Resource.Mipmap.playstore_icon_round)).Build();
 
                 ItemList.Builder itemListBuilder = new ItemList.Builder();
 
