@@ -27,7 +27,7 @@ namespace CalraRa.ViewModels
         /// The default start time is five minutes ahead; with DateTime.Now at 10:58, the hour and
         /// minute taken from 11:03 give 11:03.
         /// </summary>
-        private TimeSpan _time = new TimeSpan(DateTime.Now.AddMinutes(5).Hour, DateTime.Now.AddMinutes(5).Minute, DateTime.Now.AddMinutes(5).Second);
+        private TimeSpan _time = new TimeSpan(DateTime.Now.AddMinutes(AppConfig.ParkInTheFutureMinutes).Hour, DateTime.Now.AddMinutes(AppConfig.ParkInTheFutureMinutes).Minute, DateTime.Now.AddMinutes(AppConfig.ParkInTheFutureMinutes).Second);
         private DateTime _minDate = DateTime.Now;
         private DateTime _maxDate = DateTime.Now.AddYears(10);
         private DateTime _selectedDate = DateTime.Now;
