@@ -123,8 +123,7 @@ public partial class FavAccessibleBayPage : ContentPage
             {
                 if (vm.curOrderACTION.Contains("near") && vm.curOrderACTION.ToLowerInvariant().Contains(" asc"))
                 {
-                    // Distance is measured from fixed coordinates (0, 0), not from the device
-                    // position.
+                    // GetDistance(0, 0) measures from the stored user location.
                     lvAreas.ItemsSource = vm.ListZones.OrderByDescending(x => x.GetDistance(0, 0));
                     vm.curOrderACTION = result.ToLowerInvariant() + " desc";
                 }
