@@ -116,11 +116,9 @@ public partial class MapAccessibleBayPage : ContentPage
                 if (vm.previousPin != args.Pin && vm.previousPin != null && vm.previousPin.Address != null)
                 {
                     Sensor? newsensor = vm.SensorZonesList.Where(x => x.sensorID.ToString().Equals(vm.previousPin.Label)).FirstOrDefault();
-                    // If the previous pin's sensor is gone from the list, the whole update returns
-                    // early and the tapped pin is neither highlighted nor recorded as previous.
-                    if (newsensor == null) { return; }
-
-                    vm.previousPin.Icon = vm.ShowPinIcon(newsensor);
+                    // If the previous pin's sensor is gone from the list, its icon is left as it
+                    // is and the tapped pin is still selected.
+                    if (newsensor != null) { vm.previousPin.Icon = vm.ShowPinIcon(newsensor); }
                 }
 
                 if (!vm.ShowZoneInfoOverlay)

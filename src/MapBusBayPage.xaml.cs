@@ -168,8 +168,7 @@ public partial class MapBusBayPage : ContentPage
                 if (vm.previousPin != null && vm.previousPin.Address != null)
                 {
                     Sensor previousZone = vm.SensorZonesList.Where(x => x.sensorID.ToString().Equals(vm.previousPin.Label)).FirstOrDefault();
-                    if (previousZone == null) return;
-                    vm.previousPin.Icon = vm.ShowPinIcon(previousZone);
+                    if (previousZone != null) vm.previousPin.Icon = vm.ShowPinIcon(previousZone);
                 }
             }
 

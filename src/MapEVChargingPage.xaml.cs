@@ -103,11 +103,10 @@ public partial class MapEVChargingPage : ContentPage
             if (vm.previousPin != args.Pin && vm.previousPin != null && vm.previousPin.Address != null)
             {
                 var previousSensor = vm.SensorZonesList.Where(x => x.sensorID.ToString().Equals(vm.previousPin.Label)).FirstOrDefault();
-                if (previousSensor == null)
+                if (previousSensor != null)
                 {
-                    return;
+                    vm.previousPin.Icon = vm.ShowPinIcon(previousSensor);
                 }
-                vm.previousPin.Icon = vm.ShowPinIcon(previousSensor);
             }
 
             if (vm.ShowZoneInfoOverlay == false)

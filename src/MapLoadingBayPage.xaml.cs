@@ -140,9 +140,7 @@ public partial class MapLoadingBayPage : ContentPage
             if (vm.previousPin != args.Pin && vm.previousPin != null && vm.previousPin.Address != null)
             {
                 var selectedPin = vm.SensorZonesList.Where(x => x.sensorID.ToString().Equals(vm.previousPin.Label)).FirstOrDefault();
-                if (selectedPin == null) return;
-
-                vm.previousPin.Icon = vm.ShowPinIcon(selectedPin);
+                if (selectedPin != null) vm.previousPin.Icon = vm.ShowPinIcon(selectedPin);
             }
 
             if (vm.ShowZoneInfoOverlay == false) vm.ShowZoneInfoOverlay = true;

@@ -83,12 +83,10 @@ public partial class ResMapPage : ContentPage
         if (vm.previousPin != args.Pin && vm.previousPin != null && vm.previousPin.Address != null)
         {
             // The previous pin's normal icon is rebuilt from its zone. If that zone is no longer
-            // in the list, the handler stops here and the tapped pin is not selected.
+            // in the list, its icon is left as it is and the tapped pin is still selected.
             var prevZone = vm.ReservationLocationList.Where(x => x.area.areaName.ToString().Equals(vm.previousPin.Label)).FirstOrDefault();
-            if (prevZone == null)
-                return;
-
-            vm.previousPin.Icon = vm.ShowPinIcon(prevZone); ;
+            if (prevZone != null)
+                vm.previousPin.Icon = vm.ShowPinIcon(prevZone); ;
         }
 
 

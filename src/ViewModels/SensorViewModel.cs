@@ -389,14 +389,12 @@ namespace CalraRa.ViewModels
                 if (previousPin != args.Pin && previousPin is not null && previousPin.Address is not null)
                 {
                     Sensor previousSensor = SensorZonesList.Where(x => x.sensorID.ToString().Equals(previousPin.Label)).FirstOrDefault();
-                    if (previousSensor is null)
+                    // If the previous pin's sensor is no longer in the list, its icon is left as
+                    // it is and the tapped pin is still selected.
+                    if (previousSensor is not null)
                     {
-                        // If the previous pin's sensor is no longer in the list, this returns
-                        // early. The tapped pin is then not highlighted and the overlay text is
-                        // not updated.
-                        return;
+                        previousPin.Icon = ShowPinIcon(previousSensor);
                     }
-                    previousPin.Icon = ShowPinIcon(previousSensor);
                 }
 
                 if (!ShowZoneInfoOverlay)
