@@ -128,7 +128,7 @@ public partial class FavBusBayPage : ContentPage
             {
                 if (vm.curOrderACTION.Contains("near") && vm.curOrderACTION.ToLowerInvariant().Contains(" asc"))
                 {
-                    // Distance is measured from (0, 0), not from the device position.
+                    // GetDistance(0, 0) measures from the stored user location.
                     lvAreas.ItemsSource = vm.ListZones.OrderByDescending(x => x.GetDistance(0, 0)).ToList();
                     vm.curOrderACTION = action.ToLowerInvariant() + " desc";
                 }

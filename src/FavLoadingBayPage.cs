@@ -137,7 +137,7 @@ public partial class FavLoadingBayPage : ContentPage
             {
                 if (vm.curOrderACTION.Contains("near") && vm.curOrderACTION.ToLowerInvariant().Contains(" asc"))
                 {
-                    // Distance is measured from 0,0 rather than from the device position.
+                    // GetDistance(0, 0) measures from the stored user location.
                     lvAreas.ItemsSource = vm.ListZones.OrderByDescending(x => x.GetDistance(0, 0));
                     vm.curOrderACTION = activeZones.ToLowerInvariant() + " desc";
                 }

@@ -337,7 +337,7 @@ namespace CalraRa.ViewModels
 
         async Task<AdditionalVehicle> GetPrimaryRegistration()
         {
-            AdditionalVehicle av = new AdditionalVehicle();
+            AdditionalVehicle av = null;
 
             // The primary registration is loaded through RegistrationViewModel.
             RegistrationViewModel vm = new RegistrationViewModel(Navigation);
@@ -352,7 +352,7 @@ namespace CalraRa.ViewModels
                 };
             }
 
-            // When no registration exists, this returns a default AdditionalVehicle, not null.
+            // When no registration exists, this returns null.
             return av;
 
 
@@ -566,10 +566,14 @@ namespace CalraRa.ViewModels
 
                 if (r.status.success)
                 {
-                    // An empty result leaves any existing list as it was.
+                    // An empty result clears the list.
                     if (r.parkedFriends.Count > 0)
                     {
                         parkedVehicleList.ReplaceRange(r.parkedFriends);
+                    }
+                    else
+                    {
+                        parkedVehicleList.Clear();
                     }
                 }
 

@@ -32,8 +32,7 @@ namespace CalraRa.ViewModels
         {
             get => selectedIndex;
             // Changing the index copies the item's id, description and price into the bound
-            // properties. The value must be a valid index into orderItems, so setting it before
-            // the items load would throw.
+            // properties. An index outside orderItems (-1, or 0 of an empty list) copies nothing.
             set
             {
                 if (selectedIndex != value)
@@ -42,9 +41,12 @@ namespace CalraRa.ViewModels
                     OnPropertyChanged(nameof(SelectedIndex));
 
                     //picker binding
-                    OrderItemID = orderItems[selectedIndex].orderItemID;
-                    Description = orderItems[selectedIndex].orderItemDescription;
-                    Price = orderItems[selectedIndex].orderItemPrice;
+                    if (selectedIndex >= 0 && selectedIndex < orderItems.Count)
+                    {
+                        OrderItemID = orderItems[selectedIndex].orderItemID;
+                        Description = orderItems[selectedIndex].orderItemDescription;
+                        Price = orderItems[selectedIndex].orderItemPrice;
+                    }
                 }
             }
         }

@@ -19,8 +19,7 @@ namespace CalraRa.ViewModels
         private bool _showSetAutoTopUpAmount, _showChangePaymentType;
         private decimal balance;
         /// <summary>
-        /// -1 means no amount has been picked. Save sends it as is if the user never chooses an
-        /// amount.
+        /// -1 means no amount has been picked. Save then asks for one instead of sending it.
         /// </summary>
         private decimal SelectedAmount = -1;
         private int amountsSelectedIndex = -1, ptSelectedIndex = -1;
@@ -199,14 +198,19 @@ namespace CalraRa.ViewModels
                 {
                     list = await _api.Customer_GetPaymentTypes();
                 }
-                // A failed server reply keeps the previously bound list.
+                // A failed server reply keeps the previously bound list and shows the error.
                 if (list.status.success)
                 {
                     PaymentTypes = list;
                 }
+                else
+                {
+                    ShowTimedPopupError(list.status.response, true);
+                }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                CrashError(ex);
             }
         }
 
@@ -229,9 +233,9 @@ namespace CalraRa.ViewModels
                     List<decimal> amountList = new List<decimal>();
                     foreach (decimal number in response.topUpAmounts.topUpAmounts)
                     {
-                        // Each amount is truncated to whole units, so 20.50 is offered as 20. A
-                        // saved amount with cents then matches no entry in FindIndex.
-                        amountList.Add((int)number);
+                        // Whole amounts are shown without decimals (20.00 as 20); an amount with
+                        // cents keeps them.
+                        amountList.Add(number == (int)number ? (int)number : number);
                     }
                     TopUpAmounts newList = new TopUpAmounts
                     {
@@ -280,6 +284,11 @@ namespace CalraRa.ViewModels
 
         private async Task Save()
         {
+            if (SelectedAmount == -1)
+            {
+                ShowTimedPopupError("Please select an amount", true);
+                return;
+            }
             try
             {
                 ShowLoading("Loading...");

@@ -48,8 +48,11 @@ public class MoneyTests(ApiServer api) : IClassFixture<ApiServer>
     }
 
     [Fact]
-    public void AutoTopUp_AmountSavedAndReadBack_InvoicePaymentTypeHidesIt()
+    public void AutoTopUp_AmountSavedAndReadBack_NoneChosenIsAskedFor_InvoicePaymentTypeHidesIt()
     {
+        var unset = Phone.Run(api, [.. Phone.LogInNewDriver, "menu", "go Auto Top-Up", "tap Save"]);
+        Assert.Contains("Toast: Please select an amount", Phone.After(unset, "tap Save"));
+
         var screen = Phone.Run(api, [.. Phone.LogIn, "menu", "go Auto Top-Up", "pick € 40", "tap Save", "tap Home", "menu", "go Auto Top-Up",
             "tap Change Payment Type", "pick \"Select a Payment Type\" Monthly Invoice", "tap Request Change"]);
 
